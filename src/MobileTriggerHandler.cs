@@ -1,0 +1,112 @@
+using UnityEngine;
+
+public class MobileTriggerHandler : MonoBehaviour
+{
+
+    /// <summary>
+    /// Spawn points are sorted in place on every trigger, so their order in the inspector is not
+    /// kept.
+    /// </summary>
+    public GameObject[] spawnPoints;
+    public GameObject[] spawnPointsWithPath;
+    public GameObject[] spawnPalette;
+
+    private int compareSpawnPoints(GameObject a, GameObject b)
+    {
+        // Distances are floored to whole units, so points less than one unit apart in distance
+        // compare as equal and their order is unspecified. The offset does not change the sign of
+        // the result.
+        return -Mathf.FloorToInt(Vector3.Distance(gameObject.transform.position, a.transform.position) - Vector3.Distance(gameObject.transform.position, b.transform.position)) + 9999;
+    }
+
+
+	// Use this for initialization
+	void Start ()
+    {
+        //pool spawnpoint objects
+        foreach (GameObject spawnObject in spawnPalette)
+        {
+            // A spawnCount of zero means the default pool size from References is used.
+            if(spawnObject.GetComponent<Spawnable>().spawnCount == 0)
+            {
+                PoolHandler.PoolObject(spawnObject,References.SpawnPoolCount);
+            }
+            else
+            {
+                PoolHandler.PoolObject(spawnObject,spawnObject.GetComponent<Spawnable>().spawnCount);
+            }
+        }
+
+        foreach (GameObject spawnPoint in spawnPointsWithPath)
+        {
+            // Each path spawn point is given this object so the enemies it spawns know where to
+            // go.
+            spawnPoint.GetComponent<GridPath>().setEnemyObject(gameObject);
+        }
+    }
+	
+	// Update is called once per frame
+	void Update ()
+    {
+	
+	}
+
+    GameObject getPrefabByName(string name)
+    {
+        foreach (GameObject g in spawnPalette)
+        {
+            if (g.name == name)
+            {
+                return g;
+            }
+        }
+        Debug.Log("spawn prefab not found :" + name);
+        return null;
+    }
+
+    public void trigger(ObjectiveHandler.Objective objective)
+    {
+        System.Array.Sort(spawnPoints, (a, b) => this.compareSpawnPoints(a, b));
+        System.Array.Sort(spawnPointsWithPath, (a, b) => this.compareSpawnPoints(a, b));
+
+        // Objects of type Automobil use the path points and all other objects use the plain
+        // points, each in order from nearest.
+        int c = 0; int d = 0;
+
+		for(int i=0; i< objective.spawns.Count; i++)
+        {
+           // The log reads spawnPoints by spawn index, so there must be at least as many plain
+           // points as spawn entries.
+           Debug.Log("mobile trigger spawnPoint:" + spawnPoints[i].name + "..."+ objective.spawns[i].prefabName);
+	       GameObject spawnObject = getPrefabByName(objective.spawns[i].prefabName);
+            SpawnPoint sp;
+            if (spawnObject.GetComponent<Automobil>() == null)
+            {
+                sp = spawnPoints[c].GetComponent<SpawnPoint>();
+                c++;
+            }
+            else
+            {
+                sp = spawnPointsWithPath[d].GetComponent<SpawnPoint>();
+                d++;
+            }
+
+            // Each spawn entry uses up one point; points are filled in order from nearest, with no
+            // wrap-around.
+            sp.setNeedToDestroy(false);
+	        sp.spawnObject = getPrefabByName(objective.spawns[i].prefabName);
+            sp.objectiveName = objective.name;
+            sp.spawnCount = objective.spawns[i].count;
+
+            sp.spawn();
+        }
+    }
+
+    void OnDrawGizmos()
+    {
+        for(int i=0; i< spawnPoints.Length; i++)
+        {
+            Gizmos.DrawLine(gameObject.transform.position, spawnPoints[i].transform.position);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Shakes the camera once, playTime seconds after its pooled object comes into use.
+/// </summary>
+public class ShakeTimer : MonoBehaviour {
+    public float playTime = 0;
+
+    protected Poolable poolable;
+    protected float timer = 0;
+    public float shakeOnDestroyValue = 0;
+    protected bool played = false;
+	// Use this for initialization
+	void Start () {
+        poolable = gameObject.GetComponent<Poolable>();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        // played is never cleared here, so a reused pooled object does not shake again.
+        if (!played && poolable.getUsed())
+        {
+            timer += Time.deltaTime;
+            if (timer >= playTime)
+            {
+                CameraHandler.shakeCamera(shakeOnDestroyValue);
+                played = true;
+
+            }
+        }
+	}
+}
