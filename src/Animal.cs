@@ -104,7 +104,7 @@ public class Animal : Spawnable
     }
 	
 	void FixedUpdate () {
-        if (InGameGuiHandler.getGameState() == GameState.Gameplay)
+        if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame)
         {
             if (this.getUsed() && !this.isKilled)
             {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DynamicLoadingKit;
-using SimpleJSON;
 
 public static class AppManager
 {    

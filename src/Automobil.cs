@@ -66,7 +66,7 @@ public class Automobil : Vehicle {
 
 	void FixedUpdate () 
 	{
-        if (InGameGuiHandler.getGameState() == GameState.Gameplay)
+        if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame)
         {
             // Dead cars are held still unless already kinematic.
             if (this.getUsed() && this.isKilled)

@@ -9,7 +9,7 @@ public class Boat : Vehicle {
 
     void FixedUpdate()
     {
-        if (InGameGuiHandler.getGameState() == GameState.Gameplay)
+        if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame)
         {
             if (this.getUsed() && !this.isKilled)
             {

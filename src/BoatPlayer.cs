@@ -34,7 +34,7 @@ public class BoatPlayer : Player
 
     public override Player UpdateFrame()
     {
-        if (InGameGuiHandler.getGameState() != GameState.Gameplay)
+        if (InGameGuiHandler.getGameState() != InGameGuiHandler.GameState.inGame)
         {
             return base.UpdateFrame();
         }

@@ -234,7 +234,7 @@ public class Boss01 : Spawnable {
 	}
 	
 	void FixedUpdate () {
-		if(InGameGuiHandler.getGameState() == InGameGuiHandler.gameState.started && getUsed()) {
+		if(InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame && getUsed()) {
 			if(hp > 0) {
 				showHpBar();
 			} else {

@@ -264,7 +264,7 @@ public class Boss02 : Spawnable {
 	}
 
 	void FixedUpdate () {
-		if(InGameGuiHandler.getGameState() == InGameGuiHandler.gameState.started && getUsed()) {
+		if(InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame && getUsed()) {
 			if(hp > 0) {
 				start_lava_fire_timer -= Time.deltaTime;
 				if(start_lava_fire_timer <= 0) {

@@ -384,7 +384,7 @@ public class Boss03 : Spawnable
 	}
 	private void FixedUpdate()
 	{
-		if (InGameGuiHandler.getGameState() == GameState.InGame)
+		if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame)
 		{
 			if (this.getUsed())
 			{

@@ -57,7 +57,7 @@ public class Building : Destroyable
 	/// </summary>
 	private void Update()
 	{
-		if (InGameGuiHandler.getGameState() == GameState.InGame && this.ai != null && !this.destroyed)
+		if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame && this.ai != null && !this.destroyed)
 		{
 			this.ai.Update();
 			if (this.ai.readyForShoot)

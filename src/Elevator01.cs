@@ -37,7 +37,7 @@ public class Elevator01 : Spawnable {
   void FixedUpdate() {
     // Each physics step, while the cabin is in use, the player is pinned 0.3 above the cabin floor
     // so the ride carries them along.
-    if (InGameGuiHandler.getGameState() == DefaultGameStates.FIRST_GAME_STATE && getUsed()) {
+    if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame && getUsed()) {
       Vector3 pos = World.player.gameObject.transform.position;
       pos.y = cabinGameObject.transform.position.y+0.3f;
       World.player.setPosition3D(pos);

@@ -3,7 +3,7 @@ using UnityEngine;
 public class Elevator02 : Spawnable {
 
   void FixedUpdate() {
-    if (InGameGuiHandler.getGameState() == DefaultGameStates.FIRST_GAME_STATE) {
+    if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame) {
       // Keeps the player 0.3 above the lootcamp_lift platform while the animation plays.
       if (gameObject.animation.isPlaying) {
         Vector3 pos = World.player.gameObject.transform.position;

@@ -45,7 +45,7 @@ public class Helicopter : Vehicle {
   }
   
   void FixedUpdate() {
-    if (InGameGuiHandler.getGameState() == DefaultGameStates.FIRST_GAME_STATE) {
+    if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame) {
       if (getUsed() && !isKilled) {
         ai.Update();
         Vector3 directionToEnemy;

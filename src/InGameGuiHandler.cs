@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DynamicLoadingKit;
 
 public static class InGameGuiHandler
 {
@@ -994,7 +993,7 @@ public static class InGameGuiHandler
 			string action = "";
 
 			// Leaving an arena still records its score, as an arena failure.
-			if (worldProperty.worldType == WorldProperty.WorldType.Mission) {
+			if (worldProperty.worldType == WorldProperty.WorldType.Normal) {
 				action = "Fail";
 			} else {
 				PlayerPrefs.SetInt("LastScore", (int)score);
@@ -1913,7 +1912,7 @@ public static class InGameGuiHandler
 					// A nonzero value here cancels the first-win bonus on later runs (see
 					// scoreActivate).
 					PlayerPrefs.SetInt (worldProperty.SceneName + "_Completed", medal_index);
-					if (worldProperty.worldType == WorldProperty.WorldType.Mission) {
+					if (worldProperty.worldType == WorldProperty.WorldType.Normal) {
 						PlayerPrefs.SetString("Action", "Continue");
 					} else {
 						PlayerPrefs.SetString("Action", "ArenaContinue");

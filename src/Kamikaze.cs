@@ -166,7 +166,7 @@ public class Kamikaze : Spawnable {
 	 */
 	void FixedUpdate() {
 		//check state
-		if(InGameGuiHandler.getGameState() == InGameGuiHandler.state.Game) {
+		if(InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame) {
 			//ai can perform only if is used
 			if(getUsed()) {
 				if(!isKilled) {

@@ -21,7 +21,7 @@ public class LootSpawner : MonoBehaviour {
 		
 	void FixedUpdate() {
 		//check state
-		if(InGameGuiHandler.getGameState() == InGameGuiHandler.state.Game) {
+		if(InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame) {
 			delay -= Time.deltaTime;
 			if(delay < 0) {
 				delay = lootTimer;

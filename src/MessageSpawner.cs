@@ -30,7 +30,7 @@ public class MessageSpawner : Spawnable
 
     void FixedUpdate()
     {
-        if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.Game)
+        if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame)
         {
             if (getUsed())
             {

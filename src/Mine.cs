@@ -15,7 +15,7 @@ public class Mine : Spawnable
         weaponGameObjectInstance.name = weaponGameObject.name;
         weapon = weaponGameObjectInstance.GetComponent<Weapon>();
         // The mine's weapon belongs to TeamB, and the AI targets TeamA.
-        weapon.init(weaponGameObjectInstance, gameObject, 0, Teams.TeamB);
+        weapon.init(weaponGameObjectInstance, gameObject, 0, Teams.TeamB, null);
         weapon.activate();
         ai = HumanAI.GetAI(aiDifficult, gameObject, weaponGameObjectInstance, Teams.TeamAList);
         
@@ -37,7 +37,7 @@ public class Mine : Spawnable
 
     void LateUpdate ()
     {
-	    if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.Game)
+	    if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame)
         {
 	        if(getUsed())
             {

@@ -51,7 +51,7 @@ public class ParticleSpawner : Spawnable {
     void FixedUpdate()
     {
 	    // Only freed during play, so paused effects stay alive.
-	    if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.Play && getUsed() && (!particleSystem.IsAlive()) )
+	    if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame && getUsed() && (!particleSystem.IsAlive()) )
         {
             FreeSpawnable();
         }

@@ -36,7 +36,7 @@ public class SlideVehiclePlayer : VehiclePlayer
 
     public override Player UpdateFrame()
     {
-        if (InGameGuiHandler.getGameState() != GameState.Run)
+        if (InGameGuiHandler.getGameState() != InGameGuiHandler.GameState.inGame)
             return base.UpdateFrame();
 
         if (nextPlayer == null)

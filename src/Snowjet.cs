@@ -15,7 +15,7 @@ public class Snowjet : Vehicle
 
     void FixedUpdate()
     {
-        if (InGameGuiHandler.getGameState() != GameState.Run)
+        if (InGameGuiHandler.getGameState() != InGameGuiHandler.GameState.inGame)
             return;
 
         if (getUsed() && !isKilled)

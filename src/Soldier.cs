@@ -188,7 +188,7 @@ public class Soldier : Spawnable {
 	}
 
 	void FixedUpdate() {
-		if (InGameGuiHandler.getGameState() == GameState.Game) {
+		if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame) {
 			
 			if (getUsed()) {
 			

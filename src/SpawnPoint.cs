@@ -11,7 +11,7 @@ public class SpawnPoint : MonoBehaviour {
 	public float minDispersion = 0.1f;
 	public float delay = 0f;
 	public int waveCount = 1;
-	public CutSceneHandler.CutSceneType cutSceneType = CutSceneHandler.CutSceneType.None;
+	public CutSceneHandler.CutSceneType cutSceneType = CutSceneHandler.CutSceneType.NOTHING;
 	public string objectiveName;
 
 	protected int currentWave = 0;
@@ -97,7 +97,7 @@ public class SpawnPoint : MonoBehaviour {
 			}
 		}
 
-		if (cutSceneType != CutSceneHandler.CutSceneType.None) {
+		if (cutSceneType != CutSceneHandler.CutSceneType.NOTHING) {
 			CutSceneHandler.Play(cutSceneType, this.gameObject.transform.position);
 		}
 

@@ -18,7 +18,7 @@ public class Spawnable : Poolable {
 	public Vector3 explosionPosition = Vector3.zero;
 	public float explosionScale = 0f;
 	public string[] killedAnimations;
-	public LootHandler.DropType dropType = LootHandler.DropType.None;
+	public LootHandler.DropType dropType = LootHandler.DropType.Nothing;
 	private bool destroyed = false;
 
 	public GameObject destroyedGameObject;
@@ -216,7 +216,7 @@ public class Spawnable : Poolable {
 	}
 
 	void LateUpdate() {
-		if (InGameGuiHandler.getGameState() == GameState.Game && World.player.getWeapons().Length>0) {
+		if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame && World.player.getWeapons().Length>0) {
 			if (getUsed()) {
 				if (hp > 0f && Vector3.Distance(CameraHandler.cameraPosition, 
 					gameObject.transform.position) < 40) {
@@ -260,12 +260,12 @@ public class Spawnable : Poolable {
 
 					if (enemyIndicator != null) {
 						enemyIndicator.transform.position = new Vector3(
-							(World.player.transform.position.x - this.transform.position.x) * -1, 
-							(World.player.transform.position.z - this.transform.position.z) * -1 , 
+							(World.player.gameObject.transform.position.x - this.transform.position.x) * -1, 
+							(World.player.gameObject.transform.position.z - this.transform.position.z) * -1 , 
 							0)
 							.normalized * 0.9f;
 						// Alpha is 1 up to a distance of 32 and falls to 0.5 at 44 and beyond.
-						enemyIndicator.alpha = Mathf.Clamp(1 / ((Vector3.Distance(World.player.transform.position, this.transform.position)-20)/12),0.5f, 1f);
+						enemyIndicator.alpha = Mathf.Clamp(1 / ((Vector3.Distance(World.player.gameObject.transform.position, this.transform.position)-20)/12),0.5f, 1f);
 					}
 				}	
 			}

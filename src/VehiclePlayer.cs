@@ -118,7 +118,7 @@ public class VehiclePlayer : Player
     public override Player UpdateFrame()
     {
 		// Outside the active state the wheels are locked but the base update still runs.
-		if(InGameGuiHandler.getGameState() != InGameGuiHandler.GameState.active)
+		if(InGameGuiHandler.getGameState() != InGameGuiHandler.GameState.inGame)
 		{
 			fl.brakeTorque = Mathf.Infinity;;
 			fr.brakeTorque = Mathf.Infinity;

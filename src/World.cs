@@ -403,7 +403,7 @@ public class World : MonoBehaviour
             isBetterQualify = true;
         }
 
-        if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.started)
+        if (InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame)
         {
             // Shooting is stopped every frame and starts again only if a stick or key asks for it
             // this frame.
@@ -695,7 +695,7 @@ public class World : MonoBehaviour
         {
             return;
         }
-        bool started = InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.started;
+        bool started = InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.inGame;
         if (started && joyPos.x > 0 && moveEnabled)
         {
             Vector2 testJoyPos = joyPos;
