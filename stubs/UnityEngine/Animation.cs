@@ -146,8 +146,8 @@ namespace UnityEngine
 			get { return defaultClip; }
 			set {
 				defaultClip = value;
-				if (value != null && Find(value.name) == null)
-					states.Add(new AnimationState(value, value.name));
+				if (value != null)
+					AddClip(value, value.name);
 			}
 		}
 
