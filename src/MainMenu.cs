@@ -154,8 +154,8 @@ public class MainMenu : MonoBehaviour {
 	/// The URL of the bundle storage.
 	/// </summary>
 	private string url = "http://";
-	private string ipAddressBundle = "203.0.113.10";
-	private string ipAddressDB = "203.0.113.20";
+	public string ipAddressBundle = "203.0.113.10";
+	public string ipAddressDB = "203.0.113.20";
 	private static string[] versions;
 	private bool versions_return=false;
 	/// <summary>

@@ -648,7 +648,7 @@ public class World : MonoBehaviour
         }
 
         // UpdateFrame may hand back a different player, which then takes its place.
-        player = player.UpdateFrame();
+        player = player != null ? player.UpdateFrame() : null;
     }
     
     void FixedUpdate()
@@ -662,7 +662,7 @@ public class World : MonoBehaviour
         
         // The controller list is read at most every 0.5 s, so stick enabling changes lag by up to
         // that much.
-        if (serviceTimer < Time.time - 0.5f)
+        if (serviceTimer < Time.time - 0.5f && player != null)
         {
 			if (player.getControllers().Contains("RightJoy"))
 			{

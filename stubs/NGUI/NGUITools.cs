@@ -2,25 +2,26 @@
 using UnityEngine;
 
 public static class NGUITools {
-	// Sets the object and all its descendants active or inactive.
+	// Shows the object; when none of its children is active, they are shown too, and so on down
+	// (a child the scripts turned on keeps its siblings off). Hiding hides the object only: the
+	// children keep their own state for the next time it shows.
 	public static void SetActive(GameObject go, bool state) {
 		if (go == null)
 			return;
-		if (state) {
-			SetChildren(go.transform, true);
-			go.SetActive(true);
-		} else {
+		if (state)
+			Activate(go.transform);
+		else
 			go.SetActive(false);
-			SetChildren(go.transform, false);
-		}
 	}
 
-	private static void SetChildren(Transform t, bool state) {
+	private static void Activate(Transform t) {
+		t.gameObject.SetActive(true);
 		for (int i = 0; i < t.childCount; i++) {
-			Transform child = t.GetChild(i);
-			child.gameObject.SetActive(state);
-			SetChildren(child, state);
+			if (t.GetChild(i).gameObject.activeSelf)
+				return;
 		}
+		for (int i = 0; i < t.childCount; i++)
+			Activate(t.GetChild(i));
 	}
 
 	// A copy of the prefab (an empty object if none) under the parent, on the parent's layer, with a reset local pose.

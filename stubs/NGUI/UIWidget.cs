@@ -44,6 +44,10 @@ public class UIWidget : MonoBehaviour {
 		mPanel = FindPanel();
 	}
 
+	// Sent by BroadcastMessage("UpdateAnchors"); anchors are not modelled, so nothing moves.
+	public void UpdateAnchors() {
+	}
+
 	private UIPanel FindPanel() {
 		for (Transform t = transform; t != null; t = t.parent) {
 			UIPanel p = t.GetComponent<UIPanel>();

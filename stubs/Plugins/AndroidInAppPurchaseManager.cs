@@ -67,6 +67,9 @@ public class AndroidInAppPurchaseManager : EventDispatcher {
 		paid.Clear();
 	}
 
+	// The store's price text per SKU, as its console lists it (set by the host); a SKU not listed has no price.
+	public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
+
 	private readonly List<string> skus = new List<string>();
 	private readonly List<GooglePurchaseTemplate> owned = new List<GooglePurchaseTemplate>();
 	private bool connected;
@@ -89,7 +92,7 @@ public class AndroidInAppPurchaseManager : EventDispatcher {
 			dispatch(BILLING_SETUP_FINISHED, new BillingResult(BillingResult.BILLING_UNAVAILABLE, "Billing setup failed: no public key.", null));
 	}
 
-	// Loads the products added (placeholder texts, no price) and the purchases still owned.
+	// Loads the products added (placeholder texts, the listed price) and the purchases still owned.
 	public void retrieveProducDetails() {
 		if (!connected) {
 			dispatch(RETRIEVE_PRODUC_FINISHED, new BillingResult(BillingResult.BILLING_UNAVAILABLE, "Billing is not set up.", null));
@@ -100,6 +103,9 @@ public class AndroidInAppPurchaseManager : EventDispatcher {
 			GoogleProductTemplate p = new GoogleProductTemplate();
 			p.SKU = sku;
 			p.title = sku;
+			string price;
+			if (Prices.TryGetValue(sku, out price))
+				p.price = price;
 			inv.products.Add(p);
 		}
 		inv.purchases = new List<GooglePurchaseTemplate>(owned);

@@ -71,6 +71,8 @@ namespace UnityEngine
 		{
 			Time.BeginFrame(deltaTime);
 			float frameDelta = Time.deltaTime;
+			// Start comes before the first FixedUpdate and physics step, as in Unity.
+			StartPending();
 			int steps = 0;
 			Time.fixedAccumulator += frameDelta;
 			while (Time.fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f && steps < 20) {
@@ -87,11 +89,7 @@ namespace UnityEngine
 				ResumeRoutines(typeof(WaitForFixedUpdate));
 			}
 			Time.deltaTime = frameDelta;
-			foreach (Component c in Running())
-				if (c is MonoBehaviour && !((MonoBehaviour)c).started && c.awoken) {
-					((MonoBehaviour)c).started = true;
-					Send(c, "Start", null);
-				}
+			StartPending();
 			foreach (Component c in Running())
 				if (c is MonoBehaviour && ((MonoBehaviour)c).started)
 					Send(c, "Update", null);
@@ -114,6 +112,15 @@ namespace UnityEngine
 						r.gameObject.SendMessage("OnWillRenderObject", null, SendMessageOptions.DontRequireReceiver);
 			ResumeRoutines(typeof(WaitForEndOfFrame));
 			EndOfFrame();
+		}
+
+		static void StartPending()
+		{
+			foreach (Component c in Running())
+				if (c is MonoBehaviour && !((MonoBehaviour)c).started && c.awoken) {
+					((MonoBehaviour)c).started = true;
+					Send(c, "Start", null);
+				}
 		}
 
 		static void EndOfFrame()

@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// Starts the game as the start command does, on fresh engine state and empty PlayerPrefs.
+public static class TestHost
+{
+	public static void StartMenu()
+	{
+		Engine.Reset();
+		PlayerPrefs.path = null;
+		PlayerPrefs.ResetForTest();
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(System.IO.Path.Combine(dir, "Game.csproj")))
+			dir = System.IO.Path.GetDirectoryName(dir);
+		Host.Start(System.IO.Path.Combine(dir, "assets"), null);
+		Host.Run(1f);
+	}
+
+	public static void Tap(string path)
+	{
+		Assert(Host.Tap(path), "nothing to tap at " + path);
+		Host.Run(1f);
+	}
+
+	static void Assert(bool condition, string message)
+	{
+		if (!condition)
+			throw new Xunit.Sdk.XunitException(message);
+	}
+}
