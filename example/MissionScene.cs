@@ -13,6 +13,7 @@ public static class MissionScene
 	/// What differs between missions. Later jobs (tutorial, arena, vehicles, bosses) add their parts here.
 	public class Mission
 	{
+		/// The scene's save key (WorldProperty.SceneName): MainMenu unlocks the next part by "<key>_Completed".
 		public string sceneName;
 		/// Prefabs/Objectives/<objectiveFile>.xml in the Prefabs bundle.
 		public string objectiveFile;
@@ -28,9 +29,11 @@ public static class MissionScene
 	public static Mission Describe(string sceneName)
 	{
 		Mission m = new Mission();
-		m.sceneName = sceneName;
 		m.objectiveFile = sceneName.Replace("_Scene", "");
 		string[] parts = m.objectiveFile.Split('_');
+		// Level_00 saves as Level00, then the parts in menu order as Level2, Level3, ... (MainMenu.manageLevels).
+		int index = System.Array.IndexOf(Scenes.Missions, sceneName);
+		m.sceneName = index == 0 ? "Level00" : (parts[0] == "Arena" ? "Arena" : "Level" + (index + 1));
 		if (parts[0] == "Arena") {
 			m.worldType = WorldProperty.WorldType.Arena;
 			m.checkPoints = new Vector3[] { new Vector3(0, 0, 10) };

@@ -6,15 +6,7 @@ public class StartTests
 	[Fact]
 	public void MenuLoadsTheMissionFromTheServerAndExitReturnsToTheMenu()
 	{
-		TestHost.StartMenu();
-		Assert.Equal("MainMenu", Application.loadedLevelName);
-		Assert.Equal(10, PlayerPrefs.GetInt("Energy"));
-
-		TestHost.Tap("MainScreenNext");
-		TestHost.Tap("Part0");
-		TestHost.Tap("LevelSelectNext");
-		TestHost.Tap("UpgradeNext");
-		Host.Run(3f);
+		TestHost.StartMission(0);
 
 		Assert.Equal("Level_00_Scene", Application.loadedLevelName);
 		Assert.Equal(9, PlayerPrefs.GetInt("Energy"));

@@ -5,16 +5,29 @@ using UnityEngine;
 /// Starts the game as the start command does, on fresh engine state and empty PlayerPrefs.
 public static class TestHost
 {
-	public static void StartMenu()
+	public static void StartMenu(Action savedBefore = null)
 	{
 		Engine.Reset();
 		PlayerPrefs.path = null;
 		PlayerPrefs.ResetForTest();
+		if (savedBefore != null)
+			savedBefore();
 		string dir = AppContext.BaseDirectory;
 		while (!File.Exists(System.IO.Path.Combine(dir, "Game.csproj")))
 			dir = System.IO.Path.GetDirectoryName(dir);
 		Host.Start(System.IO.Path.Combine(dir, "assets"), null);
 		Host.Run(1f);
+	}
+
+	/// Plays the menu's mission path: level select, that part of level 0, upgrades, then the download.
+	public static void StartMission(int part, Action savedBefore = null)
+	{
+		StartMenu(savedBefore);
+		Tap("MainScreenNext");
+		Tap("Part" + part);
+		Tap("LevelSelectNext");
+		Tap("UpgradeNext");
+		Host.Run(3f);
 	}
 
 	public static void Tap(string path)
