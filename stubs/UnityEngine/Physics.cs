@@ -123,6 +123,11 @@ namespace UnityEngine
 
 		internal override Vector3 ShapeExtents(Vector3 scale)
 		{
+			return SphereExtents(radius, scale);
+		}
+
+		internal static Vector3 SphereExtents(float radius, Vector3 scale)
+		{
 			Vector3 s = Abs(scale);
 			float r = Math.Abs(radius) * Math.Max(s.x, Math.Max(s.y, s.z));
 			return new Vector3(r, r, r);
@@ -236,9 +241,7 @@ namespace UnityEngine
 
 		internal override Vector3 ShapeExtents(Vector3 scale)
 		{
-			Vector3 s = Abs(scale);
-			float r = Math.Abs(radius) * Math.Max(s.x, Math.Max(s.y, s.z));
-			return new Vector3(r, r, r);
+			return SphereCollider.SphereExtents(radius, scale);
 		}
 	}
 
