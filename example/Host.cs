@@ -50,6 +50,9 @@ public static class Host
 			sb.Append("state: ").Append(InGameGuiHandler.getGameState()).Append('\n');
 			sb.Append("player: ").Append(World.player.gameObject.name).Append(" at ").Append(World.player.gameObject.transform.position)
 				.Append(" hp ").Append(World.player.getHP()).Append('\n');
+			foreach (GameObject enemy in Teams.TeamBList)
+				if (enemy != null && enemy.activeInHierarchy)
+					sb.Append("enemy: ").Append(enemy.name).Append(" at ").Append(enemy.transform.position).Append('\n');
 		}
 		GameObject root = GameObject.Find("UI Root");
 		if (root != null)

@@ -22,6 +22,13 @@ public static class MissionScene
 		public WorldProperty.WorldType worldType = WorldProperty.WorldType.Normal;
 		/// Checkpoint positions along the level (z grows forward); the player starts at the first.
 		public Vector3[] checkPoints = { new Vector3(0, 0, 10), new Vector3(0, 0, 80), new Vector3(0, 0, 150) };
+		/// Objectives the first checkpoint shows (null: just objective), and those each later checkpoint adds.
+		public string[] startObjectives;
+		public string[][] checkPointObjectives = new string[0][];
+		/// Enemies, buildings and props (MissionEnemies).
+		public List<MissionEnemies.Spawn> spawns = new List<MissionEnemies.Spawn>();
+		public List<MissionEnemies.Target> targets = new List<MissionEnemies.Target>();
+		public List<Vector3> props = new List<Vector3>();
 	}
 
 	/// Level_LL_PPP_Scene: objectives file Level_LL_PPP, objective "objective{LL+1}_{PPP}" (Level_01_001 gives
@@ -42,6 +49,7 @@ public static class MissionScene
 		} else {
 			m.objective = "objective" + (int.Parse(parts[1]) + 1).ToString("00") + "_" + int.Parse(parts[2]).ToString("00");
 		}
+		MissionEnemies.Describe(m, parts);
 		return m;
 	}
 
@@ -158,6 +166,7 @@ public static class MissionScene
 		BuildGround();
 		GameObject player = BuildHumanPlayer("Player01", m.checkPoints[0]);
 		BuildCheckPoints(m, player);
+		MissionEnemies.Build(m);
 		BuildSectors(4);
 		BuildHud();
 	}
@@ -265,10 +274,12 @@ public static class MissionScene
 				cp.bulletCounts = StartAmmo;
 				cp.setHP = 100f;
 				if (m.objective != null)
-					cp.activateObjectives = new string[] { m.objective };
+					cp.activateObjectives = m.startObjectives ?? new string[] { m.objective };
 			} else if (i == m.checkPoints.Length - 1) {
 				cp.objectiveName = m.objective;
 			}
+			if (i < m.checkPointObjectives.Length && m.checkPointObjectives[i] != null)
+				cp.activateObjectives = m.checkPointObjectives[i];
 		}
 		GameObject effect = SceneBuilder.At("CheckPoints/ReachedEffect");
 		SceneBuilder.Add<ParticleSystem>(effect).loop = false;
