@@ -74,13 +74,16 @@ namespace UnityEngine
 			return currentTouches[index];
 		}
 
+		// As Unity's simulateMouseWithTouches (on by default): a touch also holds the left button at its position.
+		public static bool simulateMouseWithTouches = true;
+
 		public static Vector3 mousePosition {
-			get { return mouse; }
+			get { return simulateMouseWithTouches && !buttons[0] && currentTouches.Length > 0 ? (Vector3)currentTouches[0].position : mouse; }
 		}
 
 		public static bool GetMouseButton(int button)
 		{
-			return button >= 0 && button < 3 && buttons[button];
+			return button >= 0 && button < 3 && (buttons[button] || (button == 0 && simulateMouseWithTouches && currentTouches.Length > 0));
 		}
 
 		public static bool GetMouseButtonDown(int button)

@@ -1,0 +1,104 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// The missions on foot (Level_01_001_Scene, opened from the menu as a player does): World and the HUD.
+public class MissionTests
+{
+	const string Panel = "UI Root/Panel/";
+
+	/// Opens Level_01_001 from the menu as a fresh app does: the menu's static list of loaded bundles is emptied, as a
+	/// new process has it (a list kept from an earlier test makes the menu skip the download and fail).
+	static void Start(System.Action saved = null)
+	{
+		((System.Collections.Generic.List<string>)typeof(MainMenu).GetField("loadedLevels", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		TestHost.StartMission(1, () => {
+			PlayerPrefs.SetInt("Level00_Completed", 1);
+			if (saved != null)
+				saved();
+		});
+		Assert.Equal("Level_01_001_Scene", Application.loadedLevelName);
+	}
+
+	static void Hold(KeyCode key, float seconds)
+	{
+		Input.PressKey(key);
+		Host.Run(seconds);
+		Input.ReleaseKey(key);
+		Host.Run(Host.FrameTime);
+	}
+
+	static string Label(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static float Fill(string path)
+	{
+		return GameObject.Find(Panel + "LeftTopAnchor/HpBarBG/" + path).GetComponent<UISprite>().fillAmount;
+	}
+
+	static Vector2 StickCentre(string field)
+	{
+		return (Vector2)typeof(World).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	}
+
+	[Fact]
+	public void LevelStartAppliesDifficultyAndUpgradesAndShowsTheHud()
+	{
+		Start(() => {
+			PlayerPrefs.SetString("Difficulty", "Hard");
+			PlayerPrefs.SetInt("HealthUpgrade", 2);
+			PlayerPrefs.SetInt("ArmorUpgrade", 1);
+		});
+		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
+		Assert.Equal(130f, World.player.getHP(), 3);
+		Assert.Equal(115f, World.player.getArmor(), 3);
+		Assert.Equal(1f, Fill("HpBar"));
+		Assert.Equal(1f, Fill("ArmourBar"));
+		Assert.Equal(1.3f, World.GetHPMultiplier());
+		Assert.Equal("0", Label(Panel + "RightTopAnchor/Score"));
+		Assert.Equal("5", Label(Panel + "RightTopAnchor/icon_rpg_Player01/Label"));
+		Assert.Equal("20", Label(Panel + "RightTopAnchor/icon_shotgun_Player01/Label"));
+		Assert.Equal("Kill the patrol 0/3", Label(Panel + "LeftTopAnchor/Objectives/ObjectiveLABEL_objective02_01_kill"));
+		Assert.Empty(Engine.Errors);
+
+		// A difficulty the code does not know plays as Normal.
+		Start(() => PlayerPrefs.SetString("Difficulty", "Insane"));
+		Assert.Equal(1f, World.GetHPMultiplier());
+		Assert.Equal(100f, World.player.getHP());
+	}
+
+	[Fact]
+	public void SticksAndKeysMoveAimAndFire()
+	{
+		Start();
+		Vector3 start = World.player.gameObject.transform.position;
+		Hold(KeyCode.W, 1f);
+		Hold(KeyCode.D, 1f);
+		Vector3 p = World.player.gameObject.transform.position;
+		Assert.True(p.z > start.z + 5f && p.x > start.x + 3f, "WASD moved to " + p);
+
+		// The left stick: a finger right of its centre walks right, the knob follows the finger and springs back.
+		Vector2 left = StickCentre("leftStickCircleCenter");
+		Transform knob = GameObject.Find(Panel + "LeftJoy").transform;
+		Input.SetTouches(new Touch(0, new Vector2(left.x + 40, Screen.height - left.y), TouchPhase.Began));
+		Host.Run(1f);
+		Vector3 q = World.player.gameObject.transform.position;
+		Assert.True(q.x > p.x + 3f, "stick moved to " + q);
+		Assert.True(knob.localPosition.x > -900f);
+		Input.SetTouches();
+		Host.Run(0.1f);
+		Assert.Equal(-1000f, knob.localPosition.x);
+
+		// The right stick fires the current weapon the way it points; the arrow keys too.
+		int shotgun = World.player.getWeaponBullet(2);
+		World.player.setCurrentWeapon(2);
+		Vector2 right = StickCentre("rightStickCircleCenter");
+		Input.SetMouse(new Vector3(right.x, Screen.height - right.y - 40, 0), true);
+		Host.Run(1f);
+		Input.SetMouse(Vector3.zero, false);
+		Assert.True(World.player.getWeaponBullet(2) < shotgun);
+		Assert.Empty(Engine.Errors);
+	}
+}
