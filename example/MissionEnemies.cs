@@ -131,7 +131,11 @@ public static class MissionEnemies
 		capsule.center = new Vector3(0, 1, 0);
 		capsule.radius = 0.5f;
 		capsule.height = 2f;
-		BundlePrefabs.Part(soldier, spec.weapon + "_model", typeof(MeshRenderer)).SetActive(false);
+		// The body first (its renderer flashes on hits), then the weapon model; both fade when killed.
+		BundlePrefabs.Part(soldier, "soldier_body", typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = Placeholder("soldier_01");
+		GameObject model = BundlePrefabs.Part(soldier, spec.weapon + "_model", typeof(MeshRenderer));
+		model.GetComponent<MeshRenderer>().sharedMaterial = Placeholder("weapon_01");
+		model.SetActive(false);
 		Soldier s = soldier.AddComponent<Soldier>();
 		s.weaponGameObject = EnemyWeapon(spec);
 		s.aiDifficult = spec.ai;
@@ -169,6 +173,13 @@ public static class MissionEnemies
 		w.bulletPoolCount = 30;
 		assets[spec.weapon] = weapon;
 		return weapon;
+	}
+
+	static Material Placeholder(string name)
+	{
+		Material m = new Material();
+		m.name = name;
+		return m;
 	}
 
 	/// The spark a hit plays (OnHitHandler emits on it and its first child).

@@ -33,6 +33,13 @@ public class MissionTests
 		return GameObject.Find(path).GetComponent<UILabel>().text;
 	}
 
+	/// The ammo label of a weapon's icon, wherever the HUD put the icon (the current one sits bottom right).
+	static string Ammo(string icon)
+	{
+		GameObject go = GameObject.Find(Panel + "RightTopAnchor/" + icon + "_Player01/Label") ?? GameObject.Find(Panel + "RightBottomAnchor/" + icon + "_Player01/Label");
+		return go.GetComponent<UILabel>().text;
+	}
+
 	static float Fill(string path)
 	{
 		return GameObject.Find(Panel + "LeftTopAnchor/HpBarBG/" + path).GetComponent<UISprite>().fillAmount;
@@ -59,7 +66,7 @@ public class MissionTests
 		Assert.Equal(1.3f, World.GetHPMultiplier());
 		Assert.Equal("0", Label(Panel + "RightTopAnchor/Score"));
 		Assert.Equal("5", Label(Panel + "RightTopAnchor/icon_rpg_Player01/Label"));
-		Assert.Equal("20", Label(Panel + "RightTopAnchor/icon_shotgun_Player01/Label"));
+		Assert.Equal("20", Ammo("icon_shotgun"));
 		Assert.Equal("Kill the patrol 0/3", Label(Panel + "LeftTopAnchor/Objectives/ObjectiveLABEL_objective02_01_kill"));
 		Assert.Empty(Engine.Errors);
 
@@ -99,6 +106,50 @@ public class MissionTests
 		Host.Run(1f);
 		Input.SetMouse(Vector3.zero, false);
 		Assert.True(World.player.getWeaponBullet(2) < shotgun);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void WeaponsFireCountDownRunDryAndSwitch()
+	{
+		Start();
+		Host.Tap(Panel + "RightTopAnchor/icon_shotgun_Player01");
+		Assert.Equal(2, World.player.getCurrentWeapon());
+		Hold(KeyCode.UpArrow, 0.5f);
+		Assert.Equal("19", Ammo("icon_shotgun"));
+
+		// The last round, then a click on empty: the out-of-ammo hint and back to the first weapon.
+		World.player.setWeaponBullet(2, 1);
+		Host.Run(1f);
+		Hold(KeyCode.UpArrow, 1.5f);
+		Assert.Equal("0", Ammo("icon_shotgun"));
+		Assert.Equal(0, World.player.getCurrentWeapon());
+		Assert.Contains("Out of ammo!", Host.Show());
+
+		Hold(KeyCode.Alpha2, 0.1f);
+		Assert.Equal(1, World.player.getCurrentWeapon());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void BulletsKillSoldiersForScoreObjectiveAndLootScaledByDifficulty()
+	{
+		Start(() => PlayerPrefs.SetString("Difficulty", "Hard"));
+		Random.seed = 3;
+		Hold(KeyCode.W, 2.6f);
+		Soldier[] soldiers = System.Array.ConvertAll(Teams.TeamBList.ToArray(), go => go.GetComponent<Soldier>());
+		Assert.Equal(3, soldiers.Length);
+		Assert.Equal(39f, soldiers[0].hp, 3);
+
+		// The player's bullets kill.
+		Input.PressKey(KeyCode.UpArrow);
+		for (int i = 0; i < 60 && Label(Panel + "LeftTopAnchor/Objectives/ObjectiveLABEL_objective02_01_kill") == "Kill the patrol 0/3"; i++)
+			Host.Run(0.5f);
+		Input.ReleaseKey(KeyCode.UpArrow);
+		Assert.Equal("Kill the patrol 1/3", Label(Panel + "LeftTopAnchor/Objectives/ObjectiveLABEL_objective02_01_kill"));
+		Host.Run(3f);
+		Assert.Equal("150", Label(Panel + "RightTopAnchor/Score"));
+		Assert.Contains(GameObject.Find("Pool/3DText").GetComponentsInChildren<UILabel>(true), l => l.text == "+100");
 		Assert.Empty(Engine.Errors);
 	}
 }
