@@ -82,6 +82,7 @@ public static class MissionEnemies
 			sp.objectiveName = s.objective;
 
 			GameObject trigger = SceneBuilder.At("Enemies/" + s.name + "_Trigger");
+			trigger.layer = LayerMask.NameToLayer("CheckPoint");
 			trigger.transform.position = new Vector3(0, 0, s.triggerZ);
 			BoxCollider box = SceneBuilder.Add<BoxCollider>(trigger);
 			box.isTrigger = true;
@@ -156,6 +157,7 @@ public static class MissionEnemies
 		if (assets.TryGetValue(spec.weapon, out weapon) && weapon != null)
 			return weapon;
 		GameObject bullet = BundlePrefabs.Prefab(spec.weapon + "Bullet", typeof(Bullet), typeof(SphereCollider), typeof(Rigidbody));
+		bullet.layer = LayerMask.NameToLayer("Bullet");
 		Bullet b = bullet.GetComponent<Bullet>();
 		b.speed = 30f;
 		b.lifeCycle = 1f;

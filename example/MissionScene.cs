@@ -161,6 +161,8 @@ public static class MissionScene
 		// The bundle's prefabs again if an engine reset destroyed them.
 		BundlePrefabs.Register();
 		Mission m = Describe(sceneName);
+		// The project's layer collision settings: bullets pass through checkpoints (only the player reaches one).
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullet"), LayerMask.NameToLayer("CheckPoint"));
 		BuildWorld(m);
 		BuildCamera();
 		BuildGround();
@@ -262,6 +264,7 @@ public static class MissionScene
 		SceneBuilder.Add<CheckPointHandler>("CheckPoints");
 		for (int i = 0; i < m.checkPoints.Length; i++) {
 			GameObject go = SceneBuilder.At("CheckPoints/CheckPoint" + (i + 1).ToString("00"));
+			go.layer = LayerMask.NameToLayer("CheckPoint");
 			go.transform.position = m.checkPoints[i];
 			BoxCollider box = SceneBuilder.Add<BoxCollider>(go);
 			box.isTrigger = true;
@@ -351,6 +354,7 @@ public static class MissionScene
 			return weapon;
 
 		GameObject bullet = BundlePrefabs.Prefab(spec.name + "Bullet", typeof(Bullet), typeof(SphereCollider), typeof(Rigidbody));
+		bullet.layer = LayerMask.NameToLayer("Bullet");
 		Bullet b = bullet.GetComponent<Bullet>();
 		b.bulletType = Bullet.BulletType.NORMAL;
 		b.speed = spec.speed;

@@ -152,4 +152,29 @@ public class MissionTests
 		Assert.Contains(GameObject.Find("Pool/3DText").GetComponentsInChildren<UILabel>(true), l => l.text == "+100");
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void ReachingACheckpointSavesShowsItsObjectivesAndBulletsDoNotTripIt()
+	{
+		Start();
+		// Shots from short of the second checkpoint fly through it: only the player reaches it.
+		World.player.setPosition3D(new Vector3(0, 0, 60));
+		Hold(KeyCode.UpArrow, 2f);
+		Assert.True(GameObject.Find("CheckPoints/CheckPoint02") != null);
+		Assert.Equal(0, PlayerPrefs.GetInt("Level2_CheckPointReached"));
+
+		Hold(KeyCode.W, 3f);
+		Assert.Null(GameObject.Find("CheckPoints/CheckPoint02"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Level2_CheckPointReached"));
+		Assert.Equal(World.player.getWeaponBullet(2), PlayerPrefs.GetInt("Level2_Weapon2Bullet"));
+		Assert.Contains(GameObject.Find("Pool/3DText").GetComponentsInChildren<UILabel>(false), l => l.text == "Checkpoint");
+		Assert.Equal("Destroy the bunker 0/1", Label(Panel + "LeftTopAnchor/Objectives/ObjectiveLABEL_objective02_01_destroy"));
+
+		// The bunker: shot down, it counts and its objective completes.
+		World.player.setPosition3D(new Vector3(0, 0, 110));
+		Hold(KeyCode.RightArrow, 4f);
+		Assert.True(GameObject.Find("Buildings/Bunker01").GetComponent<Building>().destroyed);
+		Assert.True(ObjectiveHandler.checkObjective("objective02_01_destroy"));
+		Assert.Empty(Engine.Errors);
+	}
 }

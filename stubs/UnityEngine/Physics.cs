@@ -478,6 +478,21 @@ namespace UnityEngine
 
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
+		// The project's layer collision matrix (set by the host, as the project's physics settings): colliders on
+		// two layers marked here never touch, so they get no trigger messages.
+		static readonly bool[,] ignoredLayers = new bool[32, 32];
+
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			ignoredLayers[layer1, layer2] = ignore;
+			ignoredLayers[layer2, layer1] = ignore;
+		}
+
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+		{
+			return ignoredLayers[layer1, layer2];
+		}
+
 		/// How close a bottom must be to a surface to count as standing on it.
 		internal const float RestTolerance = 1e-3f;
 
@@ -618,6 +633,8 @@ namespace UnityEngine
 					if (!a.isTrigger && !b.isTrigger)
 						continue;
 					if (a.gameObject == b.gameObject || (bodies[i] != null && bodies[i] == bodies[j]))
+						continue;
+					if (ignoredLayers[a.gameObject.layer, b.gameObject.layer])
 						continue;
 					bool moving = bodies[i] != null || bodies[j] != null || a is CharacterController || b is CharacterController;
 					if (!moving || !boxes[i].Intersects(boxes[j]))

@@ -80,6 +80,8 @@ namespace UnityEngine
 			layers[10] = "Grass";
 			layers[11] = "Soldier";
 			layers[12] = "Boss01Hitter";
+			layers[13] = "Bullet";
+			layers[14] = "CheckPoint";
 		}
 
 		int mask;
