@@ -272,10 +272,11 @@ public static class MissionScene
 			box.center = new Vector3(0, 2.5f, 0);
 			CheckPoint cp = SceneBuilder.Add<CheckPoint>(go);
 			cp.activateObjectives = new string[0];
+			// Every checkpoint saves and a TryAgain resumes there, so each sets the health (HP is not saved).
+			cp.setHP = 100f;
 			if (i == 0) {
 				cp.playerGameObject = player;
 				cp.bulletCounts = StartAmmo;
-				cp.setHP = 100f;
 				if (m.objective != null)
 					cp.activateObjectives = m.startObjectives ?? new string[] { m.objective };
 			} else if (i == m.checkPoints.Length - 1) {

@@ -1713,7 +1713,7 @@ public static class InGameGuiHandler
 			}			
 			else if(action.item == "PauseMenu")
 			{
-				if (action.timer == 89 && action.actionType == ActionType.HIDE)
+				if (action.timer + action.speed >= 90 && action.actionType == ActionType.HIDE)
 				{
 					pauseMenu.SetActive(false);
 				}

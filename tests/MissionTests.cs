@@ -177,4 +177,82 @@ public class MissionTests
 		Assert.True(ObjectiveHandler.checkObjective("objective02_01_destroy"));
 		Assert.Empty(Engine.Errors);
 	}
+
+	static void RunUntil(System.Func<bool> done, float seconds)
+	{
+		for (float t = 0f; t < seconds && !done(); t += Host.FrameTime)
+			Host.Run(Host.FrameTime);
+	}
+
+	[Fact]
+	public void EnemyFireTakesArmourThenHpAndDeathOffersTryAgainFromTheCheckpoint()
+	{
+		Start();
+		World.player.setPosition3D(new Vector3(0, 0, 28));
+		Hold(KeyCode.W, 6.5f);
+		Assert.Equal(1, PlayerPrefs.GetInt("Level2_CheckPointReached"));
+		RunUntil(() => World.player.getArmor() < 100f, 10f);
+		Assert.Equal(100f, World.player.getHP());
+		Assert.True(Fill("ArmourBar") < 1f);
+
+		World.player.setHP(4f);
+		RunUntil(() => World.player.getHP() < 4f, 10f);
+		Host.Run(0.1f);
+		Assert.True(GameObject.Find(Panel + "Blood/BloodTopRight").GetComponent<UITexture>().enabled);
+		RunUntil(() => InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.missionFailed, 5f);
+		Assert.Equal(InGameGuiHandler.GameState.missionFailed, InGameGuiHandler.getGameState());
+		Assert.Contains("NormalTips: Tip:", Host.Show());
+		TestHost.Tap("FullScreenMFButton");
+		Assert.Equal(InGameGuiHandler.GameState.gameOver, InGameGuiHandler.getGameState());
+
+		// No energy: TryAgain says so and the game-over menu stays.
+		PlayerPrefs.SetInt("Energy", 0);
+		TestHost.Tap("TryAgain");
+		Assert.Equal("Not enough energy", Label("UI Root/Footer/Message"));
+		Assert.Equal(InGameGuiHandler.GameState.gameOver, InGameGuiHandler.getGameState());
+
+		PlayerPrefs.SetInt("Energy", 1);
+		TestHost.Tap("TryAgain");
+		Host.Run(2f);
+		Assert.Equal(0, PlayerPrefs.GetInt("Energy"));
+		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
+		Assert.Equal(80f, World.player.gameObject.transform.position.z, 1);
+		Assert.Equal(100f, World.player.getHP());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void PauseFreezesReturnResumesRestartCostsEnergyAndExitFails()
+	{
+		Start();
+		TestHost.Tap("Pause");
+		Assert.Equal(InGameGuiHandler.GameState.pause, InGameGuiHandler.getGameState());
+		Vector3 p = World.player.gameObject.transform.position;
+		Hold(KeyCode.W, 1f);
+		Assert.Equal(p, World.player.gameObject.transform.position);
+		TestHost.Tap("Return");
+		Host.Run(1f);
+		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
+		Assert.False(GameObject.Find("UI Root/PauseMenu") != null);
+		Hold(KeyCode.W, 1f);
+		Assert.True(World.player.gameObject.transform.position.z > p.z + 5f);
+
+		TestHost.Tap("Pause");
+		PlayerPrefs.SetInt("Energy", 0);
+		TestHost.Tap("Restart");
+		Assert.Equal("Not enough energy", Label("UI Root/Footer/Message"));
+		PlayerPrefs.SetInt("Energy", 3);
+		TestHost.Tap("Restart");
+		Host.Run(2f);
+		Assert.Equal(2, PlayerPrefs.GetInt("Energy"));
+		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
+		Assert.Equal(p.z, World.player.gameObject.transform.position.z, 1);
+
+		TestHost.Tap("Pause");
+		Assert.True(Host.Tap("Exit"));
+		Assert.Equal("Fail", PlayerPrefs.GetString("Action"));
+		Host.Run(2f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Empty(Engine.Errors);
+	}
 }
