@@ -52,7 +52,8 @@ public static class Host
 				.Append(" hp ").Append(World.player.getHP()).Append('\n');
 			foreach (GameObject enemy in Teams.TeamBList)
 				if (enemy != null && enemy.activeInHierarchy)
-					sb.Append("enemy: ").Append(enemy.name).Append(" at ").Append(enemy.transform.position).Append('\n');
+					sb.Append("enemy: ").Append(enemy.name).Append(" at ").Append(enemy.transform.position)
+						.Append(enemy.GetComponent<Spawnable>() != null ? " hp " + enemy.GetComponent<Spawnable>().hp : "").Append('\n');
 		}
 		GameObject root = GameObject.Find("UI Root");
 		if (root != null)

@@ -7,11 +7,9 @@ public class MissionTests
 {
 	const string Panel = "UI Root/Panel/";
 
-	/// Opens Level_01_001 from the menu as a fresh app does: the menu's static list of loaded bundles is emptied, as a
-	/// new process has it (a list kept from an earlier test makes the menu skip the download and fail).
+	/// Opens Level_01_001 from the menu.
 	static void Start(System.Action saved = null)
 	{
-		((System.Collections.Generic.List<string>)typeof(MainMenu).GetField("loadedLevels", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		TestHost.StartMission(1, () => {
 			PlayerPrefs.SetInt("Level00_Completed", 1);
 			if (saved != null)
@@ -170,6 +168,11 @@ public class MissionTests
 		Assert.Contains(GameObject.Find("Pool/3DText").GetComponentsInChildren<UILabel>(false), l => l.text == "Checkpoint");
 		Assert.Equal("Destroy the bunker 0/1", Label(Panel + "LeftTopAnchor/Objectives/ObjectiveLABEL_objective02_01_destroy"));
 
+		// The crates only spark when shot.
+		World.player.setPosition3D(new Vector3(-8, 0, 38));
+		Hold(KeyCode.UpArrow, 0.5f);
+		Assert.Contains(GameObject.Find("Pool/p_hit_sparks_01").GetComponentsInChildren<OnHitHandler>(true), h => h.getUsed());
+
 		// The bunker: shot down, it counts and its objective completes.
 		World.player.setPosition3D(new Vector3(0, 0, 110));
 		Hold(KeyCode.RightArrow, 4f);
@@ -253,6 +256,33 @@ public class MissionTests
 		Assert.Equal("Fail", PlayerPrefs.GetString("Action"));
 		Host.Run(2f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheLastCheckpointCompletesTheMissionWithMedalCreditsAndTheNextPart()
+	{
+		Start();
+		World.player.setPosition3D(new Vector3(0, 0, 110));
+		Hold(KeyCode.RightArrow, 4f);
+		Hold(KeyCode.W, 5f);
+		Assert.Equal(2, PlayerPrefs.GetInt("Level2_CheckPointReached"));
+		Host.Run(4.5f);
+		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
+		TestHost.Tap("FullScreenMCButton");
+		Host.Run(8f);
+		Assert.True(GameObject.Find("UI Root/ScoreMenu/Center/GoldMedal") != null);
+		Assert.Equal("30 Credit", Label("UI Root/ScoreMenu/Center/Credit"));
+		Assert.Equal(530, PlayerPrefs.GetInt("Credit"));
+		Assert.Equal(3, PlayerPrefs.GetInt("Level2_Completed"));
+		Assert.Equal(300, PlayerPrefs.GetInt("HScore_0_1"));
+		Assert.Equal("Continue", PlayerPrefs.GetString("Action"));
+
+		TestHost.Tap("ScoreButton");
+		Host.Run(2f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Contains("credit: 530", Host.Show());
+		Assert.True(Host.Tap("Part2"));
 		Assert.Empty(Engine.Errors);
 	}
 }
