@@ -137,6 +137,7 @@ namespace UnityEngine
 					DestroyNow(o);
 			}
 			Input.EndFrame();
+			Screen.EndFrame();
 			if (pendingLoad != null) {
 				object level = pendingLoad;
 				pendingLoad = null;

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public static class Screen
 	{
-		// The host sets the size (default 1280x720); SetResolution changes it at once.
+		// The host sets the size (default 1280x720); SetResolution changes it at the end of the frame.
 		public static int width = 1280;
 		public static int height = 720;
 		public static float dpi = 160f;
@@ -14,11 +14,24 @@ namespace UnityEngine
 		// Stored only: 0 and SleepTimeout.NeverSleep both keep the screen awake.
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
 
+		// As in Unity, a new resolution takes effect at the end of the frame; until then width and height
+		// report the old size (References relies on it).
+		static int pendingWidth, pendingHeight;
+
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
-			Screen.width = width;
-			Screen.height = height;
+			pendingWidth = width;
+			pendingHeight = height;
 			fullScreen = fullscreen;
+		}
+
+		internal static void EndFrame()
+		{
+			if (pendingWidth > 0) {
+				width = pendingWidth;
+				height = pendingHeight;
+				pendingWidth = pendingHeight = 0;
+			}
 		}
 	}
 
