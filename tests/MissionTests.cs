@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -43,9 +42,12 @@ public class MissionTests
 		return GameObject.Find(Panel + "LeftTopAnchor/HpBarBG/" + path).GetComponent<UISprite>().fillAmount;
 	}
 
-	static Vector2 StickCentre(string field)
+	/// Where the player sees a HUD anchor on the screen (pixels from the bottom left): UI Root fits 720 units to the height.
+	static Vector3 UiScreenPoint(string path)
 	{
-		return (Vector2)typeof(World).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Vector3 l = GameObject.Find(path).transform.localPosition;
+		float k = Screen.height / 720f;
+		return new Vector3(Screen.width / 2f + l.x * k, Screen.height / 2f + l.y * k, 0f);
 	}
 
 	[Fact]
@@ -85,9 +87,9 @@ public class MissionTests
 		Assert.True(p.z > start.z + 5f && p.x > start.x + 3f, "WASD moved to " + p);
 
 		// The left stick: a finger right of its centre walks right, the knob follows the finger and springs back.
-		Vector2 left = StickCentre("leftStickCircleCenter");
+		Vector3 left = UiScreenPoint(Panel + "LeftBottomAnchor");
 		Transform knob = GameObject.Find(Panel + "LeftJoy").transform;
-		Input.SetTouches(new Touch(0, new Vector2(left.x + 40, Screen.height - left.y), TouchPhase.Began));
+		Input.SetTouches(new Touch(0, new Vector2(left.x + 40, left.y), TouchPhase.Began));
 		Host.Run(1f);
 		Vector3 q = World.player.gameObject.transform.position;
 		Assert.True(q.x > p.x + 3f, "stick moved to " + q);
@@ -99,8 +101,8 @@ public class MissionTests
 		// The right stick fires the current weapon the way it points; the arrow keys too.
 		int shotgun = World.player.getWeaponBullet(2);
 		World.player.setCurrentWeapon(2);
-		Vector2 right = StickCentre("rightStickCircleCenter");
-		Input.SetMouse(new Vector3(right.x, Screen.height - right.y - 40, 0), true);
+		Vector3 right = UiScreenPoint(Panel + "RightBottomAnchor");
+		Input.SetMouse(right + new Vector3(0, 40, 0), true);
 		Host.Run(1f);
 		Input.SetMouse(Vector3.zero, false);
 		Assert.True(World.player.getWeaponBullet(2) < shotgun);
