@@ -54,6 +54,10 @@ public static class Host
 				if (enemy != null && enemy.activeInHierarchy)
 					sb.Append("enemy: ").Append(enemy.name).Append(" at ").Append(enemy.transform.position)
 						.Append(enemy.GetComponent<Spawnable>() != null ? " hp " + enemy.GetComponent<Spawnable>().hp : "").Append('\n');
+			// Dropped chests, with the screen point a touch picks them up at.
+			foreach (GameObject loot in GameObject.FindGameObjectsWithTag("Loot"))
+				if (Camera.main != null)
+					sb.Append("loot: ").Append(loot.name).Append(" at touch ").Append((Vector2)Camera.main.WorldToScreenPoint(loot.transform.position)).Append('\n');
 		}
 		GameObject root = GameObject.Find("UI Root");
 		if (root != null)
