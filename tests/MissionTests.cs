@@ -194,6 +194,7 @@ public class MissionTests
 	{
 		Start();
 		World.player.setPosition3D(new Vector3(0, 0, 28));
+		World.player.setWeaponBullet(2, 7);
 		Hold(KeyCode.W, 6.5f);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level2_CheckPointReached"));
 		RunUntil(() => World.player.getArmor() < 100f, 10f);
@@ -223,6 +224,7 @@ public class MissionTests
 		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
 		Assert.Equal(80f, World.player.gameObject.transform.position.z, 1);
 		Assert.Equal(100f, World.player.getHP());
+		Assert.Equal(7, World.player.getWeaponBullet(2));
 		Assert.Empty(Engine.Errors);
 	}
 
