@@ -143,7 +143,7 @@ public static class MenuScene
 		TweenPosition items = Tween<TweenPosition>("UpgradeScreen/Items/Center", 0.5f, true);
 		items.from = new Vector3(0f, -500f, 0f);
 
-		BuildLevelSelect();
+		BuildLevelSelect(menu);
 		BuildUpgradeDetails();
 		BuildArena();
 		BuildRewards(menu);
@@ -156,7 +156,7 @@ public static class MenuScene
 		root.transform.localScale = Vector3.one * (2f / UIHeight);
 	}
 
-	static void BuildLevelSelect()
+	static void BuildLevelSelect(MainMenu menu)
 	{
 		const string view = "LevelSelect/Levels/Center/Scroll View";
 		SceneBuilder.Add<UIScrollView>(Panel + view);
@@ -165,6 +165,9 @@ public static class MenuScene
 		foreach (string star in new[] { "bronze", "silver", "gold" })
 			SceneBuilder.Add<UISprite>(Panel + "LevelSelect/Stars/" + star);
 		SceneBuilder.At(Panel + Difficulty + "p_button_glow_02");
+		// The page buttons beside the map call MainMenu's inspector callbacks.
+		TapCall.Wire(SceneBuilder.Button(Panel + "LevelSelect/Levels/PrevLevel"), menu, "selectedLevelPrev");
+		TapCall.Wire(SceneBuilder.Button(Panel + "LevelSelect/Levels/NextLevel"), menu, "selectedLevelNext");
 		AudioClip spark = Clip("menu_spark_01", 0.5f);
 		for (int l = 0; l < Parts.Length; l++) {
 			// A page is 550 units wide: MainMenu scrolls by -550 per level.
