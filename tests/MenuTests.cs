@@ -107,4 +107,85 @@ public class MenuTests
 		Assert.NotEqual(property.normalHPMultiplier, World.GetHPMultiplier());
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void UpgradeSpendsItsPriceOrAsksForCreditAndStopsAtTheTop()
+	{
+		TestHost.StartMenu(() => {
+			PlayerPrefs.SetInt("Credit", 1500);
+			PlayerPrefs.SetInt("ArmorUpgrade", 5);
+			PlayerPrefs.SetString("Level00_ModifyDate", "2026");
+		});
+		TestHost.Tap("MainScreenNext");
+		TestHost.Tap("LevelSelectNext");
+		Assert.Equal("1000", Label("UpgradeScreen/Center/UpgradeButton/price"));
+		Host.Tap("UpgradeButton");
+		Host.Run(0.1f);
+		Assert.Equal(1, PlayerPrefs.GetInt("WeaponUpgrade"));
+		Assert.Equal("500", Label("Header/Top/Background/Credit"));
+		Assert.Contains(SoundManager.Instance.playingSFXs, s => s.clip.name == "menu_upgrade_weapon_01");
+		Assert.NotNull(GameObject.Find(Panel + "UpgradeScreen/Center/Details/Item0/UpgradeLevel/level1"));
+
+		TestHost.Tap("UpgradeButton");
+		Assert.Equal(1, PlayerPrefs.GetInt("WeaponUpgrade"));
+		Assert.Equal(500, PlayerPrefs.GetInt("Credit"));
+		Assert.StartsWith("Not enough Credit", Label("Footer/Message/MessageText"));
+		TestHost.Tap("CloseButton");
+
+		TestHost.Tap("UpgradeArmor");
+		Host.Run(1.5f);
+		Assert.True(GameObject.Find("menu_character_hero_01").GetComponent<Animation>().IsPlaying("menu_hero_01_armour_idle_01"));
+		Assert.Equal("Maxed out", Label("UpgradeScreen/Center/UpgradeButton/price"));
+		TestHost.Tap("UpgradeButton");
+		Assert.Equal(5, PlayerPrefs.GetInt("ArmorUpgrade"));
+		Assert.Equal(500, PlayerPrefs.GetInt("Credit"));
+
+		TestHost.Tap("ResetSavedData");
+		Assert.Equal("", PlayerPrefs.GetString("Level00_ModifyDate"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	/// MainMenu's clock: seconds since 2015.
+	static int Now()
+	{
+		return Mathf.RoundToInt((float)(System.DateTime.Now - new System.DateTime(2015, 1, 1, 0, 0, 0, 0).ToLocalTime()).TotalSeconds);
+	}
+
+	[Fact]
+	public void EnergyRefillsByTheClockAndTooLittleAsksForARefill()
+	{
+		TestHost.StartMenu(() => {
+			PlayerPrefs.SetInt("Energy", 0);
+			PlayerPrefs.SetInt("EnergyFillTime", Now() - 650);
+			PlayerPrefs.SetInt("Credit", 1500);
+		});
+		// Two whole intervals have passed since the fill time; the part left counts on.
+		Assert.Equal(2, PlayerPrefs.GetInt("Energy"));
+		Assert.InRange(Now() - PlayerPrefs.GetInt("EnergyFillTime"), 49, 52);
+
+		PlayerPrefs.SetInt("Energy", 0);
+		TestHost.Tap("MainScreenNext");
+		TestHost.Tap("LevelSelectNext");
+		Assert.Equal("LevelSelect,Header", Screens());
+		Assert.StartsWith("Not enough energy", Label("Footer/Message/MessageText"));
+		TestHost.Tap("CloseButton");
+		Assert.Null(GameObject.Find(Panel + "Footer/Message"));
+
+		TestHost.Tap("LevelSelectNext");
+		TestHost.Tap("RefillButton");
+		Assert.Equal(10, PlayerPrefs.GetInt("Energy"));
+		Assert.Equal(500, PlayerPrefs.GetInt("Credit"));
+		Assert.NotNull(GameObject.Find(Panel + "Header/Top/Background/EnergyBars/Bar9"));
+
+		PlayerPrefs.SetInt("Energy", 0);
+		TestHost.Tap("LevelSelectNext");
+		TestHost.Tap("RefillButton");
+		Assert.Equal(0, PlayerPrefs.GetInt("Energy"));
+		Assert.StartsWith("Not enough Credit", Label("Footer/Message/MessageText"));
+		TestHost.Tap("ShopButton");
+		Assert.Equal("Shop,Header", Screens());
+		TestHost.Tap("ShopBack");
+		Assert.Equal("LevelSelect,Header", Screens());
+		Assert.Empty(Engine.Errors);
+	}
 }
