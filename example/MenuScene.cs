@@ -125,6 +125,7 @@ public static class MenuScene
 		SceneBuilder.Many(Panel, Sprites, typeof(UISprite));
 		SceneBuilder.At(Panel + "MainScreen/BottomRight/MainScreenNext/p_button_explosion_01");
 		SceneBuilder.Add<UISlider>(Panel + "OptionScreen/Center/Slider");
+		SliderDrag.Wire(SceneBuilder.At(Panel + "OptionScreen/Center/Slider"), menu, "MusicSlicerOnValueChange");
 		SceneBuilder.Add<UITexture>(Panel + "CongratulationsScreen/MainSprite");
 		SceneBuilder.Add<UIScrollView>(Panel + "UpgradeScreen/Items/Center/Scroll View");
 		SceneBuilder.At(Panel + UpgradeGrid + "UpgradeSelected");
@@ -364,5 +365,38 @@ public class TapCall : MonoBehaviour
 	{
 		if (target != null)
 			target.SendMessage(method);
+	}
+}
+
+/// Stands in for NGUI's slider input and its On Value Change list set in the inspector: while the mouse is held
+/// on the bar (400 by 40 UI units, centred on the slider), the value follows it and that method of the target is called.
+public class SliderDrag : MonoBehaviour
+{
+	public MonoBehaviour target;
+	public string method;
+
+	public static void Wire(GameObject go, MonoBehaviour target, string method)
+	{
+		SliderDrag drag = SceneBuilder.Add<SliderDrag>(go);
+		drag.target = target;
+		drag.method = method;
+	}
+
+	void Update()
+	{
+		if (!Input.GetMouseButton(0))
+			return;
+		Camera ui = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
+		Vector3 left = ui.WorldToScreenPoint(transform.TransformPoint(new Vector3(-200f, 0f, 0f)));
+		Vector3 right = ui.WorldToScreenPoint(transform.TransformPoint(new Vector3(200f, 0f, 0f)));
+		Vector3 mouse = Input.mousePosition;
+		if (mouse.x < left.x || mouse.x > right.x || Mathf.Abs(mouse.y - left.y) > (right.x - left.x) / 20f)
+			return;
+		UISlider slider = GetComponent<UISlider>();
+		float value = (mouse.x - left.x) / (right.x - left.x);
+		if (value != slider.value) {
+			slider.value = value;
+			target.SendMessage(method);
+		}
 	}
 }

@@ -188,4 +188,48 @@ public class MenuTests
 		Assert.Equal("LevelSelect,Header", Screens());
 		Assert.Empty(Engine.Errors);
 	}
+
+	static void Click(float x, float y)
+	{
+		Input.SetMouse(new Vector3(x, y, 0f), true);
+		Host.Run(0.1f);
+		Input.SetMouse(new Vector3(x, y, 0f), false);
+	}
+
+	[Fact]
+	public void DailyGiftShowsOnceADayAndCuttingACanAddsItsCredit()
+	{
+		TestHost.StartMenu(() => {
+			PlayerPrefs.SetInt("LastDailyDateTime", Now() - 2 * 86400);
+			PlayerPrefs.SetInt("Credit", 100);
+		});
+		Assert.Equal("Daily", Screens());
+		// The middle can of the front row, 100 UI units below the centre of a 1280x720 screen.
+		Click(640f, 260f);
+		Host.Run(3f);
+		int gift = int.Parse(Label("Daily/GiftCreditPack/Amount"));
+		Assert.Equal(100 + gift, PlayerPrefs.GetInt("Credit"));
+		Assert.NotNull(GameObject.Find(Panel + "Daily/Daily_Tincan_02/destroyed"));
+		Click(640f, 360f);
+		Host.Run(0.5f);
+		Assert.Equal("MainScreen", Screens());
+		Assert.Equal(100 + gift, PlayerPrefs.GetInt("Credit"));
+		Assert.Empty(Engine.Errors);
+
+		TestHost.StartMenu(() => PlayerPrefs.SetInt("LastDailyDateTime", Now() - 3600));
+		Assert.Equal("MainScreen", Screens());
+	}
+
+	[Fact]
+	public void MusicSliderStoresMusicAndSetsTheMusicVolume()
+	{
+		TestHost.StartMenu();
+		Assert.Equal(1f, PlayerPrefs.GetFloat("Music"));
+		TestHost.Tap("MainScreenOptions");
+		// A quarter along the 400-unit bar centred on the screen.
+		Click(540f, 360f);
+		Assert.Equal(0.25f, PlayerPrefs.GetFloat("Music"), 3);
+		Assert.Equal(0.25f, SoundManager.Instance.volumeMusic, 3);
+		Assert.Empty(Engine.Errors);
+	}
 }
