@@ -189,11 +189,14 @@ public class MenuTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	static void Click(float x, float y)
+	/// A click on that point (UI units) of the object: a mission may have changed the screen size.
+	static void Click(string path, float x, float y)
 	{
-		Input.SetMouse(new Vector3(x, y, 0f), true);
+		Camera ui = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
+		Vector3 at = ui.WorldToScreenPoint(GameObject.Find(Panel + path).transform.TransformPoint(new Vector3(x, y, 0f)));
+		Input.SetMouse(at, true);
 		Host.Run(0.1f);
-		Input.SetMouse(new Vector3(x, y, 0f), false);
+		Input.SetMouse(at, false);
 	}
 
 	[Fact]
@@ -204,13 +207,12 @@ public class MenuTests
 			PlayerPrefs.SetInt("Credit", 100);
 		});
 		Assert.Equal("Daily", Screens());
-		// The middle can of the front row, 100 UI units below the centre of a 1280x720 screen.
-		Click(640f, 260f);
+		Click("Daily/Daily_Tincan_02", 0f, 0f);
 		Host.Run(3f);
 		int gift = int.Parse(Label("Daily/GiftCreditPack/Amount"));
 		Assert.Equal(100 + gift, PlayerPrefs.GetInt("Credit"));
 		Assert.NotNull(GameObject.Find(Panel + "Daily/Daily_Tincan_02/destroyed"));
-		Click(640f, 360f);
+		Click("Daily", 0f, 0f);
 		Host.Run(0.5f);
 		Assert.Equal("MainScreen", Screens());
 		Assert.Equal(100 + gift, PlayerPrefs.GetInt("Credit"));
@@ -226,10 +228,35 @@ public class MenuTests
 		TestHost.StartMenu();
 		Assert.Equal(1f, PlayerPrefs.GetFloat("Music"));
 		TestHost.Tap("MainScreenOptions");
-		// A quarter along the 400-unit bar centred on the screen.
-		Click(540f, 360f);
+		// A quarter along the 400-unit bar.
+		Click("OptionScreen/Center/Slider", -100f, 0f);
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("Music"), 3);
 		Assert.Equal(0.25f, SoundManager.Instance.volumeMusic, 3);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ShopShowsStorePricesAndOnlyAPaidPackAddsCreditsOnceAlsoAfterAReload()
+	{
+		TestHost.StartMission(0);
+		TestHost.Tap("Pause");
+		TestHost.Tap("Exit");
+		Host.Run(1f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		TestHost.Tap("Shop");
+		Assert.Equal("$0.99", Label("Shop/Items/Center/Scroll View/SmallCreditPack/Label"));
+		Assert.Equal("$4.99", Label("Shop/Items/Center/Scroll View/LargeCreditPack/Label"));
+
+		TestHost.Tap("SmallCreditPack");
+		Assert.Equal(0, PlayerPrefs.GetInt("Credit"));
+		AndroidInAppPurchaseManager.MarkPaidForTest("credit_pack_01.");
+		TestHost.Tap("SmallCreditPack");
+		Assert.Equal(1000, PlayerPrefs.GetInt("Credit"));
+		Assert.Equal("1000", Label("Header/Top/Background/Credit"));
+		Assert.Empty(Singletone<AndroidInAppPurchaseManager>.instance.inventory.purchases);
+		TestHost.Tap("SmallCreditPack");
+		Assert.Equal(1000, PlayerPrefs.GetInt("Credit"));
+		TestHost.Tap("ShopBack");
 		Assert.Empty(Engine.Errors);
 	}
 }
