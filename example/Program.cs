@@ -14,6 +14,8 @@ public static class Program
 		string prefs = Environment.GetEnvironmentVariable("GAME_PREFS") ?? System.IO.Path.Combine(root, "player.prefs");
 		GooglePlayGames.PlayGamesPlatform.PlayerId = Environment.GetEnvironmentVariable("GAME_PLAYER_ID");
 		GooglePlayGames.PlayGamesPlatform.PlayerName = Environment.GetEnvironmentVariable("GAME_PLAYER_NAME");
+		// GAME_SERVER: another address for both of MainMenu's servers (then no server stand-in is started).
+		Host.serverAddress = Environment.GetEnvironmentVariable("GAME_SERVER");
 		Host.Start(System.IO.Path.Combine(root, "assets"), prefs);
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		Thread reader = new Thread(() => {

@@ -253,10 +253,111 @@ public class MenuTests
 		TestHost.Tap("SmallCreditPack");
 		Assert.Equal(1000, PlayerPrefs.GetInt("Credit"));
 		Assert.Equal("1000", Label("Header/Top/Background/Credit"));
-		Assert.Empty(Singletone<AndroidInAppPurchaseManager>.instance.inventory.purchases);
 		TestHost.Tap("SmallCreditPack");
 		Assert.Equal(1000, PlayerPrefs.GetInt("Credit"));
+		// Consumed, so it can be bought again.
+		AndroidInAppPurchaseManager.MarkPaidForTest("credit_pack_01.");
+		TestHost.Tap("SmallCreditPack");
+		Assert.Equal(2000, PlayerPrefs.GetInt("Credit"));
 		TestHost.Tap("ShopBack");
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void StartUpSchedulesTwoNotificationsShowsNoAdAndSignsInOnlyWithAPlayer()
+	{
+		PushNotifications.LocalCall.LocalNotification.Scheduled.Clear();
+		TestHost.StartMenu();
+		Assert.Equal(new long[] { 86400, 604800 }, PushNotifications.LocalCall.LocalNotification.Scheduled.ConvertAll(n => n.delaySeconds));
+		Assert.Equal("PC_0", AppManager.user_id);
+		// No ad is cached, so the way to the upgrade screen goes on at once.
+		TestHost.Tap("MainScreenNext");
+		TestHost.Tap("LevelSelectNext");
+		Assert.Equal("UpgradeScreen,Header", Screens());
+		Assert.Empty(Engine.Errors);
+
+		GooglePlayGames.PlayGamesPlatform.PlayerId = "p7";
+		GooglePlayGames.PlayGamesPlatform.PlayerName = "Bob";
+		try {
+			TestHost.StartMenu();
+			Assert.Equal("p7", AppManager.user_id);
+			Assert.Equal("Bob", AppManager.user_name);
+			Assert.Empty(Engine.Errors);
+		} finally {
+			GooglePlayGames.PlayGamesPlatform.PlayerId = null;
+			GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+			AppManager.user_id = "PC_0";
+			AppManager.user_name = "NoName";
+		}
+	}
+
+	/// As at a fresh start: no versions list, no bundle loaded (MainMenu keeps them in statics).
+	static void ForgetLoadedBundles()
+	{
+		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+		typeof(MainMenu).GetField("versions", flags).SetValue(null, null);
+		((List<string>)typeof(MainMenu).GetField("loadedLevels", flags).GetValue(null)).Clear();
+	}
+
+	static string LoadingLabel(string name)
+	{
+		return GameObject.Find("UI Root/Panel").transform.Find("MissionLoading/" + name).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void MissionLoadsVersionsAndBundlesFromTheServerOnceAndOpens()
+	{
+		ForgetLoadedBundles();
+		TestHost.StartMenu();
+		Assert.Equal("Versions processed", LoadingLabel("Progress"));
+		TestHost.Tap("MainScreenNext");
+		TestHost.Tap("LevelSelectNext");
+		Host.Tap("UpgradeNext");
+		Host.Run(0.1f);
+		Assert.Equal("MissionLoading", Screens());
+		Assert.NotEqual("", LoadingLabel("Tips"));
+		Assert.Equal("_Downloaded(1)", LoadingLabel("DownloadPrefabsProgressBar"));
+		Host.Run(3f);
+		Assert.Equal("Level_00_Scene", Application.loadedLevelName);
+
+		// Back in a menu that no server answers, the bundles already loaded open the mission again.
+		string server = Host.serverAddress;
+		Host.serverAddress = "127.0.0.1:9";
+		try {
+			TestHost.Tap("Pause");
+			TestHost.Tap("Exit");
+			Host.Run(1f);
+			TestHost.Tap("LevelSelectNext");
+			TestHost.Tap("UpgradeNext");
+			Host.Run(2f);
+		} finally {
+			Host.serverAddress = server;
+		}
+		Assert.Equal("Level_00_Scene", Application.loadedLevelName);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void WithNoServerTheMenuSaysSoAndStaysUsable()
+	{
+		string server = Host.serverAddress;
+		Host.serverAddress = "127.0.0.1:9";
+		try {
+			ForgetLoadedBundles();
+			TestHost.StartMenu();
+			Assert.Equal("OfflineMode", LoadingLabel("Progress"));
+			TestHost.Tap("MainScreenNext");
+			TestHost.Tap("LevelSelectNext");
+			TestHost.Tap("UpgradeNext");
+			Assert.Equal("UpgradeScreen,Header", Screens());
+			Assert.StartsWith("Something wrong", Label("Footer/Message/MessageText"));
+			TestHost.Tap("CloseButton");
+			TestHost.Tap("UpgradeBack");
+			Assert.Equal("LevelSelect,Header", Screens());
+			Assert.Empty(Engine.Errors);
+		} finally {
+			Host.serverAddress = server;
+			ForgetLoadedBundles();
+		}
 	}
 }
