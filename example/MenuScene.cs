@@ -162,6 +162,7 @@ public static class MenuScene
 		const string view = "LevelSelect/Levels/Center/Scroll View";
 		SceneBuilder.Add<UIScrollView>(Panel + view);
 		SceneBuilder.Add<UICenterOnChild>(Panel + view);
+		SceneBuilder.Add<ScrollDrag>(Panel + view);
 		// The star set copied onto each part, one star per difficulty medal won.
 		foreach (string star in new[] { "bronze", "silver", "gold" })
 			SceneBuilder.Add<UISprite>(Panel + "LevelSelect/Stars/" + star);
@@ -397,6 +398,37 @@ public class SliderDrag : MonoBehaviour
 		if (value != slider.value) {
 			slider.value = value;
 			target.SendMessage(method);
+		}
+	}
+}
+
+/// Stands in for NGUI's dragging of a scroll view (UIDragScrollView on its items, centring on release): a mouse drag
+/// that starts on the map (550 by 400 UI units around its centre) moves the view sideways as far; letting go centres
+/// the nearest level.
+public class ScrollDrag : MonoBehaviour
+{
+	bool dragging;
+	Vector3 last;
+
+	void Update()
+	{
+		Camera ui = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
+		Transform centre = transform.parent;
+		Vector3 mouse = Input.mousePosition;
+		if (Input.GetMouseButtonDown(0)) {
+			Vector3 a = ui.WorldToScreenPoint(centre.TransformPoint(new Vector3(-275f, -200f, 0f)));
+			Vector3 b = ui.WorldToScreenPoint(centre.TransformPoint(new Vector3(275f, 200f, 0f)));
+			dragging = mouse.x >= a.x && mouse.x <= b.x && mouse.y >= a.y && mouse.y <= b.y;
+			last = mouse;
+		}
+		if (dragging && mouse.x != last.x) {
+			float pixels = ui.WorldToScreenPoint(centre.TransformPoint(Vector3.right)).x - ui.WorldToScreenPoint(centre.position).x;
+			GetComponent<UIScrollView>().MoveRelative(new Vector3((mouse.x - last.x) / pixels, 0f, 0f));
+			last = mouse;
+		}
+		if (dragging && !Input.GetMouseButton(0)) {
+			dragging = false;
+			GetComponent<UICenterOnChild>().Recenter();
 		}
 	}
 }

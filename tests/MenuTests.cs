@@ -24,6 +24,23 @@ public class MenuTests
 		return GameObject.Find(Panel + path).GetComponent<UILabel>().text;
 	}
 
+	/// The screen point of that point (UI units) of the object: a mission may have changed the screen size.
+	static Vector3 Point(string path, float x, float y)
+	{
+		Camera ui = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
+		return ui.WorldToScreenPoint(GameObject.Find(Panel + path).transform.TransformPoint(new Vector3(x, y, 0f)));
+	}
+
+	/// The mouse pressed at that point of the object, let go (after moving toX units sideways).
+	static void Click(string path, float x, float y, float toX = 0f)
+	{
+		Vector3 from = Point(path, x, y), to = Point(path, x + toX, y);
+		Input.SetMouse(from, true);
+		Host.Run(0.1f);
+		Input.SetMouse(to, false);
+		Host.Run(0.1f);
+	}
+
 	[Fact]
 	public void EachScreenShowsAloneAndItsButtonsLeadOnAndBack()
 	{
@@ -78,11 +95,11 @@ public class MenuTests
 		Assert.Equal(0f, GameObject.Find(Panel + "Header/Top/Background/EnergyBars/Bar9").GetComponent<UISprite>().color.g);
 		Assert.Equal(1f, GameObject.Find(Panel + "Header/Top/Background/EnergyBars/Bar8").GetComponent<UISprite>().color.g);
 
-		// The page buttons move to the locked level 2 (nothing to start) and back to the part picked.
+		// The page button moves to the locked level 2 (nothing to start); a swipe to the right goes back to the part picked.
 		TestHost.Tap("NextLevel");
 		Assert.NotNull(GameObject.Find(Panel + "LevelSelect/BottomCenter/PageIndicator1/PageIndicatorOn"));
 		Assert.Null(GameObject.Find("LevelSelectNext"));
-		TestHost.Tap("PrevLevel");
+		Click("LevelSelect/Levels/Center", -200f, 0f, 400f);
 		Assert.NotNull(GameObject.Find(Panel + "LevelSelect/MissionBriefing/TopRight/Level0Part1"));
 		Assert.NotNull(GameObject.Find("LevelSelectNext"));
 		Assert.Empty(Engine.Errors);
@@ -189,15 +206,6 @@ public class MenuTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	/// A click on that point (UI units) of the object: a mission may have changed the screen size.
-	static void Click(string path, float x, float y)
-	{
-		Camera ui = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
-		Vector3 at = ui.WorldToScreenPoint(GameObject.Find(Panel + path).transform.TransformPoint(new Vector3(x, y, 0f)));
-		Input.SetMouse(at, true);
-		Host.Run(0.1f);
-		Input.SetMouse(at, false);
-	}
 
 	[Fact]
 	public void DailyGiftShowsOnceADayAndCuttingACanAddsItsCredit()
@@ -269,6 +277,12 @@ public class MenuTests
 		PushNotifications.LocalCall.LocalNotification.Scheduled.Clear();
 		TestHost.StartMenu();
 		Assert.Equal(new long[] { 86400, 604800 }, PushNotifications.LocalCall.LocalNotification.Scheduled.ConvertAll(n => n.delaySeconds));
+		Assert.Equal("PC_0", AppManager.user_id);
+		// The arena asks to sign in; Ok tries again, still with no player.
+		TestHost.Tap("MainScreenArena");
+		Assert.StartsWith("You must logged", Label("Footer/Message/MessageText"));
+		TestHost.Tap("OkButton");
+		Assert.Null(GameObject.Find(Panel + "Footer/Message"));
 		Assert.Equal("PC_0", AppManager.user_id);
 		// No ad is cached, so the way to the upgrade screen goes on at once.
 		TestHost.Tap("MainScreenNext");
