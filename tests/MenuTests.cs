@@ -296,6 +296,10 @@ public class MenuTests
 			TestHost.StartMenu();
 			Assert.Equal("p7", AppManager.user_id);
 			Assert.Equal("Bob", AppManager.user_name);
+			TestHost.Tap("MainScreenArena");
+			Assert.Equal("ArenaScreen,Header", Screens());
+			TestHost.Tap("ArenaBack");
+			Assert.Equal("MainScreen", Screens());
 			Assert.Empty(Engine.Errors);
 		} finally {
 			GooglePlayGames.PlayGamesPlatform.PlayerId = null;
