@@ -14,6 +14,7 @@ public static class Program
 		string prefs = Environment.GetEnvironmentVariable("GAME_PREFS") ?? System.IO.Path.Combine(root, "player.prefs");
 		GooglePlayGames.PlayGamesPlatform.PlayerId = Environment.GetEnvironmentVariable("GAME_PLAYER_ID");
 		GooglePlayGames.PlayGamesPlatform.PlayerName = Environment.GetEnvironmentVariable("GAME_PLAYER_NAME");
+		Host.serverAddress = Environment.GetEnvironmentVariable("GAME_SERVER");
 		Host.Start(System.IO.Path.Combine(root, "assets"), prefs);
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		Thread reader = new Thread(() => {
