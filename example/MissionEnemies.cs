@@ -47,7 +47,8 @@ public static class MissionEnemies
 	}
 
 	static readonly SoldierSpec[] Soldiers = {
-		new SoldierSpec("Soldier_Easy_01", HumanAI.humanAIDifficult.EASY, 30f, 100f, LootHandler.DropType.StandardNormalChance, "EnemyGun", 1f, 5f)
+		new SoldierSpec("Soldier_Easy_01", HumanAI.humanAIDifficult.EASY, 30f, 100f, LootHandler.DropType.StandardNormalChance, "EnemyGun", 1f, 5f),
+		new SoldierSpec("Soldier_Arena_01", HumanAI.humanAIDifficult.ARENA, 30f, 100f, LootHandler.DropType.StandardNormalChance, "EnemyGun", 1f, 5f)
 	};
 
 	/// The missions on foot of level 1 (parts 1..3): objectives "objective02_0N" (reach the last checkpoint),
@@ -116,6 +117,12 @@ public static class MissionEnemies
 			SceneBuilder.Add<MeshRenderer>(go);
 			SceneBuilder.Add<NonFunctionalObject>(go).onHitHandlers = new GameObject[] { HitEffect() };
 		}
+	}
+
+	/// The soldier prefab of that name (the arena's MobileTriggerHandler pools it).
+	public static GameObject Soldier(string name)
+	{
+		return SoldierPrefab(System.Array.Find(Soldiers, x => x.name == name));
 	}
 
 	/// A soldier: Soldier with its animations, a collider and body on the Soldier layer, the model's weapon child

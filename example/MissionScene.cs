@@ -169,6 +169,7 @@ public static class MissionScene
 		MissionEnemies.Build(m);
 		BuildSectors(4);
 		BuildHud();
+		MissionArena.Build(m, player);
 	}
 
 	static void BuildWorld(Mission m)

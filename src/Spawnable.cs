@@ -182,6 +182,11 @@ public class Spawnable : Poolable {
 			}
 		}
 
+		if (enemyIndicator != null) {
+			NGUITools.SetActive(enemyIndicator.gameObject, false);
+			enemyIndicator = null;
+		}
+
 		if (needFeedbackOnDie) {
 			try {
 				// Broadcast reaches FeedBack on the SpawnPoint. Errors such as a destroyed emitter
