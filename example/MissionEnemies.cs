@@ -83,6 +83,7 @@ public static class MissionEnemies
 			sp.objectiveName = s.objective;
 
 			GameObject trigger = SceneBuilder.At("Enemies/" + s.name + "_Trigger");
+			trigger.layer = LayerMask.NameToLayer("CheckPoint");
 			trigger.transform.position = new Vector3(0, 0, s.triggerZ);
 			BoxCollider box = SceneBuilder.Add<BoxCollider>(trigger);
 			box.isTrigger = true;
@@ -138,7 +139,11 @@ public static class MissionEnemies
 		capsule.center = new Vector3(0, 1, 0);
 		capsule.radius = 0.5f;
 		capsule.height = 2f;
-		BundlePrefabs.Part(soldier, spec.weapon + "_model", typeof(MeshRenderer)).SetActive(false);
+		// The body first (its renderer flashes on hits), then the weapon model; both fade when killed.
+		BundlePrefabs.Part(soldier, "soldier_body", typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = Placeholder("soldier_01");
+		GameObject model = BundlePrefabs.Part(soldier, spec.weapon + "_model", typeof(MeshRenderer));
+		model.GetComponent<MeshRenderer>().sharedMaterial = Placeholder("weapon_01");
+		model.SetActive(false);
 		Soldier s = soldier.AddComponent<Soldier>();
 		s.weaponGameObject = EnemyWeapon(spec);
 		s.aiDifficult = spec.ai;
@@ -159,6 +164,7 @@ public static class MissionEnemies
 		if (assets.TryGetValue(spec.weapon, out weapon) && weapon != null)
 			return weapon;
 		GameObject bullet = BundlePrefabs.Prefab(spec.weapon + "Bullet", typeof(Bullet), typeof(SphereCollider), typeof(Rigidbody));
+		bullet.layer = LayerMask.NameToLayer("Bullet");
 		Bullet b = bullet.GetComponent<Bullet>();
 		b.speed = 30f;
 		b.lifeCycle = 1f;
@@ -176,6 +182,13 @@ public static class MissionEnemies
 		w.bulletPoolCount = 30;
 		assets[spec.weapon] = weapon;
 		return weapon;
+	}
+
+	static Material Placeholder(string name)
+	{
+		Material m = new Material();
+		m.name = name;
+		return m;
 	}
 
 	/// The spark a hit plays (OnHitHandler emits on it and its first child).
