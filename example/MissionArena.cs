@@ -45,6 +45,9 @@ public static class MissionArena
 		trigger.spawnPoints = points;
 		trigger.spawnPointsWithPath = new GameObject[0];
 		trigger.spawnPalette = System.Array.ConvertAll(Palette, MissionEnemies.Soldier);
+		// Pooled deep enough for a wave of 16 while the last wave's dead still fade out.
+		foreach (GameObject unit in trigger.spawnPalette)
+			unit.GetComponent<Spawnable>().spawnCount = 30;
 
 		// The wave banner (its animation slides it through the screen) and the menus the player's death brings.
 		SceneBuilder.Add<Animator>(UI + "Panel/ArenaWave");
