@@ -56,5 +56,7 @@ public static class MissionArena
 		foreach (string[] l in Labels)
 			SceneBuilder.Label(l[0], l[1]);
 		SceneBuilder.Add<UISprite>(UI + "ArenaFinish/Center/ArenaFinish").alpha = 0f;
+		// Tappable once the results have counted up (InGameGuiHandler turns it on).
+		SceneBuilder.At(UI + "ArenaScoreMenu/Center/ArenaScoreButton").GetComponent<BoxCollider>().enabled = false;
 	}
 }

@@ -110,8 +110,13 @@ public class ArenaTests
 		Assert.Equal("You are down!", Label("UI Root/ArenaFinish/Center/ArenaFinish/Title"));
 
 		TestHost.Tap("ArenaButton");
-		Host.Run(5f);
 		Assert.Null(GameObject.Find("ArenaFinish"));
+		// Not tappable while the results count up.
+		Assert.False(Host.Tap("ArenaScoreButton"));
+		// Counting up: stored when the count ends.
+		Assert.NotEqual("Score : 100", Label("UI Root/ArenaScoreMenu/Center/Score"));
+		Assert.Equal("", PlayerPrefs.GetString("Action"));
+		Host.Run(4f);
 		Assert.Equal("Score : 100", Label("UI Root/ArenaScoreMenu/Center/Score"));
 		Assert.Equal("Wave : 1", Label("UI Root/ArenaScoreMenu/Center/Wave"));
 		Assert.StartsWith("Time : ", Label("UI Root/ArenaScoreMenu/Center/Time"));
