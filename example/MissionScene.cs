@@ -22,6 +22,13 @@ public static class MissionScene
 		public WorldProperty.WorldType worldType = WorldProperty.WorldType.Normal;
 		/// Checkpoint positions along the level (z grows forward); the player starts at the first.
 		public Vector3[] checkPoints = { new Vector3(0, 0, 10), new Vector3(0, 0, 80), new Vector3(0, 0, 150) };
+		/// Objectives the first checkpoint shows (null: just objective), and those each later checkpoint adds.
+		public string[] startObjectives;
+		public string[][] checkPointObjectives = new string[0][];
+		/// Enemies, buildings and props (MissionEnemies).
+		public List<MissionEnemies.Spawn> spawns = new List<MissionEnemies.Spawn>();
+		public List<MissionEnemies.Target> targets = new List<MissionEnemies.Target>();
+		public List<Vector3> props = new List<Vector3>();
 	}
 
 	/// Level_LL_PPP_Scene: objectives file Level_LL_PPP, objective "objective{LL+1}_{PPP}" (Level_01_001 gives
@@ -42,6 +49,7 @@ public static class MissionScene
 		} else {
 			m.objective = "objective" + (int.Parse(parts[1]) + 1).ToString("00") + "_" + int.Parse(parts[2]).ToString("00");
 		}
+		MissionEnemies.Describe(m, parts);
 		return m;
 	}
 
@@ -153,13 +161,17 @@ public static class MissionScene
 		// The bundle's prefabs again if an engine reset destroyed them.
 		BundlePrefabs.Register();
 		Mission m = Describe(sceneName);
+		// The project's layer collision settings: bullets pass through checkpoints (only the player reaches one).
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullet"), LayerMask.NameToLayer("CheckPoint"));
 		BuildWorld(m);
 		BuildCamera();
 		BuildGround();
 		GameObject player = BuildHumanPlayer("Player01", m.checkPoints[0]);
 		BuildCheckPoints(m, player);
+		MissionEnemies.Build(m);
 		BuildSectors(4);
 		BuildHud();
+		MissionArena.Build(m, player);
 	}
 
 	static void BuildWorld(Mission m)
@@ -253,6 +265,7 @@ public static class MissionScene
 		SceneBuilder.Add<CheckPointHandler>("CheckPoints");
 		for (int i = 0; i < m.checkPoints.Length; i++) {
 			GameObject go = SceneBuilder.At("CheckPoints/CheckPoint" + (i + 1).ToString("00"));
+			go.layer = LayerMask.NameToLayer("CheckPoint");
 			go.transform.position = m.checkPoints[i];
 			BoxCollider box = SceneBuilder.Add<BoxCollider>(go);
 			box.isTrigger = true;
@@ -260,15 +273,18 @@ public static class MissionScene
 			box.center = new Vector3(0, 2.5f, 0);
 			CheckPoint cp = SceneBuilder.Add<CheckPoint>(go);
 			cp.activateObjectives = new string[0];
+			// Every checkpoint saves and a TryAgain resumes there, so each sets the health (HP is not saved).
+			cp.setHP = 100f;
 			if (i == 0) {
 				cp.playerGameObject = player;
 				cp.bulletCounts = StartAmmo;
-				cp.setHP = 100f;
 				if (m.objective != null)
-					cp.activateObjectives = new string[] { m.objective };
+					cp.activateObjectives = m.startObjectives ?? new string[] { m.objective };
 			} else if (i == m.checkPoints.Length - 1) {
 				cp.objectiveName = m.objective;
 			}
+			if (i < m.checkPointObjectives.Length && m.checkPointObjectives[i] != null)
+				cp.activateObjectives = m.checkPointObjectives[i];
 		}
 		GameObject effect = SceneBuilder.At("CheckPoints/ReachedEffect");
 		SceneBuilder.Add<ParticleSystem>(effect).loop = false;
@@ -340,6 +356,7 @@ public static class MissionScene
 			return weapon;
 
 		GameObject bullet = BundlePrefabs.Prefab(spec.name + "Bullet", typeof(Bullet), typeof(SphereCollider), typeof(Rigidbody));
+		bullet.layer = LayerMask.NameToLayer("Bullet");
 		Bullet b = bullet.GetComponent<Bullet>();
 		b.bulletType = Bullet.BulletType.NORMAL;
 		b.speed = spec.speed;
