@@ -9,12 +9,9 @@ public class ArenaTests
 
 	static void StartArena(string id)
 	{
-		GooglePlayGames.PlayGamesPlatform.PlayerId = id;
-		GooglePlayGames.PlayGamesPlatform.PlayerName = id;
-		GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
 		// A new server: the league starts empty.
 		Host.serverAddress = null;
-		TestHost.StartMenu();
+		TestHost.StartSignedIn(id, id);
 		TestHost.Tap("MainScreenArena");
 		TestHost.Tap("ArenaNext");
 		Host.Run(3f);

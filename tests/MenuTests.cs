@@ -275,7 +275,7 @@ public class MenuTests
 	public void StartUpSchedulesTwoNotificationsShowsNoAdAndSignsInOnlyWithAPlayer()
 	{
 		PushNotifications.LocalCall.LocalNotification.Scheduled.Clear();
-		TestHost.StartMenu();
+		TestHost.StartSignedIn(null, null);
 		Assert.Equal(new long[] { 86400, 604800 }, PushNotifications.LocalCall.LocalNotification.Scheduled.ConvertAll(n => n.delaySeconds));
 		Assert.Equal("PC_0", AppManager.user_id);
 		// The arena asks to sign in; Ok tries again, still with no player.

@@ -10,17 +10,6 @@ public class OnlineTests
 	const string Grid = "UI Root/Panel/RewardScreen/Center/Scroll View/Grid";
 	const string Counter = "UI Root/Panel/MainScreen/BottomLeftReal/MainScreenReward/Reward_counter/Label";
 
-	/// The menu started by a player with that sign-in setting (null: none); the last test's sign-in is undone first.
-	static void StartSignedIn(string id, string name, System.Action savedBefore = null)
-	{
-		GooglePlayGames.PlayGamesPlatform.PlayerId = id;
-		GooglePlayGames.PlayGamesPlatform.PlayerName = name;
-		GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
-		AppManager.user_id = "PC_0";
-		AppManager.user_name = "NoName";
-		TestHost.StartMenu(savedBefore);
-	}
-
 	/// The label's text, shown or not (the counter stays behind the reward screen).
 	static string Label(string path)
 	{
@@ -30,11 +19,11 @@ public class OnlineTests
 	[Fact]
 	public void SignInGivesTheLocalPlayerAndWithoutItTheArenaStaysClosed()
 	{
-		StartSignedIn("sign-1", "Alice");
+		TestHost.StartSignedIn("sign-1", "Alice");
 		Assert.Equal("sign-1", AppManager.user_id);
 		Assert.Equal("Alice", AppManager.user_name);
 
-		StartSignedIn(null, null);
+		TestHost.StartSignedIn(null, null);
 		TestHost.Tap("MainScreenArena");
 		Assert.Equal("You must logged\nin to GooglePlay\nto enter the arena!", Label("UI Root/Panel/Footer/Message/MessageText"));
 		Assert.Null(GameObject.Find("ArenaScreen"));
@@ -47,7 +36,7 @@ public class OnlineTests
 	{
 		// A new server, so the league starts empty; then eight others join it, all ahead of the player.
 		Host.serverAddress = null;
-		StartSignedIn("league-me", "Me");
+		TestHost.StartSignedIn("league-me", "Me");
 		using (HttpClient http = new HttpClient())
 			for (int i = 0; i < 8; i++) {
 				string user = "http://" + Host.serverAddress + "/Ac2_Server?user_id=league-" + i;
@@ -74,7 +63,7 @@ public class OnlineTests
 	[Fact]
 	public void ArenaNextStartsTheArenaAndItsScoreIsInTheLeagueOnReturn()
 	{
-		StartSignedIn("round-trip", "Bob");
+		TestHost.StartSignedIn("round-trip", "Bob");
 		TestHost.Tap("MainScreenArena");
 		TestHost.Tap("ArenaNext");
 		Host.Run(3f);
@@ -97,7 +86,7 @@ public class OnlineTests
 	[Fact]
 	public void RewardsAreListedAndEachGiftPackAddsItsCreditUntilTheButtonHides()
 	{
-		StartSignedIn("rewards", "Carol", () => PlayerPrefs.SetInt("LastRewardId", 1));
+		TestHost.StartSignedIn("rewards", "Carol", () => PlayerPrefs.SetInt("LastRewardId", 1));
 		// assets/Server/rewards.csv: ids 1..3 worth 100, 250, 500; 1 was taken before.
 		Assert.Equal("2", Label(Counter));
 		TestHost.Tap("MainScreenReward");
@@ -126,7 +115,7 @@ public class OnlineTests
 		string server = Host.serverAddress;
 		Host.serverAddress = "127.0.0.1:9";
 		try {
-			StartSignedIn("offline", "Dave");
+			TestHost.StartSignedIn("offline", "Dave");
 			Assert.Null(GameObject.Find("MainScreenReward"));
 
 			TestHost.Tap("MainScreenArena");

@@ -23,6 +23,17 @@ public static class TestHost
 		Host.Run(1f);
 	}
 
+	/// The menu started by a player with that sign-in setting (null: none); the last test's sign-in is undone first.
+	public static void StartSignedIn(string id, string name, Action savedBefore = null)
+	{
+		GooglePlayGames.PlayGamesPlatform.PlayerId = id;
+		GooglePlayGames.PlayGamesPlatform.PlayerName = name;
+		GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+		AppManager.user_id = "PC_0";
+		AppManager.user_name = "NoName";
+		StartMenu(savedBefore);
+	}
+
 	/// Plays the menu's mission path: level select, that part of level 0, upgrades, then the download.
 	public static void StartMission(int part, Action savedBefore = null)
 	{
