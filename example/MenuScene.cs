@@ -125,6 +125,7 @@ public static class MenuScene
 		SceneBuilder.Many(Panel, Sprites, typeof(UISprite));
 		SceneBuilder.At(Panel + "MainScreen/BottomRight/MainScreenNext/p_button_explosion_01");
 		SceneBuilder.Add<UISlider>(Panel + "OptionScreen/Center/Slider");
+		SliderDrag.Wire(SceneBuilder.At(Panel + "OptionScreen/Center/Slider"), menu, "MusicSlicerOnValueChange");
 		SceneBuilder.Add<UITexture>(Panel + "CongratulationsScreen/MainSprite");
 		SceneBuilder.Add<UIScrollView>(Panel + "UpgradeScreen/Items/Center/Scroll View");
 		SceneBuilder.At(Panel + UpgradeGrid + "UpgradeSelected");
@@ -143,7 +144,7 @@ public static class MenuScene
 		TweenPosition items = Tween<TweenPosition>("UpgradeScreen/Items/Center", 0.5f, true);
 		items.from = new Vector3(0f, -500f, 0f);
 
-		BuildLevelSelect();
+		BuildLevelSelect(menu);
 		BuildUpgradeDetails();
 		BuildArena();
 		BuildRewards(menu);
@@ -156,15 +157,19 @@ public static class MenuScene
 		root.transform.localScale = Vector3.one * (2f / UIHeight);
 	}
 
-	static void BuildLevelSelect()
+	static void BuildLevelSelect(MainMenu menu)
 	{
 		const string view = "LevelSelect/Levels/Center/Scroll View";
 		SceneBuilder.Add<UIScrollView>(Panel + view);
 		SceneBuilder.Add<UICenterOnChild>(Panel + view);
+		SceneBuilder.Add<ScrollDrag>(Panel + view);
 		// The star set copied onto each part, one star per difficulty medal won.
 		foreach (string star in new[] { "bronze", "silver", "gold" })
 			SceneBuilder.Add<UISprite>(Panel + "LevelSelect/Stars/" + star);
 		SceneBuilder.At(Panel + Difficulty + "p_button_glow_02");
+		// The page buttons beside the map call MainMenu's inspector callbacks.
+		TapCall.Wire(SceneBuilder.Button(Panel + "LevelSelect/Levels/PrevLevel"), menu, "selectedLevelPrev");
+		TapCall.Wire(SceneBuilder.Button(Panel + "LevelSelect/Levels/NextLevel"), menu, "selectedLevelNext");
 		AudioClip spark = Clip("menu_spark_01", 0.5f);
 		for (int l = 0; l < Parts.Length; l++) {
 			// A page is 550 units wide: MainMenu scrolls by -550 per level.
@@ -361,5 +366,69 @@ public class TapCall : MonoBehaviour
 	{
 		if (target != null)
 			target.SendMessage(method);
+	}
+}
+
+/// Stands in for NGUI's slider input and its On Value Change list set in the inspector: while the mouse is held
+/// on the bar (400 by 40 UI units, centred on the slider), the value follows it and that method of the target is called.
+public class SliderDrag : MonoBehaviour
+{
+	public MonoBehaviour target;
+	public string method;
+
+	public static void Wire(GameObject go, MonoBehaviour target, string method)
+	{
+		SliderDrag drag = SceneBuilder.Add<SliderDrag>(go);
+		drag.target = target;
+		drag.method = method;
+	}
+
+	void Update()
+	{
+		if (!Input.GetMouseButton(0))
+			return;
+		Camera ui = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
+		Vector3 left = ui.WorldToScreenPoint(transform.TransformPoint(new Vector3(-200f, 0f, 0f)));
+		Vector3 right = ui.WorldToScreenPoint(transform.TransformPoint(new Vector3(200f, 0f, 0f)));
+		Vector3 mouse = Input.mousePosition;
+		if (mouse.x < left.x || mouse.x > right.x || Mathf.Abs(mouse.y - left.y) > (right.x - left.x) / 20f)
+			return;
+		UISlider slider = GetComponent<UISlider>();
+		float value = (mouse.x - left.x) / (right.x - left.x);
+		if (value != slider.value) {
+			slider.value = value;
+			target.SendMessage(method);
+		}
+	}
+}
+
+/// Stands in for NGUI's dragging of a scroll view (UIDragScrollView on its items, centring on release): a mouse drag
+/// that starts on the map (550 by 400 UI units around its centre) moves the view sideways as far; letting go centres
+/// the nearest level.
+public class ScrollDrag : MonoBehaviour
+{
+	bool dragging;
+	Vector3 last;
+
+	void Update()
+	{
+		Camera ui = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
+		Transform centre = transform.parent;
+		Vector3 mouse = Input.mousePosition;
+		if (Input.GetMouseButtonDown(0)) {
+			Vector3 a = ui.WorldToScreenPoint(centre.TransformPoint(new Vector3(-275f, -200f, 0f)));
+			Vector3 b = ui.WorldToScreenPoint(centre.TransformPoint(new Vector3(275f, 200f, 0f)));
+			dragging = mouse.x >= a.x && mouse.x <= b.x && mouse.y >= a.y && mouse.y <= b.y;
+			last = mouse;
+		}
+		if (dragging && mouse.x != last.x) {
+			float pixels = ui.WorldToScreenPoint(centre.TransformPoint(Vector3.right)).x - ui.WorldToScreenPoint(centre.position).x;
+			GetComponent<UIScrollView>().MoveRelative(new Vector3((mouse.x - last.x) / pixels, 0f, 0f));
+			last = mouse;
+		}
+		if (dragging && !Input.GetMouseButton(0)) {
+			dragging = false;
+			GetComponent<UICenterOnChild>().Recenter();
+		}
 	}
 }
