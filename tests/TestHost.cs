@@ -8,10 +8,6 @@ public static class TestHost
 	public static void StartMenu(Action savedBefore = null)
 	{
 		Engine.Reset();
-		// A new process has no bundles loaded yet: the menu's static list of them is emptied (kept from an earlier
-		// test, it makes the menu skip the download and start the mission from inside a tap).
-		((System.Collections.Generic.List<string>)typeof(MainMenu).GetField("loadedLevels",
-			System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 		PlayerPrefs.path = null;
 		PlayerPrefs.ResetForTest();
 		if (savedBefore != null)
