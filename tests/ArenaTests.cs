@@ -82,6 +82,8 @@ public class ArenaTests
 	[Fact]
 	public void SoldiersOutOfViewGetAnEdgeArrowThatIsFreedWhenTheyDie()
 	{
+		// Where each soldier lands around its spawn point is drawn: a fixed draw keeps the third one out of view.
+		Random.seed = 1;
 		StartArena("arena-arrows");
 		List<Spawnable> enemies = Enemies();
 		Host.Run(0.5f);
