@@ -158,6 +158,7 @@ public static class MissionScene
 		BuildGround();
 		GameObject player = BuildHumanPlayer("Player01", m.checkPoints[0]);
 		BuildCheckPoints(m, player);
+		MissionVehicles.Build(sceneName, player);
 		BuildSectors(4);
 		BuildHud();
 	}
