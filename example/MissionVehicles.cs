@@ -61,7 +61,7 @@ public static class MissionVehicles
 				new SpawnSpec { prefab = "Kamikaze", at = V(0, 40), count = 3, objective = "objective03_01_02", triggerZ = 20 },
 				new SpawnSpec { prefab = "Mine", at = V(0, 60), count = 2, triggerZ = 20 },
 				new SpawnSpec { prefab = "EnemyJeep", at = V(0, 140), path = new Vector3[] { V(0, 140), V(0, 125), V(-4, 110), V(-4, 95) },
-					loop = false, stopAt = 1, stopObjective = "objective03_01_02", objective = "objective03_01_03", triggerZ = 86 },
+					loop = false, objective = "objective03_01_03", triggerZ = 86 },
 				new SpawnSpec { prefab = "Helicopter", at = new Vector3(20, 10, 130), objective = "objective03_01_03", triggerZ = 86 }
 			},
 			activate = new string[][] { new string[] { "objective03_01_02" }, new string[] { "objective03_01_03" } },
@@ -214,7 +214,7 @@ public static class MissionVehicles
 		c.height = 2f;
 		c.radius = 0.5f;
 		k.gameObject.AddComponent<Rigidbody>();
-		k.weaponGameObject = Weapon("KamikazeBomb", Bullet.BulletType.AREA, 0f, 0f, 0.2f, 4f);
+		k.weaponGameObject = Weapon("KamikazeBomb", Bullet.BulletType.AREA, 0f, 0f, 0.2f, 2f);
 		k.aiDifficult = HumanAI.humanAIDifficult.KAMIKAZE_EASY;
 		k.hitAnimations = new string[] { "kamikaze_hit_01" };
 		k.killedAnimations = new string[] { "kamikaze_death_01" };
@@ -224,7 +224,7 @@ public static class MissionVehicles
 	static GameObject Mine()
 	{
 		Mine m = Enemy<Mine>("Mine", 1f, 0f, typeof(BoxCollider));
-		m.weaponGameObject = Weapon("MineBomb", Bullet.BulletType.AREA, 0f, 0f, 0.2f, 4f);
+		m.weaponGameObject = Weapon("MineBomb", Bullet.BulletType.AREA, 0f, 0f, 0.2f, 2f);
 		m.aiDifficult = HumanAI.humanAIDifficult.MINE_EASY;
 		return m.gameObject;
 	}
@@ -328,6 +328,21 @@ public static class MissionVehicles
 		return weapon;
 	}
 
+	static GameObject AdditionalRPG()
+	{
+		GameObject weapon;
+		if (prefabs.TryGetValue("VehicleRPG", out weapon) && weapon != null)
+			return weapon;
+		GameObject bullet = Weapon("VehicleRPG", Bullet.BulletType.NORMAL, 2f, 40f, 1f, 100f).GetComponent<Weapon>().bullet;
+		weapon = BundlePrefabs.Prefab("VehicleRPG", typeof(AdditionalWeapon));
+		AdditionalWeapon w = weapon.GetComponent<AdditionalWeapon>();
+		w.bullet = bullet;
+		w.delayOnFire = 2f;
+		w.bulletPoolCount = 5;
+		prefabs["VehicleRPG"] = weapon;
+		return weapon;
+	}
+
 	static AudioClip Clip(string name)
 	{
 		AudioClip clip = new AudioClip();
@@ -355,6 +370,8 @@ public static class MissionVehicles
 			SceneBuilder.Add<MeshRenderer>(v.type + "/BeforeTurret");
 			player = SceneBuilder.Add<SentryPlayer>(go);
 		} else {
+			// The vehicles' controls include the RPG button (AdditionalRPG), which fires this.
+			handler.additionalWeapon = AdditionalRPG();
 			BoxCollider box = SceneBuilder.Add<BoxCollider>(go);
 			box.size = new Vector3(2, 1.5f, 4);
 			box.center = new Vector3(0, 0.75f, 0);
@@ -362,7 +379,7 @@ public static class MissionVehicles
 				player = SceneBuilder.Add<BoatPlayer>(go);
 			} else {
 				Rigidbody body = SceneBuilder.Add<Rigidbody>(go);
-				body.mass = 1000f;
+				body.mass = 4000f;
 				VehiclePlayer vp = v.type == "Sled" ? SceneBuilder.Add<SlideVehiclePlayer>(go) : SceneBuilder.Add<VehiclePlayer>(go);
 				string[] wheels = { "wheel_fl", "wheel_fr", "wheel_rl", "wheel_rr" };
 				Vector3[] at = { new Vector3(-1, 0.4f, 1.5f), new Vector3(1, 0.4f, 1.5f), new Vector3(-1, 0.4f, -1.5f), new Vector3(1, 0.4f, -1.5f) };
@@ -384,6 +401,7 @@ public static class MissionVehicles
 		player.speeches = new AudioClip[] { Clip("hero_speech_01") };
 		SceneBuilder.At(v.type + "/ExitPoint").transform.localPosition = new Vector3(-2, 0, 0);
 		SceneBuilder.Add<MeshRenderer>(v.type + "/p_redarrow_01");
+		SceneBuilder.Add<MeshRenderer>(v.type + "/p_redarrow_01/glow");
 		return go;
 	}
 

@@ -53,3 +53,38 @@ public class EnemyTests
 		Assert.Empty(Engine.Errors);
 	}
 }
+public class EnemyExplore
+{
+	[Fact]
+	public void Jeep()
+	{
+		EnemyTestsAccess.Start("Level1/Part0", "Level5_Completed");
+		Input.PressKey(KeyCode.W);
+		Host.Run(9.5f);
+		Input.ReleaseKey(KeyCode.W);
+		Vector2 c = InGameGuiHandler.getRightStickCircleCenter(World.scaledScreenSize);
+		Input.SetMouse(new Vector3(c.x, Screen.height - c.y + 30, 0), true);
+		for (int i = 0; i < 30; i++) {
+			Host.Run(0.5f);
+			Weapon w = World.player.getWeapons()[0];
+			System.Console.WriteLine("shots " + w.getNoShot() + " hits " + w.getNoHit() + " weapon at " + w.transform.position + " target " + World.player.getTarget() + " mouse " + Input.mousePosition + " c " + c + " H " + Screen.height);
+			System.Console.WriteLine("t " + Time.time + " player " + World.player.name + World.player.gameObject.transform.position + " armor " + World.player.getArmor() + " hp " + World.player.getHP());
+			foreach (Spawnable k in GameObject.Find("Pool").GetComponentsInChildren<Spawnable>(true))
+				if (k.getUsed() && !(k is Mine) && !(k is Kamikaze)) System.Console.WriteLine("  " + k.name + " " + k.transform.position + " hp " + k.hp + " active " + k.gameObject.activeSelf);
+		}
+		System.Console.WriteLine(Host.Show());
+		foreach (var e in Engine.Errors) System.Console.WriteLine(e);
+	}
+}
+public static class EnemyTestsAccess
+{
+	public static void Start(string part, string key)
+	{
+		TestHost.StartMenu(() => PlayerPrefs.SetInt(key, 1));
+		TestHost.Tap("MainScreenNext");
+		TestHost.Tap(part);
+		TestHost.Tap("LevelSelectNext");
+		TestHost.Tap("UpgradeNext");
+		Host.Run(3f);
+	}
+}
