@@ -166,7 +166,7 @@ public static class MissionVehicles
 		box.isTrigger = true;
 		box.size = new Vector3(40, 4, 2);
 		box.center = new Vector3(0, 2, 0);
-		SceneBuilder.Add<SpawnTrigger>(trigger).spawnPoint = sp;
+		SceneBuilder.Add<SpawnTrigger>(trigger).spawnPoints = new SpawnPoint[] { sp };
 	}
 
 	// ---- prefabs: enemies and their weapons ----
@@ -435,20 +435,5 @@ public static class MissionVehicles
 		SceneBuilder.At("Elevator02/lootcamp_lift").transform.localPosition = new Vector3(0, height, 0);
 		go.SetActive(false);
 		GameObject.Find("CheckPoints/CheckPoint" + checkPoint.ToString("00")).GetComponent<CheckPoint>().colliderObject = go;
-	}
-}
-
-/// The host's part: the level's trigger that starts a spawn point when the player walks in (the scene's wiring).
-public class SpawnTrigger : MonoBehaviour
-{
-	public SpawnPoint spawnPoint;
-	bool done;
-
-	void OnTriggerEnter(Collider other)
-	{
-		if (done || other.GetComponent<Player>() == null)
-			return;
-		done = true;
-		spawnPoint.spawn();
 	}
 }
