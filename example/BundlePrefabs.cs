@@ -52,8 +52,10 @@ public static class BundlePrefabs
 		hint.messageIcon = Prefab("icon_out_of_ammo", typeof(UISprite));
 		Add("Prefabs/Misc/Messages/Hints/Out_Of_Ammo", outOfAmmo);
 
-		Add("Prefabs/Particles/p_objective_indicator_01",
-			Prefab("p_objective_indicator_01", typeof(Poolable), typeof(ParticleSystem), typeof(ParticleSystemRenderer)));
+		GameObject indicator = Prefab("p_objective_indicator_01", typeof(Poolable), typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+		// Its material (the dying enemies it sits on fade their children's materials).
+		indicator.GetComponent<ParticleSystemRenderer>().sharedMaterial = new Material();
+		Add("Prefabs/Particles/p_objective_indicator_01", indicator);
 	}
 
 	static void Add(string name, GameObject prefab)

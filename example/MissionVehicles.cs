@@ -233,9 +233,10 @@ public static class MissionVehicles
 	static T VehicleBody<T>(string name, HumanAI.humanAIDifficult ai, float hp, System.Type wreck) where T : Vehicle
 	{
 		T v = Enemy<T>(name, hp, 200f, typeof(BoxCollider));
+		// Tall enough that the player's lock-on aims at its middle (Player.FindTarget aims low at anything lower).
 		BoxCollider box = v.GetComponent<BoxCollider>();
-		box.size = new Vector3(2, 1.5f, 4);
-		box.center = new Vector3(0, 0.75f, 0);
+		box.size = new Vector3(2.5f, 4.4f, 4.5f);
+		box.center = new Vector3(0, 2.2f, 0);
 		v.weaponGameObject = Weapon(name + "Gun", Bullet.BulletType.NORMAL, 0.5f, 40f, 1f, 5f);
 		v.weaponPosition = new Vector3(0, 2, 0);
 		v.aiDifficult = ai;
@@ -373,8 +374,8 @@ public static class MissionVehicles
 			// The vehicles' controls include the RPG button (AdditionalRPG), which fires this.
 			handler.additionalWeapon = AdditionalRPG();
 			BoxCollider box = SceneBuilder.Add<BoxCollider>(go);
-			box.size = new Vector3(2, 1.5f, 4);
-			box.center = new Vector3(0, 0.75f, 0);
+			box.size = new Vector3(2.5f, 3f, 4.5f);
+			box.center = new Vector3(0, 1.5f, 0);
 			if (v.type == "Boat") {
 				player = SceneBuilder.Add<BoatPlayer>(go);
 			} else {

@@ -1567,8 +1567,8 @@ public class MainMenu : MonoBehaviour {
 	// Update is called once per frame
 	private void Update () {
 		dailyUpdate ();
-		energyUpdate ();
 		if (mainScreen != null) {
+			energyUpdate ();
 
 			if (levelSelectScrollViewPosition != levelSelectScrollView.transform.localPosition.x) {
 				levelSelectScrollViewPosition = levelSelectScrollView.transform.localPosition.x;

@@ -52,39 +52,61 @@ public class EnemyTests
 		Assert.True(GameObject.Find("UI Root").transform.Find("MissionFailedMenu/Center/MineTips").gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
-}
-public class EnemyExplore
-{
-	[Fact]
-	public void Jeep()
+
+	/// Walks the hero to the second checkpoint, where the level's vehicle takes over.
+	static float WalkToSecondCheckPoint()
 	{
-		EnemyTestsAccess.Start("Level1/Part0", "Level5_Completed");
-		Input.PressKey(KeyCode.W);
-		Host.Run(9.5f);
-		Input.ReleaseKey(KeyCode.W);
-		Vector2 c = InGameGuiHandler.getRightStickCircleCenter(World.scaledScreenSize);
-		Input.SetMouse(new Vector3(c.x, Screen.height - c.y + 30, 0), true);
-		for (int i = 0; i < 30; i++) {
-			Host.Run(0.5f);
-			Weapon w = World.player.getWeapons()[0];
-			System.Console.WriteLine("shots " + w.getNoShot() + " hits " + w.getNoHit() + " weapon at " + w.transform.position + " target " + World.player.getTarget() + " mouse " + Input.mousePosition + " c " + c + " H " + Screen.height);
-			System.Console.WriteLine("t " + Time.time + " player " + World.player.name + World.player.gameObject.transform.position + " armor " + World.player.getArmor() + " hp " + World.player.getHP());
-			foreach (Spawnable k in GameObject.Find("Pool").GetComponentsInChildren<Spawnable>(true))
-				if (k.getUsed() && !(k is Mine) && !(k is Kamikaze)) System.Console.WriteLine("  " + k.name + " " + k.transform.position + " hp " + k.hp + " active " + k.gameObject.activeSelf);
-		}
-		System.Console.WriteLine(Host.Show());
-		foreach (var e in Engine.Errors) System.Console.WriteLine(e);
+		Walk(KeyCode.W, 9.5f);
+		return World.player.getHP();
 	}
-}
-public static class EnemyTestsAccess
-{
-	public static void Start(string part, string key)
+
+	/// Holds the right stick (the mouse on its circle) pushed up: fire forward, locking on what is ahead.
+	static void HoldFire(bool down)
 	{
-		TestHost.StartMenu(() => PlayerPrefs.SetInt(key, 1));
-		TestHost.Tap("MainScreenNext");
-		TestHost.Tap(part);
-		TestHost.Tap("LevelSelectNext");
-		TestHost.Tap("UpgradeNext");
+		Vector2 c = InGameGuiHandler.getRightStickCircleCenter(World.scaledScreenSize);
+		Input.SetMouse(new Vector3(c.x, Screen.height - c.y + 30, 0), down);
+	}
+
+	[Fact]
+	public void TheJeepTakesOverAtItsCheckPointWithItsControlsAndDrivesItsPath()
+	{
+		StartLevel("Level1/Part0", "Level5_Completed");
+		GameObject hero = World.player.gameObject;
+		float hp = WalkToSecondCheckPoint();
 		Host.Run(3f);
+		Assert.IsType<VehiclePlayer>(World.player);
+		Assert.Equal(hp, World.player.getHP());
+		Assert.False(hero.activeSelf);
+		Assert.Equal("∞", GameObject.Find("UI Root/Panel/RightBottomAnchor/icon_JeepGun_Jeep/Label").GetComponent<UILabel>().text);
+
+		HoldFire(true);
+		Host.Run(3f);
+		HoldFire(false);
+		Assert.True(World.player.getWeapons()[0].getNoShot() > 0);
+		Host.Run(10f);
+		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void EnemyVehiclesComeFireAndDieIntoTheirWrecksBackToThePool()
+	{
+		StartLevel("Level1/Part0", "Level5_Completed");
+		WalkToSecondCheckPoint();
+		HoldFire(true);
+		Host.Run(6f);
+		HoldFire(false);
+		Spawnable car = Pooled("EnemyJeep")[0], heli = Pooled("Helicopter")[0];
+		Assert.True(car.transform.position.z < 135f);
+		Assert.True(car.hp <= 0f);
+		Assert.True(car.transform.Find("destroyed").gameObject.activeSelf);
+		Assert.Equal("Destroy the enemy vehicles 1/2", Label("objective03_01_03"));
+		Assert.Equal(10f, heli.transform.position.y, 1);
+		Assert.True(heli.GetComponentInChildren<Weapon>().getNoShot() > 0);
+
+		Host.Run(12f);
+		Assert.False(car.gameObject.activeSelf);
+		Assert.False(car.getUsed());
+		Assert.Empty(Engine.Errors);
 	}
 }
