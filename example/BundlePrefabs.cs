@@ -53,7 +53,7 @@ public static class BundlePrefabs
 		Add("Prefabs/Misc/Messages/Hints/Out_Of_Ammo", outOfAmmo);
 
 		GameObject indicator = Prefab("p_objective_indicator_01", typeof(Poolable), typeof(ParticleSystem), typeof(ParticleSystemRenderer));
-		// Its material (the dying enemies it sits on fade their children's materials).
+		// Parented to the marked enemy, whose death fade tints every child renderer's material.
 		indicator.GetComponent<ParticleSystemRenderer>().sharedMaterial = new Material();
 		Add("Prefabs/Particles/p_objective_indicator_01", indicator);
 	}

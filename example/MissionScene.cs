@@ -161,6 +161,8 @@ public static class MissionScene
 		// The bundle's prefabs again if an engine reset destroyed them.
 		BundlePrefabs.Register();
 		Mission m = Describe(sceneName);
+		// The project's layer collision settings: bullets pass through checkpoints (only the player reaches one).
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullet"), LayerMask.NameToLayer("CheckPoint"));
 		BuildWorld(m);
 		BuildCamera();
 		BuildGround();
@@ -263,6 +265,7 @@ public static class MissionScene
 		SceneBuilder.Add<CheckPointHandler>("CheckPoints");
 		for (int i = 0; i < m.checkPoints.Length; i++) {
 			GameObject go = SceneBuilder.At("CheckPoints/CheckPoint" + (i + 1).ToString("00"));
+			go.layer = LayerMask.NameToLayer("CheckPoint");
 			go.transform.position = m.checkPoints[i];
 			BoxCollider box = SceneBuilder.Add<BoxCollider>(go);
 			box.isTrigger = true;
@@ -270,10 +273,11 @@ public static class MissionScene
 			box.center = new Vector3(0, 2.5f, 0);
 			CheckPoint cp = SceneBuilder.Add<CheckPoint>(go);
 			cp.activateObjectives = new string[0];
+			// Every checkpoint saves and a TryAgain resumes there, so each sets the health (HP is not saved).
+			cp.setHP = 100f;
 			if (i == 0) {
 				cp.playerGameObject = player;
 				cp.bulletCounts = StartAmmo;
-				cp.setHP = 100f;
 				if (m.objective != null)
 					cp.activateObjectives = m.startObjectives ?? new string[] { m.objective };
 			} else if (i == m.checkPoints.Length - 1) {
@@ -352,6 +356,7 @@ public static class MissionScene
 			return weapon;
 
 		GameObject bullet = BundlePrefabs.Prefab(spec.name + "Bullet", typeof(Bullet), typeof(SphereCollider), typeof(Rigidbody));
+		bullet.layer = LayerMask.NameToLayer("Bullet");
 		Bullet b = bullet.GetComponent<Bullet>();
 		b.bulletType = Bullet.BulletType.NORMAL;
 		b.speed = spec.speed;
