@@ -72,9 +72,9 @@ public static class MissionVehicles
 		// The turret: an animal, a loot spawner and a lift on foot, then the sentry gun.
 		{ "Level_02_002_Scene", new Level {
 			spawns = new SpawnSpec[] {
-				new SpawnSpec { prefab = "Chicken", at = V(3, 30), triggerZ = 15 },
+				new SpawnSpec { prefab = "Chicken", at = V(0, 30), triggerZ = 15 },
 				new SpawnSpec { prefab = "Elevator01", at = V(0, 50), triggerZ = 50 },
-				new SpawnSpec { prefab = "Helicopter", at = new Vector3(0, 10, 120), objective = "objective03_02_02", triggerZ = 82 }
+				new SpawnSpec { prefab = "Helicopter", at = new Vector3(0, 10, 120), objective = "objective03_02_02", triggerZ = 70 }
 			},
 			activate = new string[][] { new string[0], new string[] { "objective03_02_02" } },
 			vehicles = new VehicleSpec[] { new VehicleSpec { type = "Sentry", checkPoint = 2, at = V(0, 84) } },
@@ -161,6 +161,7 @@ public static class MissionVehicles
 		}
 		// The trigger across the way that starts it when the player arrives.
 		GameObject trigger = SceneBuilder.At("SpawnTriggers/" + go.name);
+		trigger.layer = LayerMask.NameToLayer("CheckPoint");
 		trigger.transform.position = new Vector3(0, 0, s.triggerZ);
 		BoxCollider box = SceneBuilder.Add<BoxCollider>(trigger);
 		box.isTrigger = true;
@@ -186,7 +187,10 @@ public static class MissionVehicles
 		case "Snowjet": go = PathVehicle<Snowjet>(name, HumanAI.humanAIDifficult.SNOWJET_EASY); break;
 		case "Helicopter": go = Helicopter(); break;
 		case "Chicken": go = Chicken(); break;
-		case "Elevator01": go = BundlePrefabs.Prefab(name, typeof(Elevator01)); break;
+		case "Elevator01":
+			go = BundlePrefabs.Prefab(name, typeof(Elevator01));
+			go.GetComponent<Elevator01>().spawnSounds = new AudioClip[0];
+			break;
 		}
 		prefabs[name] = go;
 		return go;
@@ -282,8 +286,11 @@ public static class MissionVehicles
 
 	static GameObject Chicken()
 	{
-		Animal a = Enemy<Animal>("Chicken", 10f, 10f, typeof(SphereCollider));
-		a.GetComponent<SphereCollider>().radius = 0.5f;
+		Animal a = Enemy<Animal>("Chicken", 12f, 10f, typeof(CapsuleCollider));
+		CapsuleCollider c = a.GetComponent<CapsuleCollider>();
+		c.center = new Vector3(0, 1, 0);
+		c.height = 2f;
+		c.radius = 0.5f;
 		a.hitAnimations = new string[] { "animals_chicken_hit_01" };
 		a.killedAnimations = new string[] { "animals_chicken_death_01" };
 		return a.gameObject;
@@ -293,6 +300,7 @@ public static class MissionVehicles
 	static GameObject Weapon(string name, Bullet.BulletType type, float delay, float speed, float life, float damage)
 	{
 		GameObject bullet = BundlePrefabs.Prefab(name + "Bullet", typeof(Bullet), typeof(SphereCollider), typeof(Rigidbody));
+		bullet.layer = LayerMask.NameToLayer("Bullet");
 		Bullet b = bullet.GetComponent<Bullet>();
 		b.bulletType = type;
 		b.speed = speed;

@@ -109,4 +109,74 @@ public class EnemyTests
 		Assert.False(car.getUsed());
 		Assert.Empty(Engine.Errors);
 	}
+
+	static void Fire(float seconds)
+	{
+		Input.PressKey(KeyCode.UpArrow);
+		Host.Run(seconds);
+		Input.ReleaseKey(KeyCode.UpArrow);
+		Host.Run(0.1f);
+	}
+
+	[Fact]
+	public void AChickenIdlesRunsWildWhenHurtAndDies()
+	{
+		StartLevel("Level1/Part1", "Level6_Completed");
+		Walk(KeyCode.W, 0.8f);
+		Animal chicken = (Animal)Pooled("Chicken")[0];
+		Assert.True(chicken.animation.IsPlaying("animals_chicken_idle_01"));
+		Fire(0.1f);
+		Host.Run(0.5f);
+		Assert.Equal(2f, chicken.hp);
+		Assert.True(chicken.animation.IsPlaying("animals_chicken_runningwild_01"));
+		Fire(0.1f);
+		Host.Run(0.3f);
+		Assert.True(chicken.animation.IsPlaying("animals_chicken_death_01"));
+		Host.Run(19f);
+		Assert.Equal("10", GameObject.Find("UI Root/Panel/RightTopAnchor/Score").GetComponent<UILabel>().text);
+		Assert.False(chicken.getUsed());
+		Assert.False(chicken.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheSentryGunTakesOverAndShootsTheHelicopterDownIntoItsWreck()
+	{
+		StartLevel("Level1/Part1", "Level6_Completed");
+		float hp = WalkToSecondCheckPoint();
+		Host.Run(2f);
+		Assert.IsType<SentryPlayer>(World.player);
+		Assert.Equal(hp, World.player.getHP());
+		Assert.False(GameObject.Find("Sentry").transform.Find("BeforeTurret").gameObject.activeSelf);
+		Spawnable heli = Pooled("Helicopter")[0];
+		Assert.True(heli.getUsed());
+
+		HoldFire(true);
+		Host.Run(2f);
+		HoldFire(false);
+		Assert.True(heli.hp <= 0f);
+		Assert.Equal("Shoot down the helicopter 1/1", Label("objective03_02_02"));
+		Host.Run(2f);
+		Assert.False(heli.transform.Find("destroyed").gameObject.activeSelf);
+		Assert.True(heli.transform.Find("static").gameObject.activeSelf);
+		Host.Run(10f);
+		Assert.False(heli.getUsed());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheLiftCarriesThePlayerAndTheLootSpawnerDropsChests()
+	{
+		StartLevel("Level1/Part1", "Level6_Completed");
+		Touchable chest = System.Array.Find(GameObject.Find("Pool").GetComponentsInChildren<Touchable>(true), t => t.getUsed());
+		Assert.True(Vector3.Distance(chest.transform.position, new Vector3(-3, 0.5f, 20)) < 3f);
+
+		Walk(KeyCode.W, 5f);
+		Assert.Equal(4.3f, World.player.gameObject.transform.position.y, 2);
+		Assert.True(GameObject.Find("Buildings_Elevator_01").animation.isPlaying);
+		Host.Run(1f);
+		Assert.Null(GameObject.Find("Buildings_Elevator_01/lift/BackDoorCollider"));
+		Assert.False(Pooled("Elevator01")[0].getUsed());
+		Assert.Empty(Engine.Errors);
+	}
 }
