@@ -59,7 +59,7 @@ public static class MissionVehicles
 		{ "Level_02_001_Scene", new Level {
 			spawns = new SpawnSpec[] {
 				new SpawnSpec { prefab = "Kamikaze", at = V(0, 40), count = 3, objective = "objective03_01_02", triggerZ = 20 },
-				new SpawnSpec { prefab = "Mine", at = V(0, 60), count = 2, triggerZ = 20 },
+				new SpawnSpec { prefab = "Mine", at = V(0, 60), triggerZ = 20 },
 				new SpawnSpec { prefab = "EnemyJeep", at = V(0, 140), path = new Vector3[] { V(0, 140), V(0, 125), V(-4, 110), V(-4, 95) },
 					loop = false, objective = "objective03_01_03", triggerZ = 86 },
 				new SpawnSpec { prefab = "Helicopter", at = new Vector3(20, 10, 130), objective = "objective03_01_03", triggerZ = 86 }
@@ -84,22 +84,22 @@ public static class MissionVehicles
 		// The boat along the river against enemy boats.
 		{ "Level_03_001_Scene", new Level {
 			spawns = new SpawnSpec[] {
-				new SpawnSpec { prefab = "EnemyBoat", at = V(10, 140), objective = "objective04_01_02",
-					path = new Vector3[] { V(10, 140), V(10, 120), V(14, 100), V(10, 80), V(6, 100), V(10, 120) }, triggerZ = 82 }
+				new SpawnSpec { prefab = "EnemyBoat", at = V(-4, 150), objective = "objective04_01_02",
+					path = new Vector3[] { V(-4, 150), V(-4, 130), V(0, 110), V(4, 130), V(4, 150), V(0, 170) }, triggerZ = 70 }
 			},
 			activate = new string[][] { new string[0], new string[] { "objective04_01_02" } },
 			vehicles = new VehicleSpec[] { new VehicleSpec { type = "Boat", checkPoint = 2, at = V(-8, 80),
-				path = new Vector3[] { V(-8, 78), V(-8, 80), V(-6, 100), V(-2, 130), V(0, 160), V(0, 175), V(0, 190) } } }
+				path = new Vector3[] { V(-8, 78), V(-8, 80), V(-2, 90), V(0, 100), V(0, 130), V(0, 160), V(0, 200), V(0, 240), V(0, 280) } } }
 		} },
 		// The sled down the slope against snowjets, with the lift at the start of the run.
 		{ "Level_03_002_Scene", new Level {
 			spawns = new SpawnSpec[] {
-				new SpawnSpec { prefab = "Snowjet", at = V(10, 140), objective = "objective04_02_02",
-					path = new Vector3[] { V(10, 140), V(10, 120), V(14, 100), V(10, 80), V(6, 100), V(10, 120) }, triggerZ = 82 }
+				new SpawnSpec { prefab = "Snowjet", at = V(-4, 150), objective = "objective04_02_02",
+					path = new Vector3[] { V(-4, 150), V(-4, 130), V(0, 110), V(4, 130), V(4, 150), V(0, 170) }, triggerZ = 70 }
 			},
 			activate = new string[][] { new string[0], new string[] { "objective04_02_02" } },
 			vehicles = new VehicleSpec[] { new VehicleSpec { type = "Sled", checkPoint = 2, at = V(-8, 80),
-				path = new Vector3[] { V(-8, 78), V(-8, 80), V(-6, 100), V(-2, 130), V(0, 160), V(0, 175), V(0, 190) } } },
+				path = new Vector3[] { V(-8, 78), V(-8, 80), V(-2, 90), V(0, 100), V(0, 130), V(0, 160), V(0, 200), V(0, 240), V(0, 280) } } },
 			elevator02At = 3f, elevator02CheckPoint = 2, elevatorAt = V(0, 80)
 		} }
 	};
@@ -385,6 +385,8 @@ public static class MissionVehicles
 			box.size = new Vector3(2.5f, 3f, 4.5f);
 			box.center = new Vector3(0, 1.5f, 0);
 			if (v.type == "Boat") {
+				// Moved by its path, not by physics: a kinematic body, so that it sets off the triggers it crosses.
+				SceneBuilder.Add<Rigidbody>(go).isKinematic = true;
 				player = SceneBuilder.Add<BoatPlayer>(go);
 			} else {
 				Rigidbody body = SceneBuilder.Add<Rigidbody>(go);
@@ -400,8 +402,9 @@ public static class MissionVehicles
 				}
 				player = vp;
 			}
+			// The jeep brakes at the end of its path; the boat's and sled's splines keep the default (looping).
 			GameObject path = SceneBuilder.At(v.type + "Path");
-			SceneBuilder.Add<Path>(path).infinity = false;
+			SceneBuilder.Add<Path>(path).infinity = v.type != "Jeep";
 			for (int i = 0; i < v.path.Length; i++)
 				SceneBuilder.Under(path, "WayPoint" + i.ToString("00")).transform.position = v.path[i];
 			player.pathObject = path;

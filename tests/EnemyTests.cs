@@ -48,7 +48,7 @@ public class EnemyTests
 		Walk(KeyCode.W, 5f);
 		Host.Run(1f);
 		Assert.True(World.player.getArmor() + World.player.getHP() < armor + hp);
-		Assert.Contains(Pooled("Mine"), m => !m.gameObject.activeSelf);
+		Assert.All(Pooled("Mine"), m => Assert.False(m.getUsed()));
 		Assert.True(GameObject.Find("UI Root").transform.Find("MissionFailedMenu/Center/MineTips").gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
@@ -177,6 +177,48 @@ public class EnemyTests
 		Host.Run(1f);
 		Assert.Null(GameObject.Find("Buildings_Elevator_01/lift/BackDoorCollider"));
 		Assert.False(Pooled("Elevator01")[0].getUsed());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheBoatRunsItsSplineAndSinksTheEnemyBoatThatShootsAtIt()
+	{
+		StartLevel("Level2/Part0", "Level8_Completed");
+		WalkToSecondCheckPoint();
+		Host.Run(1f);
+		Assert.IsType<BoatPlayer>(World.player);
+		Spawnable boat = Pooled("EnemyBoat")[0];
+		Vector3 start = boat.transform.position;
+		HoldFire(true);
+		Host.Run(4f);
+		HoldFire(false);
+		Assert.NotEqual(start, boat.transform.position);
+		Assert.True(World.player.getArmor() < 100f);
+		Assert.True(boat.hp <= 0f);
+		Assert.Equal("Sink the enemy boat 1/1", Label("objective04_01_02"));
+		Assert.True(World.player.gameObject.transform.position.z > 100f);
+		Host.Run(12f);
+		Assert.False(boat.getUsed());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheLootCampLiftRunsAtItsCheckPointAndTheSledRacesPastTheSnowjet()
+	{
+		StartLevel("Level2/Part1", "Level9_Completed");
+		Walk(KeyCode.W, 8.8f);
+		Assert.True(GameObject.Find("Elevator02").animation.isPlaying);
+		Assert.Equal(3.3f, World.player.gameObject.transform.position.y, 2);
+		Host.Run(1.5f);
+		Assert.Null(GameObject.Find("Elevator02").GetComponent<Elevator02>());
+		Assert.IsType<SlideVehiclePlayer>(World.player);
+		Spawnable jet = Pooled("Snowjet")[0];
+		HoldFire(true);
+		Host.Run(3f);
+		HoldFire(false);
+		Assert.True(jet.hp <= 0f);
+		Assert.Equal("Destroy the snowjet 1/1", Label("objective04_02_02"));
+		Assert.True(World.player.gameObject.transform.position.z > 100f);
 		Assert.Empty(Engine.Errors);
 	}
 }
