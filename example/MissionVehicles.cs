@@ -31,6 +31,9 @@ public static class MissionVehicles
 		public int checkPoint;
 		public Vector3 at;
 		public Vector3[] path;
+		/// Index of a waypoint that holds the vehicle (from the one before it) until stopObjective is done.
+		public int stopAt = -1;
+		public string stopObjective;
 	}
 
 	public class Level
@@ -44,6 +47,8 @@ public static class MissionVehicles
 		public float elevator01 = -1f, elevator02At = -1f;
 		public int elevator02CheckPoint;
 		public Vector3 elevatorAt;
+		/// Bunkers with a turret (a Building with a weapon and the BUILDING ai).
+		public Vector3[] turrets = new Vector3[0];
 		/// Objectives each checkpoint puts on the HUD besides the mission's own (index 0 is the first checkpoint).
 		public string[][] activate = new string[0][];
 	}
@@ -54,19 +59,20 @@ public static class MissionVehicles
 	}
 
 	public static readonly Dictionary<string, Level> Levels = new Dictionary<string, Level> {
-		// The jeep: kamikazes and mines on foot, then the jeep at the second checkpoint against an enemy car
-		// (held at a stop point until the kamikazes are dead) and a helicopter.
+		// The jeep: kamikazes and mines on foot, then the jeep at the second checkpoint, held at a stop point until
+		// the enemy jeep is destroyed, with a helicopter overhead.
 		{ "Level_02_001_Scene", new Level {
 			spawns = new SpawnSpec[] {
 				new SpawnSpec { prefab = "Kamikaze", at = V(0, 40), count = 3, objective = "objective03_01_02", triggerZ = 20 },
 				new SpawnSpec { prefab = "Mine", at = V(0, 60), triggerZ = 20 },
 				new SpawnSpec { prefab = "EnemyJeep", at = V(0, 140), path = new Vector3[] { V(0, 140), V(0, 125), V(-4, 110), V(-4, 95) },
 					loop = false, objective = "objective03_01_03", triggerZ = 86 },
-				new SpawnSpec { prefab = "Helicopter", at = new Vector3(20, 10, 130), objective = "objective03_01_03", triggerZ = 86 }
+				new SpawnSpec { prefab = "Helicopter", at = new Vector3(20, 10, 130), triggerZ = 86 }
 			},
 			activate = new string[][] { new string[] { "objective03_01_02" }, new string[] { "objective03_01_03" } },
 			vehicles = new VehicleSpec[] {
-				new VehicleSpec { type = "Jeep", checkPoint = 2, at = V(8, 80), path = new Vector3[] { V(8, 80), V(4, 100), V(0, 130), V(0, 170) } }
+				new VehicleSpec { type = "Jeep", checkPoint = 2, at = V(8, 80), path = new Vector3[] { V(8, 80), V(4, 100), V(0, 130), V(0, 170) },
+					stopAt = 2, stopObjective = "objective03_01_03" }
 			}
 		} },
 		// The turret: an animal, a loot spawner and a lift on foot, then the sentry gun.
@@ -90,6 +96,19 @@ public static class MissionVehicles
 			activate = new string[][] { new string[0], new string[] { "objective04_01_02" } },
 			vehicles = new VehicleSpec[] { new VehicleSpec { type = "Boat", checkPoint = 2, at = V(-8, 80),
 				path = new Vector3[] { V(-8, 78), V(-8, 80), V(-2, 90), V(0, 100), V(0, 130), V(0, 160), V(0, 200), V(0, 240), V(0, 280) } } }
+		} },
+		// On foot: soldiers walking their path, two waves of grenadiers (the second from the freed first), and a
+		// bunker whose turret fires at the player.
+		{ "Level_04_001_Scene", new Level {
+			spawns = new SpawnSpec[] {
+				new SpawnSpec { prefab = "Grenadier", at = V(-6, 50), count = 2, triggerZ = 20,
+					path = new Vector3[] { V(-6, 50), V(-6, 60), V(6, 60), V(6, 50) } },
+				new SpawnSpec { prefab = "Grenadier", at = V(0, 45), count = 2, waves = 2, objective = "objective05_01_02", triggerZ = 20 },
+				// Further on, an ambush from the same pool: the soldiers freed by then come back.
+				new SpawnSpec { prefab = "Grenadier", at = V(0, 120), count = 2, triggerZ = 95 }
+			},
+			turrets = new Vector3[] { V(2, 135) },
+			activate = new string[][] { new string[] { "objective05_01_02" }, new string[] { "objective05_01_03" } }
 		} },
 		// The sled down the slope against snowjets, with the lift at the start of the run.
 		{ "Level_03_002_Scene", new Level {
@@ -118,6 +137,8 @@ public static class MissionVehicles
 			cp.playerGameObject = vehicle;
 			cp.setHP = 0f;
 		}
+		for (int i = 0; i < level.turrets.Length; i++)
+			BuildTurret("Buildings/Turret" + (i + 1).ToString("00"), level.turrets[i], "objective05_01_03");
 		for (int i = 0; i < level.activate.Length; i++) {
 			CheckPoint cp = GameObject.Find("CheckPoints/CheckPoint" + (i + 1).ToString("00")).GetComponent<CheckPoint>();
 			List<string> names = new List<string>(cp.activateObjectives);
@@ -187,6 +208,7 @@ public static class MissionVehicles
 		case "Snowjet": go = PathVehicle<Snowjet>(name, HumanAI.humanAIDifficult.SNOWJET_EASY); break;
 		case "Helicopter": go = Helicopter(); break;
 		case "Chicken": go = Chicken(); break;
+		case "Grenadier": go = Grenadier(); break;
 		case "Elevator01":
 			go = BundlePrefabs.Prefab(name, typeof(Elevator01));
 			go.GetComponent<Elevator01>().spawnSounds = new AudioClip[0];
@@ -282,6 +304,70 @@ public static class MissionVehicles
 		Helicopter h = VehicleBody<Helicopter>("Helicopter", HumanAI.humanAIDifficult.HELICOPTER_EASY, 80f, typeof(Animator));
 		h.speed = 4f;
 		return h.gameObject;
+	}
+
+	/// A soldier with a gun and grenades (SecondWeapon); the model's gun child is named after the weapon (Soldier.Start
+	/// shows it). Tall, like the vehicles, so the player's lock-on aims at its middle.
+	static GameObject Grenadier()
+	{
+		Soldier s = Enemy<Soldier>("Grenadier", 10f, 100f, typeof(CapsuleCollider));
+		CapsuleCollider c = s.GetComponent<CapsuleCollider>();
+		c.center = new Vector3(0, 2.2f, 0);
+		c.height = 4.4f;
+		c.radius = 0.5f;
+		s.gameObject.AddComponent<Rigidbody>();
+		s.weaponGameObject = Weapon("GrenadierGun", Bullet.BulletType.NORMAL, 1f, 30f, 1f, 2f);
+		s.spawnCount = 6;
+		// The model's gun, with a material (the death fade tints the children's materials).
+		GameObject model = BundlePrefabs.Part(s.gameObject, "GrenadierGun_model", typeof(MeshRenderer));
+		model.GetComponent<MeshRenderer>().sharedMaterial = new Material();
+		model.SetActive(false);
+		s.aiDifficult = HumanAI.humanAIDifficult.EASY;
+		s.hitAnimations = new string[] { "hero_hit_01" };
+		s.killedAnimations = new string[] { "hero_death_01" };
+		s.rollSound = Clip("hero_roll_01");
+		s.dropType = LootHandler.DropType.Nothing;
+
+		// The grenade: thrown with force, it goes off when its time is up (TIMED) into an area blast.
+		GameObject blast = Weapon("GrenadeBlast", Bullet.BulletType.AREA, 0f, 0f, 0.2f, 2f).GetComponent<Weapon>().bullet;
+		GameObject grenade = BundlePrefabs.Prefab("Grenade", typeof(Bullet), typeof(SphereCollider), typeof(Rigidbody));
+		grenade.layer = LayerMask.NameToLayer("Bullet");
+		Bullet b = grenade.GetComponent<Bullet>();
+		b.bulletType = Bullet.BulletType.TIMED;
+		b.lifeCycle = 1.5f;
+		b.explosionBullet = blast;
+		// A solid body that lands (its time, not a touch, sets it off).
+		grenade.GetComponent<SphereCollider>().radius = 0.2f;
+		GameObject thrower = BundlePrefabs.Prefab("GrenadeThrower", typeof(SecondWeapon));
+		SecondWeapon w = thrower.GetComponent<SecondWeapon>();
+		w.bullet = grenade;
+		w.delayOnFire = 4f;
+		w.bulletPoolCount = 6;
+		s.secondWeaponGameObject = thrower;
+		return s.gameObject;
+	}
+
+	/// A bunker with a turret: the weapon and its ai are read by Building.Awake, so they are set before it wakes.
+	static void BuildTurret(string path, Vector3 at, string objective)
+	{
+		GameObject go = SceneBuilder.At(path);
+		go.SetActive(false);
+		go.transform.position = at;
+		BoxCollider box = SceneBuilder.Add<BoxCollider>(go);
+		box.size = new Vector3(5, 4.4f, 5);
+		box.center = new Vector3(0, 2.2f, 0);
+		go.layer = LayerMask.NameToLayer("Soldier");
+		SceneBuilder.Add<MeshRenderer>(go);
+		SceneBuilder.Add<MeshRenderer>(path + "/destroyed");
+		SceneBuilder.At(path + "/static").SetActive(false);
+		Building b = go.AddComponent<Building>();
+		b.weaponGameObject = Weapon("TurretGun", Bullet.BulletType.NORMAL, 0.5f, 40f, 1f, 5f);
+		b.weaponPosition = new Vector3(0, 3, 0);
+		b.aiDifficult = HumanAI.humanAIDifficult.BUILDING;
+		b.hp = 60f;
+		b.score = 300f;
+		b.objectiveName = objective;
+		go.SetActive(true);
 	}
 
 	static GameObject Chicken()
@@ -405,8 +491,12 @@ public static class MissionVehicles
 			// The jeep brakes at the end of its path; the boat's and sled's splines keep the default (looping).
 			GameObject path = SceneBuilder.At(v.type + "Path");
 			SceneBuilder.Add<Path>(path).infinity = v.type != "Jeep";
-			for (int i = 0; i < v.path.Length; i++)
-				SceneBuilder.Under(path, "WayPoint" + i.ToString("00")).transform.position = v.path[i];
+			for (int i = 0; i < v.path.Length; i++) {
+				GameObject wp = SceneBuilder.Under(path, "WayPoint" + i.ToString("00"));
+				wp.transform.position = v.path[i];
+				if (i == v.stopAt)
+					SceneBuilder.Add<StopWayPoint>(wp).objectiveName = v.stopObjective;
+			}
 			player.pathObject = path;
 		}
 		player.weaponPosition = new Vector3(0, 2f, 0);

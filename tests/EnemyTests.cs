@@ -68,22 +68,26 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void TheJeepTakesOverAtItsCheckPointWithItsControlsAndDrivesItsPath()
+	public void TheJeepTakesOverAtItsCheckPointAndWaitsAtItsStopUntilTheEnemyJeepIsDown()
 	{
 		StartLevel("Level1/Part0", "Level5_Completed");
 		GameObject hero = World.player.gameObject;
 		float hp = WalkToSecondCheckPoint();
-		Host.Run(3f);
+		Host.Run(8f);
 		Assert.IsType<VehiclePlayer>(World.player);
 		Assert.Equal(hp, World.player.getHP());
 		Assert.False(hero.activeSelf);
 		Assert.Equal("∞", GameObject.Find("UI Root/Panel/RightBottomAnchor/icon_JeepGun_Jeep/Label").GetComponent<UILabel>().text);
+		float z = World.player.gameObject.transform.position.z;
+		Host.Run(2f);
+		Assert.Equal(z, World.player.gameObject.transform.position.z, 1);
+		Assert.True(z > 100f && z < 110f);
 
 		HoldFire(true);
-		Host.Run(3f);
+		Host.Run(4f);
 		HoldFire(false);
-		Assert.True(World.player.getWeapons()[0].getNoShot() > 0);
-		Host.Run(10f);
+		Assert.True(Pooled("EnemyJeep")[0].hp <= 0f);
+		Host.Run(12f);
 		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
 		Assert.Empty(Engine.Errors);
 	}
@@ -100,11 +104,11 @@ public class EnemyTests
 		Assert.True(car.transform.position.z < 135f);
 		Assert.True(car.hp <= 0f);
 		Assert.True(car.transform.Find("destroyed").gameObject.activeSelf);
-		Assert.Equal("Destroy the enemy vehicles 1/2", Label("objective03_01_03"));
-		Assert.Equal(10f, heli.transform.position.y, 1);
-		Assert.True(heli.GetComponentInChildren<Weapon>().getNoShot() > 0);
+		Assert.Equal("Destroy the enemy jeep 1/1", Label("objective03_01_03"));
 
 		Host.Run(12f);
+		Assert.Equal(10f, heli.transform.position.y, 1);
+		Assert.True(heli.GetComponentInChildren<Weapon>().getNoShot() > 0);
 		Assert.False(car.gameObject.activeSelf);
 		Assert.False(car.getUsed());
 		Assert.Empty(Engine.Errors);
@@ -219,6 +223,69 @@ public class EnemyTests
 		Assert.True(jet.hp <= 0f);
 		Assert.Equal("Destroy the snowjet 1/1", Label("objective04_02_02"));
 		Assert.True(World.player.gameObject.transform.position.z > 100f);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SoldiersWalkRunShootThrowRollDieAndComeBackFromThePool()
+	{
+		StartLevel("Level3/Part0", "Level11_Completed");
+		Random.seed = 11;
+		Walk(KeyCode.W, 1.5f);
+		Soldier walker = (Soldier)Pooled("Grenadier")[0];
+		Vector3 was = walker.transform.position;
+		Host.Run(1f);
+		Assert.True(walker.animation.IsPlaying("hero_gun_walk_01"));
+		Assert.NotEqual(was, walker.transform.position);
+
+		// The wave comes at the player, shoots, rolls and throws; held fire cuts them down.
+		System.Collections.Generic.HashSet<string> seen = new System.Collections.Generic.HashSet<string>();
+		bool thrown = false;
+		HoldFire(true);
+		for (int i = 0; i < 100; i++) {
+			Host.Run(0.2f);
+			foreach (Spawnable s in Pooled("Grenadier"))
+				foreach (string a in new string[] { "hero_gun_run_01", "hero_gun_shoot_01", "hero_roll_left_01", "hero_roll_right_01", "hero_death_01" })
+					if (s.animation.IsPlaying(a))
+						seen.Add(a);
+			thrown |= System.Array.Exists(GameObject.Find("Pool/Grenade").GetComponentsInChildren<Bullet>(true), b => b.getUsed());
+		}
+		HoldFire(false);
+		Assert.Subset(seen, new System.Collections.Generic.HashSet<string> { "hero_gun_run_01", "hero_gun_shoot_01", "hero_death_01" });
+		Assert.True(seen.Contains("hero_roll_left_01") || seen.Contains("hero_roll_right_01"));
+		Assert.True(thrown);
+		Assert.True(World.player.getArmor() < 100f);
+		Assert.NotEqual("Kill the grenadiers 0/4", Label("objective05_01_02"));
+
+		// The dead go back to the pool; the ambush further on takes them out again, as new.
+		Spawnable dead = System.Array.Find(Pooled("Grenadier"), s => s.hp <= 0f && !s.getUsed());
+		Assert.NotNull(dead);
+		Assert.False(dead.gameObject.activeSelf);
+		Walk(KeyCode.W, 9f);
+		Host.Run(1f);
+		Assert.Contains(Pooled("Grenadier"), s => s.getUsed() && s.transform.position.z > 100f && s.hp == 10f && s.collider.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ABunkerTurretFiresUntilShotDownIntoItsWreck()
+	{
+		StartLevel("Level3/Part0", "Level11_Completed");
+		World.player.setPosition3D(new Vector3(0, 0, 115));
+		Host.Run(2f);
+		Building bunker = GameObject.Find("Buildings/Turret01").GetComponent<Building>();
+		Weapon turret = bunker.GetComponentInChildren<Weapon>();
+		Assert.True(turret.getNoShot() > 0);
+
+		HoldFire(true);
+		Host.Run(3f);
+		HoldFire(false);
+		Assert.True(bunker.destroyed);
+		Assert.True(ObjectiveHandler.checkObjective("objective05_01_03"));
+		Assert.True(bunker.transform.Find("static").gameObject.activeSelf);
+		int shots = turret.getNoShot();
+		Host.Run(2f);
+		Assert.Equal(shots, turret.getNoShot());
 		Assert.Empty(Engine.Errors);
 	}
 }
