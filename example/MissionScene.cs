@@ -170,6 +170,7 @@ public static class MissionScene
 		BuildCheckPoints(m, player);
 		MissionEnemies.Build(m);
 		MissionVehicles.Build(sceneName, player);
+		MissionBosses.Build(sceneName, player);
 		BuildSectors(4);
 		BuildHud();
 	}

@@ -12,6 +12,8 @@ public static class MissionVehicles
 	public class SpawnSpec
 	{
 		public string prefab;
+		/// A prefab built elsewhere (the bosses), instead of one of Prefab's by name.
+		public GameObject prefabObject;
 		public Vector3 at;
 		public int count = 1;
 		public int waves = 1;
@@ -159,12 +161,12 @@ public static class MissionVehicles
 
 	// ---- spawn points ----
 
-	static void BuildSpawnPoint(string path, SpawnSpec s)
+	public static SpawnPoint BuildSpawnPoint(string path, SpawnSpec s)
 	{
 		GameObject go = SceneBuilder.At(path);
 		go.transform.position = s.at;
 		SpawnPoint sp = SceneBuilder.Add<SpawnPoint>(go);
-		sp.spawnObject = Prefab(s.prefab);
+		sp.spawnObject = s.prefabObject != null ? s.prefabObject : Prefab(s.prefab);
 		sp.spawnCount = s.count;
 		sp.waveCount = s.waves;
 		sp.spawnRange = 3f;
@@ -189,6 +191,7 @@ public static class MissionVehicles
 		box.size = new Vector3(40, 4, 2);
 		box.center = new Vector3(0, 2, 0);
 		SceneBuilder.Add<SpawnTrigger>(trigger).spawnPoints = new SpawnPoint[] { sp };
+		return sp;
 	}
 
 	// ---- prefabs: enemies and their weapons ----
@@ -327,8 +330,16 @@ public static class MissionVehicles
 		s.killedAnimations = new string[] { "hero_death_01" };
 		s.rollSound = Clip("hero_roll_01");
 		s.dropType = LootHandler.DropType.Nothing;
+		s.secondWeaponGameObject = GrenadeThrower();
+		return s.gameObject;
+	}
 
-		// The grenade: thrown with force, it goes off when its time is up (TIMED) into an area blast.
+	/// The grenade: thrown with force (SecondWeapon), it goes off when its time is up (TIMED) into an area blast.
+	public static GameObject GrenadeThrower()
+	{
+		GameObject thrower;
+		if (prefabs.TryGetValue("GrenadeThrower", out thrower) && thrower != null)
+			return thrower;
 		GameObject blast = Weapon("GrenadeBlast", Bullet.BulletType.AREA, 0f, 0f, 0.2f, 2f).GetComponent<Weapon>().bullet;
 		GameObject grenade = BundlePrefabs.Prefab("Grenade", typeof(Bullet), typeof(SphereCollider), typeof(Rigidbody));
 		grenade.layer = LayerMask.NameToLayer("Bullet");
@@ -338,13 +349,13 @@ public static class MissionVehicles
 		b.explosionBullet = blast;
 		// A solid body that lands (its time, not a touch, sets it off).
 		grenade.GetComponent<SphereCollider>().radius = 0.2f;
-		GameObject thrower = BundlePrefabs.Prefab("GrenadeThrower", typeof(SecondWeapon));
+		thrower = BundlePrefabs.Prefab("GrenadeThrower", typeof(SecondWeapon));
 		SecondWeapon w = thrower.GetComponent<SecondWeapon>();
 		w.bullet = grenade;
 		w.delayOnFire = 4f;
 		w.bulletPoolCount = 6;
-		s.secondWeaponGameObject = thrower;
-		return s.gameObject;
+		prefabs["GrenadeThrower"] = thrower;
+		return thrower;
 	}
 
 	/// A bunker with a turret: the weapon and its ai are read by Building.Awake, so they are set before it wakes.
@@ -383,7 +394,7 @@ public static class MissionVehicles
 	}
 
 	/// A weapon prefab with its pooled bullet: type, seconds between shots, speed, life, damage.
-	static GameObject Weapon(string name, Bullet.BulletType type, float delay, float speed, float life, float damage)
+	public static GameObject Weapon(string name, Bullet.BulletType type, float delay, float speed, float life, float damage)
 	{
 		GameObject bullet = BundlePrefabs.Prefab(name + "Bullet", typeof(Bullet), typeof(SphereCollider), typeof(Rigidbody));
 		bullet.layer = LayerMask.NameToLayer("Bullet");
@@ -438,7 +449,7 @@ public static class MissionVehicles
 		return weapon;
 	}
 
-	static AudioClip Clip(string name)
+	public static AudioClip Clip(string name)
 	{
 		AudioClip clip = new AudioClip();
 		clip.name = name;

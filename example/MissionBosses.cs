@@ -1,0 +1,108 @@
+// The host's part: the bosses at the end of levels 1, 2 and 3 (Boss01 in Level_01_004, Boss02 in Level_02_003, Boss03
+// in Level_03_003) with the scene parts their scripts look up, from compact lists; art is blank placeholders.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class MissionBosses
+{
+	static Vector3 V(float x, float z)
+	{
+		return new Vector3(x, 0, z);
+	}
+
+	/// Level changes made before the scene is built (none yet).
+	public static void Describe(MissionScene.Mission m, string sceneName)
+	{
+	}
+
+	public static void Build(string sceneName, GameObject player)
+	{
+		// The layer settings: bullets pass the boss hitters (the flame's reach, the lava, the player's BossHitter).
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullet"), LayerMask.NameToLayer("Boss01Hitter"));
+		if (sceneName == "Level_01_004_Scene")
+			BuildBoss01();
+	}
+
+	static void Activate(int checkPoint, params string[] objectives)
+	{
+		CheckPoint cp = GameObject.Find("CheckPoints/CheckPoint" + checkPoint.ToString("00")).GetComponent<CheckPoint>();
+		List<string> names = new List<string>(cp.activateObjectives);
+		names.AddRange(objectives);
+		cp.activateObjectives = names.ToArray();
+	}
+
+	// ---- Boss01: the flamethrower ----
+
+	/// Mines on the way (the pool Boss01 clears at its death) and the boss coming down its path; its kill is objective
+	/// 02_04_02.
+	static void BuildBoss01()
+	{
+		MissionVehicles.BuildSpawnPoint("SpawnPoints/Mines", new MissionVehicles.SpawnSpec { prefab = "Mine", at = V(8, 50), count = 3, triggerZ = 15 });
+		MissionVehicles.BuildSpawnPoint("SpawnPoints/Boss", new MissionVehicles.SpawnSpec { prefabObject = Boss01(), at = V(0, 96),
+			objective = "objective02_04_02", triggerZ = 15,
+			// It walks from the second waypoint on and stops where the path turns back (a waypoint further than the
+			// one before it), at the waypoint after that.
+			path = new Vector3[] { V(0, 96), V(0, 92), V(0, 86), V(0, 80), V(0, 81), V(0, 74) } });
+		Activate(1, "objective02_04_02");
+	}
+
+	static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+
+	/// The boss body: tall collider (the lock-on aims at its middle), body, animations, on the Soldier layer.
+	static T Boss<T>(string name, float hp, string model) where T : Spawnable
+	{
+		GameObject go = BundlePrefabs.Prefab(name, typeof(CapsuleCollider), typeof(Rigidbody), typeof(Animation));
+		go.layer = LayerMask.NameToLayer("Soldier");
+		CapsuleCollider c = go.GetComponent<CapsuleCollider>();
+		c.center = new Vector3(0, 2.2f, 0);
+		c.height = 4.4f;
+		c.radius = 1f;
+		BundlePrefabs.Part(go, model, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material();
+		T boss = go.AddComponent<T>();
+		boss.hp = hp;
+		boss.score = 1000f;
+		boss.spawnSounds = new AudioClip[0];
+		boss.spawnCount = 1;
+		return boss;
+	}
+
+	static GameObject Prefab(string name, params System.Type[] components)
+	{
+		GameObject go;
+		if (!prefabs.TryGetValue(name, out go) || go == null)
+			prefabs[name] = go = BundlePrefabs.Prefab(name, components);
+		return go;
+	}
+
+	static GameObject Boss01()
+	{
+		GameObject go;
+		if (prefabs.TryGetValue("Boss01", out go) && go != null)
+			return go;
+		Boss01 boss = Boss<Boss01>("Boss01", 200f, "boss_flamethrower");
+		boss.killedAnimations = new string[] { "Flame_death_01" };
+		// The flame: particles in the right hand, and its reach in front of the boss, on the layer the player's
+		// BossHitter (Boss01HitHandler) answers to.
+		GameObject hand = BundlePrefabs.Part(boss.gameObject, "Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/"
+			+ "Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand/p_flamethrower_01", typeof(ParticleSystem));
+		GameObject flame = BundlePrefabs.Part(hand, "flame_reach", typeof(BoxCollider));
+		flame.layer = LayerMask.NameToLayer("Boss01Hitter");
+		BoxCollider reach = flame.GetComponent<BoxCollider>();
+		reach.isTrigger = true;
+		reach.center = new Vector3(0, 1, 5);
+		reach.size = new Vector3(3, 2, 8);
+		boss.secondWeaponGameObject = MissionVehicles.GrenadeThrower();
+		boss.messageIcon = Prefab("icon_boss01", typeof(UISprite));
+		boss.smokeTorch = Prefab("p_smoke_torch_01", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+		// The HP bar: its icon, the heat bar (its fill, and "Overheated"), the lost-HP bar.
+		GameObject bar = Prefab("BossHPBar01", typeof(UISprite));
+		BundlePrefabs.Part(bar, "Icon", typeof(UISprite));
+		BundlePrefabs.Part(bar, "OtherBar/Fill", typeof(UISprite));
+		BundlePrefabs.Part(bar, "OtherBar/Overheated", typeof(UISprite));
+		BundlePrefabs.Part(bar, "OtherBar", typeof(UISprite));
+		BundlePrefabs.Part(bar, "LostBar", typeof(UISprite));
+		boss.hpBar = bar;
+		prefabs["Boss01"] = boss.gameObject;
+		return boss.gameObject;
+	}
+}
