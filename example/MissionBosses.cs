@@ -21,6 +21,8 @@ public static class MissionBosses
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullet"), LayerMask.NameToLayer("Boss01Hitter"));
 		if (sceneName == "Level_01_004_Scene")
 			BuildBoss01();
+		if (sceneName == "Level_02_003_Scene")
+			BuildBoss02();
 	}
 
 	static void Activate(int checkPoint, params string[] objectives)
@@ -103,6 +105,63 @@ public static class MissionBosses
 		BundlePrefabs.Part(bar, "LostBar", typeof(UISprite));
 		boss.hpBar = bar;
 		prefabs["Boss01"] = boss.gameObject;
+		return boss.gameObject;
+	}
+
+	// ---- Boss02: the minigunner in the lava camp ----
+
+	/// The lava vents Boss02 lights at random (their fire, the corners' glow, and the hot ground on the Boss01Hitter
+	/// layer), the wall that closes the boss area until its death, and the boss; its kill is objective 03_03_02.
+	static readonly Vector3[] Vents = { V(0, 60), V(-8, 80), V(8, 80), V(0, 96) };
+
+	static void BuildBoss02()
+	{
+		for (int i = 0; i < Vents.Length; i++) {
+			string n = (i + 1).ToString("00");
+			GameObject fire = SceneBuilder.At("Buildings/Props_Lattice_01/p_lava_fire_" + n);
+			fire.transform.position = Vents[i];
+			SceneBuilder.Add<ParticleSystem>(fire).loop = true;
+			fire.layer = LayerMask.NameToLayer("Boss01Hitter");
+			BoxCollider hot = SceneBuilder.Add<BoxCollider>(fire);
+			hot.isTrigger = true;
+			hot.size = new Vector3(3, 2, 3);
+			hot.center = new Vector3(0, 1, 0);
+			GameObject corner = SceneBuilder.At("Buildings/Props_Lattice_01/props_lava_02/corner_" + n);
+			corner.transform.position = Vents[i] + new Vector3(0, 0, 2);
+			SceneBuilder.Add<ParticleSystem>(corner).loop = true;
+		}
+		GameObject wall = SceneBuilder.At("Collider_group/Collider_boss/Collider_Boss");
+		wall.transform.position = V(0, 110);
+		SceneBuilder.Add<BoxCollider>(wall).size = new Vector3(40, 6, 1);
+		MissionVehicles.BuildSpawnPoint("SpawnPoints/Boss", new MissionVehicles.SpawnSpec { prefabObject = Boss02(), at = V(0, 100),
+			objective = "objective03_03_02", triggerZ = 15 });
+		Activate(1, "objective03_03_02");
+	}
+
+	static GameObject Boss02()
+	{
+		GameObject go;
+		if (prefabs.TryGetValue("Boss02", out go) && go != null)
+			return go;
+		Boss02 boss = Boss<Boss02>("Boss02", 100f, "boss_blackman_01");
+		boss.killedAnimations = new string[] { "hero_minigun_death_01" };
+		// The minigun in the right hand, firing along the boss's facing.
+		GameObject gun = BundlePrefabs.Part(boss.gameObject, "mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/"
+			+ "mixamorig:RightShoulder/mixamorig:RightArm/mixamorig:RightForeArm/mixamorig:RightHand/Weapons_Minigun_01", typeof(Weapon));
+		gun.transform.localPosition = new Vector3(0, 1.2f, 0);
+		Weapon w = gun.GetComponent<Weapon>();
+		w.bullet = MissionVehicles.Weapon("Minigun", Bullet.BulletType.NORMAL, 0.1f, 25f, 1f, 1f).GetComponent<Weapon>().bullet;
+		w.delayOnFire = 0.1f;
+		w.bulletPoolCount = 40;
+		w.emptySound = MissionVehicles.Clip("weapon_empty_01");
+		boss.messageIcon = Prefab("icon_boss02", typeof(UISprite));
+		boss.smokeTorch = Prefab("p_smoke_torch_01", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+		// The HP bar: its icon and the lost-HP bar.
+		GameObject bar = Prefab("BossHPBar02", typeof(UISprite));
+		BundlePrefabs.Part(bar, "Icon", typeof(UISprite));
+		BundlePrefabs.Part(bar, "LostBar", typeof(UISprite));
+		boss.hpBar = bar;
+		prefabs["Boss02"] = boss.gameObject;
 		return boss.gameObject;
 	}
 }

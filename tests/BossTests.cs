@@ -86,4 +86,47 @@ public class BossTests
 		Assert.Equal(World.checkPointHandler.getCheckPoint(-1).transform.position, smoke.transform.position);
 		Assert.Empty(Engine.Errors);
 	}
+
+	static bool Playing(string path)
+	{
+		return GameObject.Find("Buildings/Props_Lattice_01/" + path).particleSystem.isPlaying;
+	}
+
+	[Fact]
+	public void TheMinigunnerTurnsFiresInRangeLightsTheLavaAndOpensTheWayAtItsDeath()
+	{
+		StartLevel("Level1/Part2", "Level7_Completed");
+		Walk(KeyCode.W, 1f);
+		Boss02 boss = GameObject.Find("Pool/Boss02").GetComponentsInChildren<Boss02>(true)[0];
+		Assert.True(RunUntil(() => Mathf.Abs(boss.transform.eulerAngles.y - 180f) < 1f, 8f));
+		string[] vents = { "p_lava_fire_01", "p_lava_fire_02", "p_lava_fire_03", "p_lava_fire_04" };
+		Assert.True(RunUntil(() => System.Array.Exists(vents, v => Playing("props_lava_02/corner_" + v.Substring(12))), 4f));
+		Assert.True(RunUntil(() => System.Array.Exists(vents, Playing), 4f));
+
+		// A burning vent's ground hurts (Boss01HitHandler on the player's BossHitter); then into the boss's range.
+		GameObject vent = GameObject.Find("Buildings/Props_Lattice_01/" + System.Array.Find(vents, Playing));
+		Assert.True(vent.collider.enabled);
+		Vector3 at = World.player.gameObject.transform.position;
+		World.player.setPosition3D(vent.transform.position);
+		float health = Health();
+		Host.Run(0.3f);
+		Assert.True(Health() < health);
+		World.player.setPosition3D(at);
+		Weapon minigun = boss.GetComponentInChildren<Weapon>();
+		Walk(KeyCode.W, 8.6f);
+		int shots = minigun.getNoShot();
+		health = Health();
+		Host.Run(2f);
+		Assert.True(minigun.getNoShot() > shots);
+		Assert.True(Health() < health);
+
+		HoldFire(true);
+		Assert.True(RunUntil(() => boss.hp <= 0f, 8f));
+		HoldFire(false);
+		Host.Run(0.5f);
+		Assert.Null(GameObject.Find("Collider_group/Collider_boss/Collider_Boss"));
+		Assert.Equal("Kill the minigunner 1/1", Text("UI Root/Panel/LeftTopAnchor/Objectives/ObjectiveLABEL_objective03_03_02"));
+		Assert.NotNull(GameObject.Find("p_smoke_torch_01(Clone)"));
+		Assert.Empty(Engine.Errors);
+	}
 }
