@@ -10,9 +10,14 @@ public static class MissionBosses
 		return new Vector3(x, 0, z);
 	}
 
-	/// Level changes made before the scene is built (none yet).
+	/// Boss03's fight is laid out where its script puts the ship and its minions (x 120..215, z 470..500, y 60):
+	/// the checkpoints go up there too, on a plateau.
+	static readonly Vector3 Plateau = new Vector3(160, 60, 0);
+
 	public static void Describe(MissionScene.Mission m, string sceneName)
 	{
+		if (sceneName == "Level_03_003_Scene")
+			m.checkPoints = new Vector3[] { Plateau + V(0, 430), Plateau + V(0, 450), Plateau + V(-20, 440) };
 	}
 
 	public static void Build(string sceneName, GameObject player)
@@ -23,6 +28,8 @@ public static class MissionBosses
 			BuildBoss01();
 		if (sceneName == "Level_02_003_Scene")
 			BuildBoss02();
+		if (sceneName == "Level_03_003_Scene")
+			BuildBoss03(player);
 	}
 
 	static void Activate(int checkPoint, params string[] objectives)
@@ -163,5 +170,97 @@ public static class MissionBosses
 		boss.hpBar = bar;
 		prefabs["Boss02"] = boss.gameObject;
 		return boss.gameObject;
+	}
+
+	// ---- Boss03: the gun ship, fought from the sentry gun ----
+
+	/// The plateau, the sentry gun at the second checkpoint, the end checkpoint (CheckPoint_sentrygun_end, which the
+	/// boss's wreck sets off; the hero comes back out at its spawn position) and the ship coming in from the right.
+	static void BuildBoss03(GameObject hero)
+	{
+		GameObject ground = SceneBuilder.At("Terrain_plateau");
+		ground.layer = LayerMask.NameToLayer("Terrain");
+		BoxCollider box = SceneBuilder.Add<BoxCollider>(ground);
+		box.size = new Vector3(140, 1, 160);
+		box.center = Plateau + new Vector3(0, -0.5f, 450);
+		// Sectors of 75 units of z (SectorManager) as far as the plateau reaches, in order.
+		for (int i = 0; i < 8; i++)
+			SceneBuilder.Add<SectorHandler>("Sectors/Sector" + i.ToString("00")).isActive = true;
+
+		GameObject sentry = MissionVehicles.BuildPlayerVehicle(new MissionVehicles.VehicleSpec { type = "Sentry", at = Plateau + V(0, 455) });
+		GameObject.Find("CheckPoints/CheckPoint02").GetComponent<CheckPoint>().playerGameObject = sentry;
+		Activate(2, "objective06_01_02");
+		GameObject end = GameObject.Find("CheckPoints/CheckPoint03");
+		end.name = "CheckPoint_sentrygun_end";
+		CheckPoint cp = end.GetComponent<CheckPoint>();
+		cp.playerGameObject = hero;
+		cp.spawnPosition = SceneBuilder.Under(end, "SpawnPosition");
+		cp.spawnPosition.transform.position = Plateau + V(-3, 452);
+
+		GameObject ship = SceneBuilder.At("Boss03");
+		ship.SetActive(false);
+		ship.transform.position = new Vector3(200, 60.4f, 482);
+		// The hull is not a target (its hp falls with its guns); only the guns are on the Soldier layer.
+		BoxCollider hull = SceneBuilder.Add<BoxCollider>(ship);
+		hull.size = new Vector3(20, 4, 6);
+		hull.center = new Vector3(0, 2, 4);
+		SceneBuilder.Add<Rigidbody>(ship).isKinematic = true;
+		SceneBuilder.Add<MeshRenderer>(ship);
+		Animation doors = SceneBuilder.Add<Animation>(ship);
+		GameObject gunPrefab = MissionVehicles.Weapon("ShipGun", Bullet.BulletType.NORMAL, 0.3f, 25f, 1.5f, 2f);
+		for (int i = 1; i <= 3; i++) {
+			// A gun behind its doors: the gun (a Weapon and a Building with its hp) and the collider that shields it
+			// while the doors are shut; its warning lamp.
+			GameObject gun = SceneBuilder.Under(ship, "gun_0" + i);
+			gun.transform.localPosition = new Vector3(-8 + 4 * i, 2, 0);
+			gun.layer = LayerMask.NameToLayer("Soldier");
+			BoxCollider g = SceneBuilder.Add<BoxCollider>(gun);
+			g.size = new Vector3(2, 4.4f, 3);
+			g.center = new Vector3(0, 0.2f, 0);
+			Weapon w = SceneBuilder.Add<Weapon>(gun);
+			w.bullet = gunPrefab.GetComponent<Weapon>().bullet;
+			w.delayOnFire = 0.3f;
+			w.bulletPoolCount = 20;
+			w.emptySound = MissionVehicles.Clip("weapon_empty_01");
+			Building b = SceneBuilder.Add<Building>(gun);
+			b.hp = 45f;
+			b.objectiveName = "";
+			// The muzzle, at the barrel's end in front of the gun and its shield.
+			GameObject muzzle = SceneBuilder.Under(gun, "p_muzzle");
+			muzzle.transform.localPosition = new Vector3(0, 0, -3.5f);
+			SceneBuilder.Add<ParticleSystem>(muzzle);
+			GameObject shield = SceneBuilder.Under(gun, "CloseCollider");
+			shield.transform.localPosition = new Vector3(0, 0, -2.5f);
+			BoxCollider s = SceneBuilder.Add<BoxCollider>(shield);
+			s.size = new Vector3(2.5f, 4.4f, 0.5f);
+			s.center = new Vector3(0, 0.2f, 0);
+			SceneBuilder.Add<ParticleSystem>(SceneBuilder.Under(ship, "p_doorlamp_0" + i));
+			SceneBuilder.Add<ParticleSystemRenderer>(SceneBuilder.Under(ship, "p_doorlamp_0" + i));
+			SceneBuilder.Add<MeshRenderer>(SceneBuilder.Under(ship, "door_0" + i + "_a"));
+			SceneBuilder.Add<MeshRenderer>(SceneBuilder.Under(ship, "door_0" + i + "_b"));
+			AnimationClip open = new AnimationClip();
+			open.name = "door_0" + i + "_open";
+			doors.AddClip(open, open.name);
+		}
+		foreach (string part in new string[] { "radar", "bossship_reflektor_01", "p_reflektor_01", "p_reflektor_02", "p_waterfoam_01" })
+			SceneBuilder.Add<MeshRenderer>(SceneBuilder.Under(ship, part));
+		SceneBuilder.Add<MegaCacheOBJ>(SceneBuilder.Under(ship, "destroyed")).gameObject.SetActive(false);
+
+		Boss03 boss = ship.AddComponent<Boss03>();
+		// The hull takes the shots that miss the guns; its hp falls to 0 when the last gun is down.
+		boss.hp = 5000f;
+		boss.score = 3000f;
+		boss.spawnSounds = new AudioClip[0];
+		boss.minionPrefab = MissionVehicles.Prefab("EnemyBoat");
+		boss.messageIcon = Prefab("icon_boss03", typeof(UISprite));
+		// The HP bar: the ship's name and the three guns' bars (each with its fill).
+		GameObject bar = Prefab("BossHPBar03", typeof(UISprite));
+		BundlePrefabs.Part(bar, "Name", typeof(UISprite));
+		for (int i = 1; i <= 3; i++)
+			BundlePrefabs.Part(bar, "Turret" + i + "HP/Fill", typeof(UISprite));
+		for (int i = 1; i <= 3; i++)
+			BundlePrefabs.Part(bar, "Turret" + i + "HP", typeof(UISprite));
+		boss.hpBar = bar;
+		ship.SetActive(true);
 	}
 }

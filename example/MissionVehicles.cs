@@ -461,7 +461,7 @@ public static class MissionVehicles
 	/// The jeep (VehiclePlayer on wheels along its path), the boat (BoatPlayer along its spline), the sled
 	/// (SlideVehiclePlayer) and the sentry gun (SentryPlayer with its "BeforeTurret" cover); each with its gun,
 	/// the exit point and the target arrow.
-	static GameObject BuildPlayerVehicle(VehicleSpec v)
+	public static GameObject BuildPlayerVehicle(VehicleSpec v)
 	{
 		GameObject go = SceneBuilder.At(v.type);
 		go.transform.position = v.at;

@@ -129,4 +129,53 @@ public class BossTests
 		Assert.NotNull(GameObject.Find("p_smoke_torch_01(Clone)"));
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void TheGunShipComesForTheSentryOpensItsGunsInTurnAndSinksWhenTheyAreDown()
+	{
+		StartLevel("Level2/Part2", "Level10_Completed");
+		Boss03 ship = GameObject.Find("Boss03").GetComponent<Boss03>();
+		Assert.False(ship.getUsed());
+		Walk(KeyCode.W, 2.5f);
+		Host.Run(2f);
+		Assert.IsType<SentryPlayer>(World.player);
+		Assert.True(ship.getUsed());
+		float x = ship.transform.position.x;
+		Host.Run(1f);
+		Assert.True(ship.transform.position.x < x);
+
+		// Each gun opens in turn (its shield off) and fires at the sentry; the lamp warns of the next one. Aiming
+		// the right stick at the firing gun shoots it down; minions come in from the sides.
+		Vector2 c = InGameGuiHandler.getRightStickCircleCenter(World.scaledScreenSize);
+		bool lamps = false, minions = false, hurt = false;
+		GameObject bar = GameObject.Find("HPBar_Boss03");
+		for (int i = 0; i < 60 && ship.hp > 0f; i++) {
+			Host.Run(0.5f);
+			Transform open = null;
+			for (int g = 1; g <= 3; g++) {
+				Transform gun = ship.transform.Find("gun_0" + g);
+				if (!gun.Find("CloseCollider").gameObject.activeSelf && gun.GetComponent<Building>().hp > 0f && gun.GetComponent<Weapon>().getNoShot() > 0)
+					open = gun;
+				lamps |= ship.transform.Find("p_doorlamp_0" + g).gameObject.activeSelf && open != gun;
+			}
+			// The gun bars under the ship's name follow the guns' hp.
+			hurt |= bar.transform.Find("Turret1HP/Fill").GetComponent<UISprite>().fillAmount < 1f;
+			minions |= System.Array.Exists(GameObject.Find("Pool/EnemyBoat").GetComponentsInChildren<Spawnable>(true), b => b.getUsed());
+			Vector3 d = open != null ? (open.position - World.player.gameObject.transform.position).normalized : Vector3.zero;
+			Input.SetMouse(new Vector3(c.x + d.x * 30, Screen.height - c.y + d.z * 30, 0), open != null);
+		}
+		Input.SetMouse(new Vector3(c.x, Screen.height - c.y, 0), false);
+		Assert.True(lamps);
+		Assert.True(minions);
+		Assert.True(hurt);
+		Assert.Contains(ship.GetComponentsInChildren<Weapon>(true), w => w.getNoShot() > 0);
+		Assert.Equal(0f, ship.hp);
+		Assert.True(ship.transform.Find("destroyed").gameObject.activeSelf);
+		Assert.True(ObjectiveHandler.checkObjective("objective06_01_02"));
+		Host.Run(2f);
+		Assert.IsType<HumanPlayer>(World.player);
+		Host.Run(4f);
+		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
+		Assert.Empty(Engine.Errors);
+	}
 }
