@@ -174,6 +174,7 @@ public static class MissionScene
 		MissionBosses.Build(sceneName, player);
 		BuildSectors(4);
 		BuildHud();
+		MissionArena.Build(m, player);
 	}
 
 	static void BuildWorld(Mission m)
