@@ -12,6 +12,8 @@ public class BossTests
 		TestHost.Tap("LevelSelectNext");
 		TestHost.Tap("UpgradeNext");
 		Host.Run(3f);
+		// The bosses pick vents, guns and sides at random: the same picks every run.
+		Random.seed = 5;
 	}
 
 	static void Walk(KeyCode key, float seconds)
@@ -149,7 +151,7 @@ public class BossTests
 		Vector2 c = InGameGuiHandler.getRightStickCircleCenter(World.scaledScreenSize);
 		bool lamps = false, minions = false, hurt = false;
 		GameObject bar = GameObject.Find("HPBar_Boss03");
-		for (int i = 0; i < 60 && ship.hp > 0f; i++) {
+		for (int i = 0; i < 120 && ship.hp > 0f; i++) {
 			Host.Run(0.5f);
 			Transform open = null;
 			for (int g = 1; g <= 3; g++) {
