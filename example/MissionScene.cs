@@ -50,6 +50,7 @@ public static class MissionScene
 			m.objective = "objective" + (int.Parse(parts[1]) + 1).ToString("00") + "_" + int.Parse(parts[2]).ToString("00");
 		}
 		MissionEnemies.Describe(m, parts);
+		MissionBosses.Describe(m, sceneName);
 		return m;
 	}
 
@@ -169,6 +170,8 @@ public static class MissionScene
 		GameObject player = BuildHumanPlayer("Player01", m.checkPoints[0]);
 		BuildCheckPoints(m, player);
 		MissionEnemies.Build(m);
+		MissionVehicles.Build(sceneName, player);
+		MissionBosses.Build(sceneName, player);
 		BuildSectors(4);
 		BuildHud();
 		MissionArena.Build(m, player);
