@@ -82,8 +82,6 @@ public class ArenaTests
 	[Fact]
 	public void SoldiersOutOfViewGetAnEdgeArrowThatIsFreedWhenTheyDie()
 	{
-		// Where each soldier lands around its spawn point is drawn: a fixed draw keeps the third one out of view.
-		Random.seed = 1;
 		StartArena("arena-arrows");
 		List<Spawnable> enemies = Enemies();
 		Host.Run(0.5f);
@@ -92,6 +90,8 @@ public class ArenaTests
 		foreach (Transform t in GameObject.Find("UI Root/Panel/EnemyIndicators").transform)
 			Assert.True(!t.gameObject.activeSelf || t.position.x < -0.5f);
 
+		// The third is kept well beyond the view's edge (it walks in from just outside it).
+		enemies[2].transform.position += new Vector3(-20f, 0f, 0f);
 		Kill(enemies.GetRange(0, 2));
 		Assert.Equal(1, Arrows());
 		Assert.Empty(Engine.Errors);
