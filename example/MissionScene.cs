@@ -160,6 +160,7 @@ public static class MissionScene
 		BuildCheckPoints(m, player);
 		BuildSectors(4);
 		BuildHud();
+		MissionTutorial.Build(m);
 	}
 
 	static void BuildWorld(Mission m)

@@ -55,8 +55,9 @@ public class TutorialManager : MonoBehaviour {
 		if(tweenScale!=null){
 			Destroy(tweenScale);
 		}
-		// Phase 16 restores playerPrevPosition, which is only captured in phase 1; skipping before
-		// that moves the player to a zero vector.
+		// A skip during the first fade stops it, so its end does not start the steps again.
+		StopAllCoroutines();
+		inProgress = false;
 		phase = 16;
 	}
 	public void init(){
@@ -189,6 +190,8 @@ public class TutorialManager : MonoBehaviour {
 				}
 				
 				phase = startPhase;
+				playerPrevPosition = World.player.getPosition3D();
+				cameraPrevPosition = CameraHandler.mainCamera.transform.position;
 				tutorialCamera.enabled = true;
 				tutorialCamera.transform.position = CameraHandler.mainCamera.transform.position;
 				tutorialCamera.fieldOfView = 50;
@@ -217,8 +220,6 @@ public class TutorialManager : MonoBehaviour {
 			break;
 		case 1:
 			Debug.Log("Tutorial indul");
-			playerPrevPosition = World.player.getPosition3D();
-			cameraPrevPosition = CameraHandler.mainCamera.transform.position;
 			World.player.setPosition3D(new UnityEngine.Vector3(204,20,220));
 			
 			// Shifts the tutorial camera by the same offset as the player teleport so the framing
