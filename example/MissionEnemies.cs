@@ -118,6 +118,12 @@ public static class MissionEnemies
 		}
 	}
 
+	/// The soldier prefab of that name (the tutorial's waves copy it).
+	public static GameObject SoldierPrefab(string name)
+	{
+		return SoldierPrefab(System.Array.Find(Soldiers, x => x.name == name));
+	}
+
 	/// A soldier: Soldier with its animations, a collider and body on the Soldier layer, the model's weapon child
 	/// (named after the weapon, shown by Soldier.Start) and the weapon it fires.
 	static GameObject SoldierPrefab(SoldierSpec spec)

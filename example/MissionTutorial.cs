@@ -12,11 +12,19 @@ public static class MissionTutorial
 	static readonly string[][] Waves = {
 		new string[] { "Wave_01_Move", "MarkedPlace", "objective01_tutorial01", "0", "12" },
 		new string[] { "Wave_02_Move_Down", "MarkedPlace", "objective01_tutorial02", "0", "-4" },
-		new string[] { "Wave_03_Kill_Soldier_Single", "", "", "", "" },
+		new string[] { "Wave_03_Kill_Soldier_Single", "", "", "0", "12" },
 		new string[] { "Wave_04_Pick_Up_Shotgun", "Shotgun", "objective01_tutorial04", "6", "4" },
-		new string[] { "Wave_05_Kill_Soldier_Group", "", "", "", "" },
+		new string[] { "Wave_05_Kill_Soldier_Group", "", "", "0", "14" },
 		new string[] { "Wave_06_Pick_Up_RPG", "RPG", "objective01_tutorial06", "-6", "4" },
-		new string[] { "Wave_07_Destroy_Jeep_RPG", "", "", "", "" }
+		new string[] { "Wave_07_Destroy_Jeep_RPG", "", "", "0", "16" }
+	};
+
+	/// What the kill waves spawn (at the wave's place, when it shows and the player is in the area): wave, the copy's
+	/// name (its pool), how many, the objective its TutorialTrigger reports when it dies.
+	static readonly string[][] Spawns = {
+		new string[] { "Wave_03_Kill_Soldier_Single", "Soldier_Tutorial_Single", "1", "objective01_tutorial03" },
+		new string[] { "Wave_05_Kill_Soldier_Group", "Soldier_Tutorial_Group", "3", "objective01_tutorial05" },
+		new string[] { "Wave_07_Destroy_Jeep_RPG", "Jeep_Tutorial", "1", "objective01_tutorial07" }
 	};
 
 	/// Only the tutorial level's first checkpoint starts the tutorial (TutorialManager.init).
@@ -49,6 +57,7 @@ public static class MissionTutorial
 			// Waves wait inactive before their parts are added, so their triggers don't report on the way.
 			if (i > 0)
 				wave.SetActive(false);
+			wave.transform.position = Spot + new Vector3(float.Parse(w[3]), 0, float.Parse(w[4]));
 			if (w[1] == "")
 				continue;
 			GameObject go = SceneBuilder.Under(wave, w[1]);
@@ -59,5 +68,71 @@ public static class MissionTutorial
 			trigger.center = new Vector3(0, 1.5f, 0);
 			go.AddComponent<TutorialTrigger>().objectiveName = w[2];
 		}
+
+		// Templates wait here, inactive; the spawn points pool copies of them.
+		GameObject templates = SceneBuilder.At("Tutorial/Templates");
+		templates.SetActive(false);
+		foreach (string[] s in Spawns) {
+			GameObject wave = SceneBuilder.At("Tutorial/" + s[0]);
+			GameObject template = s[1].StartsWith("Jeep") ? Jeep(templates) : Copy(MissionEnemies.SoldierPrefab("Soldier_Easy_01"), templates);
+			template.name = s[1];
+			TutorialTrigger t = template.AddComponent<TutorialTrigger>();
+			t.objectiveName = s[3];
+			t.spawnableTrigger = true;
+
+			GameObject point = SceneBuilder.Under(wave, "SpawnPoint");
+			point.transform.position = wave.transform.position;
+			SpawnPoint sp = point.AddComponent<SpawnPoint>();
+			sp.spawnObject = template;
+			sp.spawnCount = int.Parse(s[2]);
+			sp.spawnRange = 4f;
+			sp.minDispersion = 2f;
+			sp.objectiveName = "";
+			// The player stands in the tutorial's area when the wave shows, so this sets the spawn off at once.
+			GameObject area = SceneBuilder.Under(wave, "Area");
+			area.transform.position = Spot;
+			BoxCollider zone = area.AddComponent<BoxCollider>();
+			zone.isTrigger = true;
+			zone.size = new Vector3(60, 4, 60);
+			zone.center = new Vector3(0, 2, 0);
+			area.AddComponent<SpawnTrigger>().spawnPoints = new SpawnPoint[] { sp };
+		}
+	}
+
+	/// A scene copy of a prefab under parent (inactive there, so its scripts wait).
+	static GameObject Copy(GameObject prefab, GameObject parent)
+	{
+		GameObject go = (GameObject)Object.Instantiate(prefab);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// The jeep to destroy: an Automobil that stands (no path) with its front wheels, the soldiers' gun and a wreck
+	/// that plays before it goes back to the pool.
+	static GameObject Jeep(GameObject parent)
+	{
+		GameObject go = SceneBuilder.Under(parent, "Jeep");
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = new Vector3(3, 2, 5);
+		box.center = new Vector3(0, 1, 0);
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<Animation>();
+		go.AddComponent<MeshRenderer>();
+		GameObject wreck = SceneBuilder.Under(go, "destroyed");
+		wreck.AddComponent<MegaCacheOBJ>().framecount = 25;
+		wreck.SetActive(false);
+		Automobil a = go.AddComponent<Automobil>();
+		a.mFl = SceneBuilder.Under(go, "wheel_fl");
+		a.mFr = SceneBuilder.Under(go, "wheel_fr");
+		a.mFl.AddComponent<WheelCollider>();
+		a.mFr.AddComponent<WheelCollider>();
+		a.wheels = new GameObject[0];
+		a.weaponGameObject = MissionEnemies.SoldierPrefab("Soldier_Easy_01").GetComponent<Soldier>().weaponGameObject;
+		a.aiDifficult = HumanAI.humanAIDifficult.EASY;
+		a.hp = 80f;
+		a.score = 500f;
+		a.spawnSounds = new AudioClip[0];
+		a.spawnCount = 2;
+		return go;
 	}
 }

@@ -162,6 +162,8 @@ public class TutorialManager : MonoBehaviour {
 	}
 
 	void Update () {
+		// An exit or restart has dropped the player (World.reset) while the next scene loads.
+		if(World.player == null) return;
 		if(phase == -2){
 			if(firstTime){
 				InGameGuiHandler.rightCircle.gameObject.SetActive(false);
