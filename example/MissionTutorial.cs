@@ -19,9 +19,10 @@ public static class MissionTutorial
 		new string[] { "Wave_07_Destroy_Jeep_RPG", "", "", "0", "16" }
 	};
 
-	/// What the kill waves spawn (at the wave's place, when it shows and the player is in the area): wave, the copy's
-	/// name (its pool), how many, the objective its TutorialTrigger reports when it dies.
+	/// What the waves spawn (at the wave's place, when it shows and the player is in the area): wave, the copy's name
+	/// (its pool), how many, and the objective its TutorialTrigger reports when it dies, or a hint's text.
 	static readonly string[][] Spawns = {
+		new string[] { "Wave_02_Move_Down", "Hint_Move_Down", "1", "Pull the left stick down\\nto walk back." },
 		new string[] { "Wave_03_Kill_Soldier_Single", "Soldier_Tutorial_Single", "1", "objective01_tutorial03" },
 		new string[] { "Wave_05_Kill_Soldier_Group", "Soldier_Tutorial_Group", "3", "objective01_tutorial05" },
 		new string[] { "Wave_07_Destroy_Jeep_RPG", "Jeep_Tutorial", "1", "objective01_tutorial07" }
@@ -74,11 +75,16 @@ public static class MissionTutorial
 		templates.SetActive(false);
 		foreach (string[] s in Spawns) {
 			GameObject wave = SceneBuilder.At("Tutorial/" + s[0]);
-			GameObject template = s[1].StartsWith("Jeep") ? Jeep(templates) : Copy(MissionEnemies.SoldierPrefab("Soldier_Easy_01"), templates);
+			GameObject template;
+			if (s[1].StartsWith("Hint")) {
+				template = Hint(templates, s[3]);
+			} else {
+				template = s[1].StartsWith("Jeep") ? Jeep(templates) : Copy(MissionEnemies.SoldierPrefab("Soldier_Easy_01"), templates);
+				TutorialTrigger t = template.AddComponent<TutorialTrigger>();
+				t.objectiveName = s[3];
+				t.spawnableTrigger = true;
+			}
 			template.name = s[1];
-			TutorialTrigger t = template.AddComponent<TutorialTrigger>();
-			t.objectiveName = s[3];
-			t.spawnableTrigger = true;
 
 			GameObject point = SceneBuilder.Under(wave, "SpawnPoint");
 			point.transform.position = wave.transform.position;
@@ -106,6 +112,21 @@ public static class MissionTutorial
 		go.transform.parent = parent.transform;
 		return go;
 	}
+
+	/// A hint: a MessageSpawner that shows its speech bubble with the hero's icon when the pool hands it out.
+	static GameObject Hint(GameObject parent, string text)
+	{
+		MessageSpawner hint = SceneBuilder.Under(parent, "Hint").AddComponent<MessageSpawner>();
+		hint.message = text;
+		hint.length = 4f;
+		hint.spawnSounds = new AudioClip[0];
+		if (icon == null)
+			icon = BundlePrefabs.Prefab("icon_hero_speech", typeof(UISprite));
+		hint.messageIcon = icon;
+		return hint.gameObject;
+	}
+
+	static GameObject icon;
 
 	/// The jeep to destroy: an Automobil that stands (no path) with its front wheels, the soldiers' gun and a wreck
 	/// that plays before it goes back to the pool.
