@@ -13,9 +13,9 @@ public static class MissionTutorial
 		new string[] { "Wave_01_Move", "MarkedPlace", "objective01_tutorial01", "0", "12" },
 		new string[] { "Wave_02_Move_Down", "MarkedPlace", "objective01_tutorial02", "0", "-4" },
 		new string[] { "Wave_03_Kill_Soldier_Single", "", "", "0", "12" },
-		new string[] { "Wave_04_Pick_Up_Shotgun", "Shotgun", "objective01_tutorial04", "6", "4" },
+		new string[] { "Wave_04_Pick_Up_Shotgun", "Shotgun", "objective01_tutorial04", "6", "-8" },
 		new string[] { "Wave_05_Kill_Soldier_Group", "", "", "0", "14" },
-		new string[] { "Wave_06_Pick_Up_RPG", "RPG", "objective01_tutorial06", "-6", "4" },
+		new string[] { "Wave_06_Pick_Up_RPG", "RPG", "objective01_tutorial06", "-6", "-8" },
 		new string[] { "Wave_07_Destroy_Jeep_RPG", "", "", "0", "16" }
 	};
 
@@ -80,6 +80,9 @@ public static class MissionTutorial
 				template = Hint(templates, s[3]);
 			} else {
 				template = s[1].StartsWith("Jeep") ? Jeep(templates) : Copy(MissionEnemies.SoldierPrefab("Soldier_Easy_01"), templates);
+				// Targets to practise on: they hardly move or shoot.
+				if (template.GetComponent<Soldier>() != null)
+					template.GetComponent<Soldier>().aiDifficult = HumanAI.humanAIDifficult.DUMMY;
 				TutorialTrigger t = template.AddComponent<TutorialTrigger>();
 				t.objectiveName = s[3];
 				t.spawnableTrigger = true;
@@ -91,8 +94,8 @@ public static class MissionTutorial
 			SpawnPoint sp = point.AddComponent<SpawnPoint>();
 			sp.spawnObject = template;
 			sp.spawnCount = int.Parse(s[2]);
-			sp.spawnRange = 4f;
-			sp.minDispersion = 2f;
+			sp.spawnRange = 3f;
+			sp.minDispersion = 1.5f;
 			sp.objectiveName = "";
 			// The player stands in the tutorial's area when the wave shows, so this sets the spawn off at once.
 			GameObject area = SceneBuilder.Under(wave, "Area");
@@ -149,7 +152,7 @@ public static class MissionTutorial
 		a.mFr.AddComponent<WheelCollider>();
 		a.wheels = new GameObject[0];
 		a.weaponGameObject = MissionEnemies.SoldierPrefab("Soldier_Easy_01").GetComponent<Soldier>().weaponGameObject;
-		a.aiDifficult = HumanAI.humanAIDifficult.EASY;
+		a.aiDifficult = HumanAI.humanAIDifficult.DUMMY;
 		a.hp = 80f;
 		a.score = 500f;
 		a.spawnSounds = new AudioClip[0];

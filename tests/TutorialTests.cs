@@ -11,10 +11,36 @@ public class TutorialTests
 		Host.Run(0.1f);
 	}
 
+	/// Lines up with the nearest enemy (strafing) and fires straight ahead (the arrow key) until done.
+	static void ShootUntil(string objective, float seconds)
+	{
+		ShootUntil(() => Objectives().Contains(objective), seconds);
+	}
+
+	static void ShootUntil(System.Func<bool> done, float seconds)
+	{
+		for (float t = 0f; t < seconds && !done(); t += 0.2f) {
+			GameObject enemy = Teams.GetClosestEnemy(Teams.TeamBList, World.player.getPosition3D());
+			float dx = enemy == null ? 0f : enemy.transform.position.x - World.player.getPosition3D().x;
+			KeyCode key = Mathf.Abs(dx) < 0.3f ? KeyCode.UpArrow : (dx > 0 ? KeyCode.D : KeyCode.A);
+			Input.PressKey(key);
+			Host.Run(key == KeyCode.UpArrow ? 0.2f : Mathf.Min(0.2f, Mathf.Abs(dx) / 6f));
+			Input.ReleaseKey(key);
+		}
+		Host.Run(0.1f);
+	}
+
+	static void Press(KeyCode key)
+	{
+		Input.PressKey(key);
+		Host.Run(0.1f);
+		Input.ReleaseKey(key);
+	}
+
 	static string Objectives()
 	{
 		string s = "";
-		foreach (UILabel l in GameObject.Find("UI Root/Panel/LeftTopAnchor/Objectives").GetComponentsInChildren<UILabel>(false))
+		foreach (UILabel l in GameObject.Find("UI Root").transform.Find("Panel/LeftTopAnchor/Objectives").GetComponentsInChildren<UILabel>(false))
 			if (l.text != "")
 				s += l.text + ";";
 		return s;
@@ -37,9 +63,10 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void TutorialHidesTheHudMovesToItsCameraAndWalksItsSteps()
+	public void TutorialHidesTheHudWalksItsStepsAndHandsThePlayerBack()
 	{
 		TestHost.StartMission(0);
+		Vector3 start = GameObject.Find("CheckPoints").transform.GetChild(0).position + new Vector3(0, 0.1f, 0);
 		Host.Run(2f);
 		Assert.Equal(new Vector3(204, 20, 220), World.player.getPosition3D());
 		Assert.False(InGameGuiHandler.hpBarBG.activeSelf);
@@ -56,6 +83,27 @@ public class TutorialTests
 		Host.Run(0.5f);
 		Assert.Single(Teams.TeamBList);
 		Assert.True(InGameGuiHandler.rightCircle.gameObject.activeSelf);
+		ShootUntil("Pick up the shotgun", 20f);
+		Assert.Equal(0, World.player.getWeaponBullet(0));
+		Walk(KeyCode.D, 1f);
+		Assert.Contains("Kill the soldiers 0/3", Objectives());
+		Assert.True(InGameGuiHandler.icons[2].activeSelf);
+		Press(KeyCode.Alpha3);
+		ShootUntil("Pick up the RPG", 30f);
+		Assert.Contains("Kill the soldiers 3/3", Objectives());
+		Walk(KeyCode.A, 2f);
+		Assert.Contains("Destroy the jeep with the RPG", Objectives());
+		Press(KeyCode.Alpha2);
+		ShootUntil(() => PlayerPrefs.GetInt("TutorialDone") == 1, 30f);
+		Host.Run(1.5f);
+
+		// Done: the player is back at the first checkpoint with the HUD, its camera and the ammo the tutorial leaves.
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialDone"));
+		Assert.Equal(start, World.player.getPosition3D());
+		Assert.True(CameraHandler.mainCamera.enabled);
+		Assert.True(InGameGuiHandler.hpBarBG.activeSelf);
+		Assert.Equal(new int[] { -1, 10, 25 }, new int[] { World.player.getWeaponBullet(0), World.player.getWeaponBullet(1), World.player.getWeaponBullet(2) });
+		Assert.Equal(0, World.player.getCurrentWeapon());
 		Exit();
 		Assert.Empty(Errors());
 	}
