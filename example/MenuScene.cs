@@ -283,7 +283,8 @@ public static class MenuScene
 		SoundManager sound = SceneBuilder.Add<SoundManager>("SoundManager");
 		sound.soundConnections = new List<SoundConnection> {
 			SoundManager.CreateSoundConnection(Scenes.Menu, new[] { Clip("menu_music_01", 60f) }),
-			SoundManager.CreateSoundConnection("winer", new[] { Clip("winer", 3f) })
+			SoundManager.CreateSoundConnection("winer", new[] { Clip("winer", 3f) }),
+			SoundManager.CreateSoundConnection("DangerousMusic", new[] { Clip("dangerous_music_01", 20f) })
 		};
 		// The credit packs as the store lists them (billing SKUs are the product ids plus a dot).
 		for (int i = 0; i < 3; i++)

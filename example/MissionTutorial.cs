@@ -33,12 +33,13 @@ public static class MissionTutorial
 	{
 		if (m.objective != "objective01_tutorial01")
 			return;
-		// TutorialManager.init reads the first checkpoint still active once the player is loaded at the first one.
-		SceneBuilder.At("CheckPoints/CheckPoint02").GetComponent<CheckPoint>().activateObjectives = new string[] { m.objective };
+		BuildIntro(m);
+		BuildAmbush(new Vector3(0, 0, 100), 60f);
 		GameObject tutorial = SceneBuilder.At("Tutorial");
 		tutorial.AddComponent<ScreenWipe>();
 		TutorialManager manager = tutorial.AddComponent<TutorialManager>();
-		manager.startTime = 1f;
+		// Starts once the intro has handed over.
+		manager.startTime = 4f;
 		SceneBuilder.Add<MeshRenderer>("Tutorial/BG");
 
 		// Off until the tutorial fades to it.
@@ -106,6 +107,59 @@ public static class MissionTutorial
 			zone.center = new Vector3(0, 2, 0);
 			area.AddComponent<SpawnTrigger>().spawnPoints = new SpawnPoint[] { sp };
 		}
+	}
+
+	/// The level opens with the intro: the first checkpoint's player is a CinematicPlayer that plays its animation
+	/// and after spawnDelay triggers the second checkpoint, just beside it, which hands over to the hero with his ammo
+	/// and the tutorial's first objective (TutorialManager.init reads that checkpoint: the first still active).
+	static void BuildIntro(MissionScene.Mission m)
+	{
+		CheckPoint first = SceneBuilder.At("CheckPoints/CheckPoint01").GetComponent<CheckPoint>();
+		CheckPoint second = SceneBuilder.At("CheckPoints/CheckPoint02").GetComponent<CheckPoint>();
+		second.transform.position = first.transform.position + new Vector3(0, 0, 4);
+		second.playerGameObject = first.playerGameObject;
+		second.bulletCounts = first.bulletCounts;
+		second.setHP = first.setHP;
+		second.activateObjectives = first.activateObjectives;
+		second.flowText = false;
+		first.activateObjectives = new string[0];
+
+		GameObject intro = SceneBuilder.At("Player01_Intro");
+		intro.transform.position = second.transform.position;
+		SceneBuilder.Add<Animator>(intro);
+		SceneBuilder.Add<PlayerHandler>(intro).weapons = new GameObject[0];
+		// No ExitPoint: the hero takes over where the intro stands, with control (HumanPlayer.activatePlayer).
+		SceneBuilder.Add<MeshRenderer>("Player01_Intro/Player01_start");
+		GameObject cam = SceneBuilder.At("Player01_Intro/playerCamera");
+		cam.transform.localPosition = new Vector3(0, 6, -10);
+		SceneBuilder.Add<Camera>(cam).enabled = false;
+		SceneBuilder.Add<Animator>(cam).enabled = false;
+		CinematicPlayer cinematic = SceneBuilder.Add<CinematicPlayer>(intro);
+		cinematic.spawnDelay = 3f;
+		cinematic.playerCamera = cam;
+		first.playerGameObject = intro;
+	}
+
+	/// Past the tutorial: soldiers that a SpawnPoint emits with a slow-motion cut scene focused on them, when the
+	/// player walks over triggerZ.
+	static void BuildAmbush(Vector3 at, float triggerZ)
+	{
+		GameObject go = SceneBuilder.At("Enemies/Ambush");
+		go.transform.position = at;
+		SpawnPoint sp = go.AddComponent<SpawnPoint>();
+		sp.spawnObject = MissionEnemies.SoldierPrefab("Soldier_Easy_01");
+		sp.spawnCount = 2;
+		sp.spawnRange = 4f;
+		sp.minDispersion = 2f;
+		sp.objectiveName = "";
+		sp.cutSceneType = CutSceneHandler.CutSceneType.SLOW_MOTION_FOCUS;
+		GameObject trigger = SceneBuilder.At("Enemies/Ambush_Trigger");
+		trigger.transform.position = new Vector3(0, 0, triggerZ);
+		BoxCollider box = trigger.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(200, 4, 2);
+		box.center = new Vector3(0, 2, 0);
+		trigger.AddComponent<SpawnTrigger>().spawnPoints = new SpawnPoint[] { sp };
 	}
 
 	/// A scene copy of a prefab under parent (inactive there, so its scripts wait).

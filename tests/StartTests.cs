@@ -11,8 +11,8 @@ public class StartTests
 		Assert.Equal("Level_00_Scene", Application.loadedLevelName);
 		Assert.Equal(9, PlayerPrefs.GetInt("Energy"));
 		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
-		// Level 0 starts with the tutorial, which takes the player from the first checkpoint to its own area.
-		Assert.Equal(new Vector3(204, 20, 220), World.player.gameObject.transform.position);
+		Vector3 checkpoint = GameObject.Find("CheckPoints").transform.GetChild(0).position;
+		Assert.True(Vector3.Distance(checkpoint, World.player.gameObject.transform.position) < 1f);
 		Assert.NotNull(GameObject.Find("UI Root/Panel/RightTopAnchor/Score"));
 
 		TestHost.Tap("Pause");

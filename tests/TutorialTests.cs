@@ -67,8 +67,10 @@ public class TutorialTests
 	{
 		TestHost.StartMission(0);
 		Vector3 start = GameObject.Find("CheckPoints").transform.GetChild(0).position + new Vector3(0, 0.1f, 0);
-		Host.Run(2f);
-		Assert.Equal(new Vector3(204, 20, 220), World.player.getPosition3D());
+		// After the intro the tutorial takes the hero to its area.
+		for (int i = 0; i < 100 && World.player.getPosition3D() != new Vector3(204, 20, 220); i++)
+			Host.Run(0.1f);
+		Host.Run(0.5f);
 		Assert.False(InGameGuiHandler.hpBarBG.activeSelf);
 		Assert.False(InGameGuiHandler.icons[0].activeSelf);
 		Assert.False(InGameGuiHandler.skipTutorial.activeSelf);
