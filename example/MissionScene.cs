@@ -167,6 +167,7 @@ public static class MissionScene
 		BuildCamera();
 		BuildGround();
 		GameObject player = BuildHumanPlayer("Player01", m.checkPoints[0]);
+		MissionTutorial.Prepare(m);
 		BuildCheckPoints(m, player);
 		MissionEnemies.Build(m);
 		BuildSectors(4);

@@ -28,6 +28,29 @@ public static class MissionTutorial
 		new string[] { "Wave_07_Destroy_Jeep_RPG", "Jeep_Tutorial", "1", "objective01_tutorial07" }
 	};
 
+	/// Waypoints of each checkpoint's Guide, from the checkpoint before (0) to this one (1).
+	static readonly float[] GuideSteps = { 0f, 0.25f, 0.5f, 0.75f, 1f };
+
+	/// Before the checkpoints get their scripts (CheckPoint.Awake looks for its "Guide"): in the tutorial level the
+	/// second checkpoint, where the intro hands over, lies just beside the first; each checkpoint after the first has
+	/// a Guide whose waypoints lead from the checkpoint before, and the GuideIndicator runs along it with its trail.
+	public static void Prepare(MissionScene.Mission m)
+	{
+		if (m.objective == "objective01_tutorial01")
+			m.checkPoints[1] = m.checkPoints[0] + new Vector3(0, 0, 4);
+		// CheckPointHandler takes the checkpoints in child order.
+		for (int i = 0; i < m.checkPoints.Length; i++)
+			SceneBuilder.At("CheckPoints/CheckPoint" + (i + 1).ToString("00"));
+		SceneBuilder.Add<TrailRenderer>("CheckPoints/GuideIndicator/Trail");
+		for (int i = 1; i < m.checkPoints.Length; i++) {
+			string guide = "CheckPoints/CheckPoint" + (i + 1).ToString("00") + "/Guide";
+			Vector3 from = m.checkPoints[i - 1] - m.checkPoints[i];
+			for (int k = 0; k < GuideSteps.Length; k++)
+				SceneBuilder.At(guide + "/WayPoint" + (k + 1).ToString("00")).transform.localPosition = from * (1f - GuideSteps[k]) + new Vector3(0, 0.5f, 0);
+			SceneBuilder.Add<Guide>(guide);
+		}
+	}
+
 	/// Only the tutorial level's first checkpoint starts the tutorial (TutorialManager.init).
 	public static void Build(MissionScene.Mission m)
 	{
@@ -116,7 +139,6 @@ public static class MissionTutorial
 	{
 		CheckPoint first = SceneBuilder.At("CheckPoints/CheckPoint01").GetComponent<CheckPoint>();
 		CheckPoint second = SceneBuilder.At("CheckPoints/CheckPoint02").GetComponent<CheckPoint>();
-		second.transform.position = first.transform.position + new Vector3(0, 0, 4);
 		second.playerGameObject = first.playerGameObject;
 		second.bulletCounts = first.bulletCounts;
 		second.setHP = first.setHP;

@@ -80,4 +80,64 @@ public class SceneryTests
 		Assert.Equal(0.05f, Time.fixedDeltaTime, 3);
 		Assert.Empty(Errors());
 	}
+
+	static GameObject Panel(string path)
+	{
+		return GameObject.Find("UI Root").transform.Find("Panel/" + path).gameObject;
+	}
+
+	[Fact]
+	public void HintTypesOutWithItsIconOnceAndObjectiveLabelsSlideUpAfterTheirCompletion()
+	{
+		LoadLevel0();
+		for (int i = 0; i < 200 && World.player.getPosition3D() != new Vector3(204, 20, 220); i++)
+			Host.Run(0.1f);
+		Host.Run(0.5f);
+		// The move-down wave's hint: the bubble types its text out, with the icon, and hides after its 4 s.
+		GameObject bubble = Panel("MessageBG");
+		UILabel message = Panel("MessageBG/Message").GetComponent<UILabel>();
+		Input.PressKey(KeyCode.W);
+		for (int i = 0; i < 100 && !bubble.activeInHierarchy; i++)
+			Host.Run(Host.FrameTime);
+		Host.Run(0.1f);
+		Input.ReleaseKey(KeyCode.W);
+		Assert.StartsWith("Pull", message.text);
+		Assert.True(message.text.Length < 20);
+		Assert.NotNull(bubble.transform.Find("icon_hero_speech(Clone)"));
+		Host.Run(1f);
+		Assert.Equal("Pull the left stick down\nto walk back.", message.text);
+
+		// The first objective completes (its checkmark shows), then goes; the second slides up into its place.
+		GameObject first = Panel("LeftTopAnchor/Objectives/ObjectiveLABEL_objective01_tutorial01");
+		GameObject second = Panel("LeftTopAnchor/Objectives/ObjectiveLABEL_objective01_tutorial02");
+		Assert.True(first.transform.Find("Scaler/checkmark").gameObject.activeSelf);
+		Assert.Equal(-21f, second.transform.localPosition.y);
+		Host.Run(4f);
+		Assert.True(first == null);
+		Assert.Equal(0f, second.transform.localPosition.y);
+		Assert.False(bubble.activeInHierarchy);
+		Assert.False(GameObject.Find("Pool/Hint_Move_Down").transform.GetChild(0).gameObject.activeSelf);
+		Assert.Empty(Errors());
+	}
+
+	[Fact]
+	public void GuideIndicatorRunsToTheNextCheckpointWhichShowsItsFloatingText()
+	{
+		SkipTutorial();
+		// The hand-over at the second checkpoint lit the last one's guide.
+		Transform guide = GameObject.Find("CheckPoints/CheckPoint03/Guide").transform;
+		Transform indicator = GameObject.Find("CheckPoints/GuideIndicator").transform;
+		float z0 = indicator.position.z;
+		Host.Run(1f);
+		Assert.True(indicator.position.z > z0 && indicator.position.z < guide.position.z);
+		Assert.True(indicator.Find("Trail").GetComponent<TrailRenderer>().enabled);
+
+		World.player.setPosition3D(new Vector3(0, 0, 140));
+		Walk(KeyCode.W, 2f);
+		UILabel text = System.Array.Find(GameObject.Find("Pool/3DText").GetComponentsInChildren<UILabel>(false), l => l.text == "Checkpoint");
+		Assert.NotNull(text);
+		Host.Run(3f);
+		Assert.False(text.gameObject.activeInHierarchy);
+		Assert.Empty(Errors());
+	}
 }
