@@ -51,11 +51,17 @@ public static class MissionTutorial
 		}
 	}
 
-	/// Only the tutorial level's first checkpoint starts the tutorial (TutorialManager.init).
+	/// The scenery every mission has, and in the tutorial level its intro, tutorial and ambush.
 	public static void Build(MissionScene.Mission m)
 	{
-		if (m.objective != "objective01_tutorial01")
-			return;
+		BuildBackground(m);
+		if (m.objective == "objective01_tutorial01")
+			BuildTutorial(m);
+	}
+
+	/// Only the tutorial level's start checkpoint starts the tutorial (TutorialManager.init).
+	static void BuildTutorial(MissionScene.Mission m)
+	{
 		BuildIntro(m);
 		BuildAmbush(new Vector3(0, 0, 100), 60f);
 		GameObject tutorial = SceneBuilder.At("Tutorial");
@@ -132,6 +138,69 @@ public static class MissionTutorial
 		}
 	}
 
+	// ---- the background: sectors of trees bent by the wind, moving props, sounds ----
+
+	/// Trees in each sector (SectorManager shows the player's sector and its neighbours): x and z within the sector.
+	static readonly float[][] Trees = { new float[] { -12, 20 }, new float[] { 14, 45 }, new float[] { -20, 60 } };
+
+	/// Wind zones: a steady directional wind and a gust circling its start (WindZoneAnimator).
+	static readonly string[][] WindZones = { new string[] { "WindZones/Breeze", "DIRECTIONAL", "0", "0" }, new string[] { "WindZones/Gust", "POINT", "0", "40" } };
+
+	static void BuildBackground(MissionScene.Mission m)
+	{
+		SceneBuilder.At("WindPoint").transform.position = new Vector3(1000, -1000, 1000);
+		Mesh treeMesh = new Mesh();
+		treeMesh.name = "tree_01";
+		treeMesh.vertices = new Vector3[] { new Vector3(-2, 0, -2), new Vector3(2, 8, 2) };
+		for (int sector = 0; sector < 4; sector++)
+			for (int i = 0; i < Trees.Length; i++) {
+				GameObject tree = SceneBuilder.At("Sectors/Sector" + sector.ToString("00") + "/Tree" + (i + 1).ToString("00"));
+				tree.tag = "Tree";
+				tree.transform.position = new Vector3(Trees[i][0], 0, sector * 75 + Trees[i][1]);
+				tree.AddComponent<MeshFilter>().sharedMesh = treeMesh;
+				tree.AddComponent<MeshRenderer>().material = new Material();
+				tree.AddComponent<WindZoneVictim>();
+				// The mesh is pooled by name (MeshPoolHandler), one set for every tree.
+				MeshPoolable pooled = tree.AddComponent<MeshPoolable>();
+				pooled.mesh = treeMesh;
+				pooled.poolCount = 4;
+			}
+		foreach (string[] w in WindZones) {
+			GameObject zone = SceneBuilder.At(w[0]);
+			zone.transform.position = new Vector3(float.Parse(w[2]), 0, float.Parse(w[3]));
+			WindZoneAC ac = zone.AddComponent<WindZoneAC>();
+			ac.type = (WindZoneAC.WindZoneType)System.Enum.Parse(typeof(WindZoneAC.WindZoneType), w[1]);
+			ac.radius = w[1] == "POINT" ? 40f : 10f;
+			if (w[1] == "POINT")
+				zone.AddComponent<WindZoneAnimator>();
+		}
+		// A radar dish turns; a pile of tin cans rattles when it lands.
+		GameObject radar = SceneBuilder.At("Props/Radar");
+		radar.transform.position = new Vector3(-15, 0, 35);
+		SceneBuilder.Add<MeshRenderer>(radar);
+		SceneBuilder.Add<RotateObject>(radar).Rotation = new Vector3(0, 90, 0);
+		GameObject cans = SceneBuilder.At("Props/TinCans");
+		cans.transform.position = new Vector3(5, 3, 25);
+		SceneBuilder.Add<BoxCollider>(cans).size = new Vector3(1, 1, 1);
+		cans.AddComponent<Rigidbody>();
+		foreach (string clip in new string[] { "konzerv1", "konzerv2" })
+			cans.AddComponent<AudioSource>().clip = Clip(clip, 0.5f);
+		cans.AddComponent<CollisionSoundPlayer>();
+		// The level's ambient loop, from the sound manager's stored effects (World plays it by name).
+		World world = GameObject.Find("World").GetComponent<World>();
+		world.AmbientSFXName = "ambient_wind_01";
+		if (!SoundManager.Instance.storedSFXs.Exists(c => c.name == world.AmbientSFXName))
+			SoundManager.Instance.storedSFXs.Add(Clip(world.AmbientSFXName, 10f));
+	}
+
+	static AudioClip Clip(string name, float length)
+	{
+		AudioClip clip = new AudioClip();
+		clip.name = name;
+		clip.length = length;
+		return clip;
+	}
+
 	/// The level opens with the intro: the first checkpoint's player is a CinematicPlayer that plays its animation
 	/// and after spawnDelay triggers the second checkpoint, just beside it, which hands over to the hero with his ammo
 	/// and the tutorial's first objective (TutorialManager.init reads that checkpoint: the first still active).
@@ -148,7 +217,13 @@ public static class MissionTutorial
 
 		GameObject intro = SceneBuilder.At("Player01_Intro");
 		intro.transform.position = second.transform.position;
-		SceneBuilder.Add<Animator>(intro);
+		// The intro animation outlasts spawnDelay: when it ends the intro hides (CinematicPlayer.LateUpdate).
+		AnimationClip clip = new AnimationClip();
+		clip.name = "intro_01";
+		clip.length = 4f;
+		RuntimeAnimatorController controller = new RuntimeAnimatorController();
+		controller.animationClips = new AnimationClip[] { clip };
+		SceneBuilder.Add<Animator>(intro).runtimeAnimatorController = controller;
 		SceneBuilder.Add<PlayerHandler>(intro).weapons = new GameObject[0];
 		// No ExitPoint: the hero takes over where the intro stands, with control (HumanPlayer.activatePlayer).
 		SceneBuilder.Add<MeshRenderer>("Player01_Intro/Player01_start");
@@ -192,6 +267,24 @@ public static class MissionTutorial
 		return go;
 	}
 
+	/// The blast: a pooled effect that shakes the camera and plays its bang a moment after it goes off.
+	static GameObject Explosion()
+	{
+		if (explosion != null)
+			return explosion;
+		explosion = BundlePrefabs.Prefab("p_explosion_01", typeof(ParticleSystem), typeof(ParticleSystemRenderer), typeof(OnExplosionHandler));
+		explosion.GetComponent<ParticleSystem>().loop = false;
+		ShakeTimer shake = explosion.AddComponent<ShakeTimer>();
+		shake.playTime = 0.1f;
+		shake.shakeOnDestroyValue = 1f;
+		AudioTimer_ bang = explosion.AddComponent<AudioTimer_>();
+		bang.playTime = 0.2f;
+		bang.audioClip = Clip("explosion_01", 1f);
+		return explosion;
+	}
+
+	static GameObject explosion;
+
 	/// A hint: a MessageSpawner that shows its speech bubble with the hero's icon when the pool hands it out.
 	static GameObject Hint(GameObject parent, string text)
 	{
@@ -233,6 +326,8 @@ public static class MissionTutorial
 		a.score = 500f;
 		a.spawnSounds = new AudioClip[0];
 		a.spawnCount = 2;
+		a.onExplosionHandlers = new GameObject[] { Explosion() };
+		a.explosionScale = 1f;
 		return go;
 	}
 }
