@@ -36,8 +36,12 @@ public static class MissionTutorial
 	/// a Guide whose waypoints lead from the checkpoint before, and the GuideIndicator runs along it with its trail.
 	public static void Prepare(MissionScene.Mission m)
 	{
-		if (m.objective == "objective01_tutorial01")
-			m.checkPoints[1] = m.checkPoints[0] + new Vector3(0, 0, 4);
+		if (m.objective == "objective01_tutorial01") {
+			// Then a camera checkpoint (a trigger: the camera only) before the last; a fuel tank on the way.
+			m.checkPoints = new Vector3[] { m.checkPoints[0], m.checkPoints[0] + new Vector3(0, 0, 4), new Vector3(0, 0, 40), m.checkPoints[2] };
+			m.targets.Add(new MissionEnemies.Target { name = "FuelTank01", objective = "", at = new Vector3(0, 0, 30), hp = 20f, score = 50f,
+				drop = LootHandler.DropType.Nothing });
+		}
 		// CheckPointHandler takes the checkpoints in child order.
 		for (int i = 0; i < m.checkPoints.Length; i++)
 			SceneBuilder.At("CheckPoints/CheckPoint" + (i + 1).ToString("00"));
@@ -64,6 +68,13 @@ public static class MissionTutorial
 	{
 		BuildIntro(m);
 		BuildAmbush(new Vector3(0, 0, 100), 60f);
+		CheckPoint camera = SceneBuilder.At("CheckPoints/CheckPoint03").GetComponent<CheckPoint>();
+		camera.isTrigger = true;
+		camera.cameraYDelta = 24f;
+		camera.cameraXRotation = 60f;
+		Building tank = SceneBuilder.At("Buildings/FuelTank01").GetComponent<Building>();
+		tank.onExplosionHandlers = new GameObject[] { Explosion() };
+		tank.explosionScale = 1f;
 		GameObject tutorial = SceneBuilder.At("Tutorial");
 		tutorial.AddComponent<ScreenWipe>();
 		TutorialManager manager = tutorial.AddComponent<TutorialManager>();
@@ -183,8 +194,11 @@ public static class MissionTutorial
 		cans.transform.position = new Vector3(5, 3, 25);
 		SceneBuilder.Add<BoxCollider>(cans).size = new Vector3(1, 1, 1);
 		cans.AddComponent<Rigidbody>();
-		foreach (string clip in new string[] { "konzerv1", "konzerv2" })
-			cans.AddComponent<AudioSource>().clip = Clip(clip, 0.5f);
+		foreach (string clip in new string[] { "konzerv1", "konzerv2" }) {
+			AudioSource source = cans.AddComponent<AudioSource>();
+			source.playOnAwake = false;
+			source.clip = Clip(clip, 30f);
+		}
 		cans.AddComponent<CollisionSoundPlayer>();
 		// The level's ambient loop, from the sound manager's stored effects (World plays it by name).
 		World world = GameObject.Find("World").GetComponent<World>();

@@ -140,4 +140,69 @@ public class SceneryTests
 		Assert.False(text.gameObject.activeInHierarchy);
 		Assert.Empty(Errors());
 	}
+
+	[Fact]
+	public void CameraFollowsWithTheCheckpointsDeltasAndShakesOnTheExplosion()
+	{
+		SkipTutorial();
+		Transform cam = CameraHandler.mainCamera.transform;
+		Vector3 p = World.player.getPosition3D();
+		Assert.True(Vector3.Distance(new Vector3(p.x, p.y + 18f, p.z - 10f), cam.position) < 0.2f);
+
+		// The fuel tank ahead goes up: its blast shakes the camera off its place for about a second.
+		Input.PressKey(KeyCode.UpArrow);
+		for (int i = 0; i < 90 && CameraHandler.shake == 0f; i++)
+			Host.Run(Host.FrameTime);
+		Input.ReleaseKey(KeyCode.UpArrow);
+		Assert.True(GameObject.Find("Buildings/FuelTank01").GetComponent<Building>().destroyed);
+		Host.Run(0.1f);
+		p = World.player.getPosition3D();
+		Assert.True(Vector3.Distance(new Vector3(p.x, p.y + 18f, p.z - 10f), cam.position) > 0.2f);
+		Host.Run(1.5f);
+		Assert.Equal(0f, CameraHandler.shake);
+		p = World.player.getPosition3D();
+		Assert.True(Vector3.Distance(new Vector3(p.x, p.y + 18f, p.z - 10f), cam.position) < 0.2f);
+
+		// Past the camera checkpoint the camera eases up and tilts down to its values (24 and 60).
+		Walk(KeyCode.W, 4.5f);
+		Assert.True(World.player.getPosition3D().z > 40f);
+		Host.Run(2f);
+		Assert.True(cam.position.y - World.player.getPosition3D().y > 21f);
+		Assert.True(cam.localEulerAngles.x > 55f);
+		Assert.True(GameObject.Find("CheckPoints/CheckPoint03") != null);
+		Assert.Empty(Errors());
+	}
+
+	[Fact]
+	public void SectorsNearThePlayerShowWindBendsTreesAndPropsTurnRattleAndSound()
+	{
+		SkipTutorial();
+		// At z 10 (sector 0): sectors 0 and 1 show, 2 and 3 are hidden; trees bend in the breeze.
+		GameObject near = GameObject.Find("Sectors/Sector01/Tree01"), far = GameObject.Find("Sectors").transform.Find("Sector03/Tree01").gameObject;
+		Assert.NotNull(near);
+		Assert.False(far.activeInHierarchy);
+		Assert.NotEqual(Matrix4x4.identity, near.GetComponent<MeshRenderer>().material.GetMatrix("_bendMatrix"));
+		Assert.Equal(2, WindManager.windZones.Count);
+		Vector3 gust = GameObject.Find("WindZones/Gust").transform.position;
+		Host.Run(0.5f);
+		Assert.NotEqual(gust, GameObject.Find("WindZones/Gust").transform.position);
+		// One pooled set of the tree mesh, the copies named after it.
+		Assert.Equal("tree_01", MeshPoolHandler.LookMesh(near.GetComponent<MeshPoolable>().mesh).mesh.name);
+
+		World.player.setPosition3D(new Vector3(0, 0, 235));
+		Host.Run(1f);
+		Assert.True(far.activeInHierarchy);
+		Assert.False(GameObject.Find("Sectors").transform.Find("Sector00/Tree01").gameObject.activeInHierarchy);
+
+		// The radar turns at 90 degrees a second; the tin cans rattled when they landed; the ambient wind loops.
+		Transform radar = GameObject.Find("Props/Radar").transform;
+		float y = radar.localEulerAngles.y;
+		Host.Run(0.5f);
+		Assert.Equal((y + 45f) % 360f, radar.localEulerAngles.y, 0);
+		AudioSource[] cans = GameObject.Find("Props/TinCans").GetComponents<AudioSource>();
+		Assert.True(System.Array.Find(cans, a => a.clip.name == "konzerv2").isPlaying);
+		Assert.False(System.Array.Find(cans, a => a.clip.name == "konzerv1").isPlaying);
+		Assert.Contains(SoundManager.Instance.playingSFXs, s => s.clip.name == "ambient_wind_01" && s.loop);
+		Assert.Empty(Errors());
+	}
 }
