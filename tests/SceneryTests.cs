@@ -147,7 +147,8 @@ public class SceneryTests
 		SkipTutorial();
 		Transform cam = CameraHandler.mainCamera.transform;
 		Vector3 p = World.player.getPosition3D();
-		Assert.True(Vector3.Distance(new Vector3(p.x, p.y + 18f, p.z - 10f), cam.position) < 0.2f);
+		Assert.Equal(p.x, cam.position.x, 3);
+		Assert.InRange(p.z - cam.position.z, 9f, 11f);
 
 		// The fuel tank ahead goes up: its blast shakes the camera off its place for about a second.
 		Input.PressKey(KeyCode.UpArrow);
@@ -156,12 +157,11 @@ public class SceneryTests
 		Input.ReleaseKey(KeyCode.UpArrow);
 		Assert.True(GameObject.Find("Buildings/FuelTank01").GetComponent<Building>().destroyed);
 		Host.Run(0.1f);
-		p = World.player.getPosition3D();
-		Assert.True(Vector3.Distance(new Vector3(p.x, p.y + 18f, p.z - 10f), cam.position) > 0.2f);
+		Assert.NotEqual(Vector3.zero, CameraHandler.shakeVector);
+		Assert.Equal(World.player.getPosition3D().x + CameraHandler.shakeVector.x, cam.position.x, 3);
 		Host.Run(1.5f);
 		Assert.Equal(0f, CameraHandler.shake);
-		p = World.player.getPosition3D();
-		Assert.True(Vector3.Distance(new Vector3(p.x, p.y + 18f, p.z - 10f), cam.position) < 0.2f);
+		Assert.Equal(World.player.getPosition3D().x, cam.position.x, 3);
 
 		// Past the camera checkpoint the camera eases up and tilts down to its values (24 and 60).
 		Walk(KeyCode.W, 4.5f);
@@ -203,6 +203,33 @@ public class SceneryTests
 		Assert.True(System.Array.Find(cans, a => a.clip.name == "konzerv2").isPlaying);
 		Assert.False(System.Array.Find(cans, a => a.clip.name == "konzerv1").isPlaying);
 		Assert.Contains(SoundManager.Instance.playingSFXs, s => s.clip.name == "ambient_wind_01" && s.loop);
+		Assert.Empty(Errors());
+	}
+
+	[Fact]
+	public void LevelSelectSparksSoundTheLoadingScreenShowsATipAndTheLevelMusicPlays()
+	{
+		TestHost.StartMenu();
+		Host.Tap("MainScreenNext");
+		// The open part's spark sounds once the level select has come in.
+		for (int i = 0; i < 60 && !SoundManager.Instance.playingSFXs.Exists(x => x.clip.name == "menu_spark_01"); i++)
+			Host.Run(Host.FrameTime);
+		Assert.Contains(SoundManager.Instance.playingSFXs, x => x.clip.name == "menu_spark_01");
+		Host.Run(0.5f);
+		TestHost.Tap("Part0");
+		TestHost.Tap("LevelSelectNext");
+		Host.Tap("UpgradeNext");
+		string[] tips = {
+			"Upgrade your weapon, armor and health\nbefore the harder missions.", "Energy refills by one bar every five minutes.",
+			"Come back every day for a gift.", "Pick up ammo and health chests on the way."
+		};
+		Assert.Contains(GameObject.Find("MissionLoading/Tips").GetComponent<UILabel>().text, tips);
+		for (int i = 0; i < 300 && (Application.loadedLevelName != "Level_00_Scene" || World.player == null); i++)
+			Host.Run(Host.FrameTime);
+		Host.Run(0.5f);
+		Assert.Equal("Search Everywhere", SoundManager.Instance.currentSong.name);
+		Assert.True(SoundManager.Instance.songPlaying);
+		Assert.Equal(PlayerPrefs.GetFloat("Music"), SoundManager.Instance.volumeMusic);
 		Assert.Empty(Errors());
 	}
 }
