@@ -173,6 +173,7 @@ public static class MissionScene
 		BuildSectors(4);
 		BuildHud();
 		MissionTutorial.Build(m);
+		MissionArena.Build(m, player);
 	}
 
 	static void BuildWorld(Mission m)

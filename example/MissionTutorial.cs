@@ -55,12 +55,14 @@ public static class MissionTutorial
 		}
 	}
 
-	/// The scenery every mission has, and in the tutorial level its intro, tutorial and ambush.
+	/// The tutorial level: its scenery, intro, tutorial and ambush (other missions keep their own parts, and their
+	/// seeded tests their random draws: the wind victims draw numbers as they bend).
 	public static void Build(MissionScene.Mission m)
 	{
+		if (m.objective != "objective01_tutorial01")
+			return;
 		BuildBackground(m);
-		if (m.objective == "objective01_tutorial01")
-			BuildTutorial(m);
+		BuildTutorial(m);
 	}
 
 	/// Only the tutorial level's start checkpoint starts the tutorial (TutorialManager.init).
@@ -120,7 +122,7 @@ public static class MissionTutorial
 			if (s[1].StartsWith("Hint")) {
 				template = Hint(templates, s[3]);
 			} else {
-				template = s[1].StartsWith("Jeep") ? Jeep(templates) : Copy(MissionEnemies.SoldierPrefab("Soldier_Easy_01"), templates);
+				template = s[1].StartsWith("Jeep") ? Jeep(templates) : Copy(MissionEnemies.Soldier("Soldier_Easy_01"), templates);
 				// Targets to practise on: they hardly move or shoot.
 				if (template.GetComponent<Soldier>() != null)
 					template.GetComponent<Soldier>().aiDifficult = HumanAI.humanAIDifficult.DUMMY;
@@ -258,7 +260,7 @@ public static class MissionTutorial
 		GameObject go = SceneBuilder.At("Enemies/Ambush");
 		go.transform.position = at;
 		SpawnPoint sp = go.AddComponent<SpawnPoint>();
-		sp.spawnObject = MissionEnemies.SoldierPrefab("Soldier_Easy_01");
+		sp.spawnObject = MissionEnemies.Soldier("Soldier_Easy_01");
 		sp.spawnCount = 2;
 		sp.spawnRange = 4f;
 		sp.minDispersion = 2f;
@@ -334,7 +336,7 @@ public static class MissionTutorial
 		a.mFl.AddComponent<WheelCollider>();
 		a.mFr.AddComponent<WheelCollider>();
 		a.wheels = new GameObject[0];
-		a.weaponGameObject = MissionEnemies.SoldierPrefab("Soldier_Easy_01").GetComponent<Soldier>().weaponGameObject;
+		a.weaponGameObject = MissionEnemies.Soldier("Soldier_Easy_01").GetComponent<Soldier>().weaponGameObject;
 		a.aiDifficult = HumanAI.humanAIDifficult.DUMMY;
 		a.hp = 80f;
 		a.score = 500f;

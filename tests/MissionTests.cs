@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -7,11 +6,9 @@ public class MissionTests
 {
 	const string Panel = "UI Root/Panel/";
 
-	/// Opens Level_01_001 from the menu as a fresh app does: the menu's static list of loaded bundles is emptied, as a
-	/// new process has it (a list kept from an earlier test makes the menu skip the download and fail).
+	/// Opens Level_01_001 from the menu.
 	static void Start(System.Action saved = null)
 	{
-		((System.Collections.Generic.List<string>)typeof(MainMenu).GetField("loadedLevels", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		TestHost.StartMission(1, () => {
 			PlayerPrefs.SetInt("Level00_Completed", 1);
 			if (saved != null)
@@ -45,9 +42,12 @@ public class MissionTests
 		return GameObject.Find(Panel + "LeftTopAnchor/HpBarBG/" + path).GetComponent<UISprite>().fillAmount;
 	}
 
-	static Vector2 StickCentre(string field)
+	/// Where the player sees a HUD anchor on the screen (pixels from the bottom left): UI Root fits 720 units to the height.
+	static Vector3 UiScreenPoint(string path)
 	{
-		return (Vector2)typeof(World).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Vector3 l = GameObject.Find(path).transform.localPosition;
+		float k = Screen.height / 720f;
+		return new Vector3(Screen.width / 2f + l.x * k, Screen.height / 2f + l.y * k, 0f);
 	}
 
 	[Fact]
@@ -87,9 +87,9 @@ public class MissionTests
 		Assert.True(p.z > start.z + 5f && p.x > start.x + 3f, "WASD moved to " + p);
 
 		// The left stick: a finger right of its centre walks right, the knob follows the finger and springs back.
-		Vector2 left = StickCentre("leftStickCircleCenter");
+		Vector3 left = UiScreenPoint(Panel + "LeftBottomAnchor");
 		Transform knob = GameObject.Find(Panel + "LeftJoy").transform;
-		Input.SetTouches(new Touch(0, new Vector2(left.x + 40, Screen.height - left.y), TouchPhase.Began));
+		Input.SetTouches(new Touch(0, new Vector2(left.x + 40, left.y), TouchPhase.Began));
 		Host.Run(1f);
 		Vector3 q = World.player.gameObject.transform.position;
 		Assert.True(q.x > p.x + 3f, "stick moved to " + q);
@@ -101,8 +101,8 @@ public class MissionTests
 		// The right stick fires the current weapon the way it points; the arrow keys too.
 		int shotgun = World.player.getWeaponBullet(2);
 		World.player.setCurrentWeapon(2);
-		Vector2 right = StickCentre("rightStickCircleCenter");
-		Input.SetMouse(new Vector3(right.x, Screen.height - right.y - 40, 0), true);
+		Vector3 right = UiScreenPoint(Panel + "RightBottomAnchor");
+		Input.SetMouse(right + new Vector3(0, 40, 0), true);
 		Host.Run(1f);
 		Input.SetMouse(Vector3.zero, false);
 		Assert.True(World.player.getWeaponBullet(2) < shotgun);
@@ -170,6 +170,11 @@ public class MissionTests
 		Assert.Contains(GameObject.Find("Pool/3DText").GetComponentsInChildren<UILabel>(false), l => l.text == "Checkpoint");
 		Assert.Equal("Destroy the bunker 0/1", Label(Panel + "LeftTopAnchor/Objectives/ObjectiveLABEL_objective02_01_destroy"));
 
+		// The crates only spark when shot.
+		World.player.setPosition3D(new Vector3(-8, 0, 38));
+		Hold(KeyCode.UpArrow, 0.5f);
+		Assert.Contains(GameObject.Find("Pool/p_hit_sparks_01").GetComponentsInChildren<OnHitHandler>(true), h => h.getUsed());
+
 		// The bunker: shot down, it counts and its objective completes.
 		World.player.setPosition3D(new Vector3(0, 0, 110));
 		Hold(KeyCode.RightArrow, 4f);
@@ -189,6 +194,7 @@ public class MissionTests
 	{
 		Start();
 		World.player.setPosition3D(new Vector3(0, 0, 28));
+		World.player.setWeaponBullet(2, 7);
 		Hold(KeyCode.W, 6.5f);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level2_CheckPointReached"));
 		RunUntil(() => World.player.getArmor() < 100f, 10f);
@@ -218,6 +224,7 @@ public class MissionTests
 		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
 		Assert.Equal(80f, World.player.gameObject.transform.position.z, 1);
 		Assert.Equal(100f, World.player.getHP());
+		Assert.Equal(7, World.player.getWeaponBullet(2));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -253,6 +260,33 @@ public class MissionTests
 		Assert.Equal("Fail", PlayerPrefs.GetString("Action"));
 		Host.Run(2f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheLastCheckpointCompletesTheMissionWithMedalCreditsAndTheNextPart()
+	{
+		Start();
+		World.player.setPosition3D(new Vector3(0, 0, 110));
+		Hold(KeyCode.RightArrow, 4f);
+		Hold(KeyCode.W, 5f);
+		Assert.Equal(2, PlayerPrefs.GetInt("Level2_CheckPointReached"));
+		Host.Run(4.5f);
+		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
+		TestHost.Tap("FullScreenMCButton");
+		Host.Run(8f);
+		Assert.True(GameObject.Find("UI Root/ScoreMenu/Center/GoldMedal") != null);
+		Assert.Equal("30 Credit", Label("UI Root/ScoreMenu/Center/Credit"));
+		Assert.Equal(530, PlayerPrefs.GetInt("Credit"));
+		Assert.Equal(3, PlayerPrefs.GetInt("Level2_Completed"));
+		Assert.Equal(300, PlayerPrefs.GetInt("HScore_0_1"));
+		Assert.Equal("Continue", PlayerPrefs.GetString("Action"));
+
+		TestHost.Tap("ScoreButton");
+		Host.Run(2f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Contains("credit: 530", Host.Show());
+		Assert.True(Host.Tap("Part2"));
 		Assert.Empty(Engine.Errors);
 	}
 }

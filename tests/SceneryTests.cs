@@ -4,13 +4,6 @@ using Xunit;
 /// The mission's other parts: the intro and cut scenes, messages, the camera and the background.
 public class SceneryTests
 {
-	/// Script errors, leaving out the menu's energy update that runs on while a mission loads after an earlier
-	/// test's (issue 8 mends it).
-	static System.Collections.Generic.List<System.Exception> Errors()
-	{
-		return Engine.Errors.FindAll(e => !e.StackTrace.Contains("MainMenu.energyUpdate"));
-	}
-
 	/// The menu's path to level 0, up to the frame the mission is loaded.
 	static void LoadLevel0(System.Action savedBefore = null)
 	{
@@ -57,7 +50,7 @@ public class SceneryTests
 		Assert.True(CameraHandler.mainCamera.enabled);
 		Assert.False(GameObject.Find("Player01_Intro") != null && GameObject.Find("Player01_Intro/Player01_start") != null);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level00_CheckPointReached"));
-		Assert.Empty(Errors());
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -78,7 +71,7 @@ public class SceneryTests
 		Host.Run(6f);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0.05f, Time.fixedDeltaTime, 3);
-		Assert.Empty(Errors());
+		Assert.Empty(Engine.Errors);
 	}
 
 	static GameObject Panel(string path)
@@ -117,7 +110,7 @@ public class SceneryTests
 		Assert.Equal(0f, second.transform.localPosition.y);
 		Assert.False(bubble.activeInHierarchy);
 		Assert.False(GameObject.Find("Pool/Hint_Move_Down").transform.GetChild(0).gameObject.activeSelf);
-		Assert.Empty(Errors());
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -138,7 +131,7 @@ public class SceneryTests
 		Assert.NotNull(text);
 		Host.Run(3f);
 		Assert.False(text.gameObject.activeInHierarchy);
-		Assert.Empty(Errors());
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -170,7 +163,7 @@ public class SceneryTests
 		Assert.True(cam.position.y - World.player.getPosition3D().y > 21f);
 		Assert.True(cam.localEulerAngles.x > 55f);
 		Assert.True(GameObject.Find("CheckPoints/CheckPoint03") != null);
-		Assert.Empty(Errors());
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -203,7 +196,7 @@ public class SceneryTests
 		Assert.True(System.Array.Find(cans, a => a.clip.name == "konzerv2").isPlaying);
 		Assert.False(System.Array.Find(cans, a => a.clip.name == "konzerv1").isPlaying);
 		Assert.Contains(SoundManager.Instance.playingSFXs, s => s.clip.name == "ambient_wind_01" && s.loop);
-		Assert.Empty(Errors());
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -230,6 +223,6 @@ public class SceneryTests
 		Assert.Equal("Search Everywhere", SoundManager.Instance.currentSong.name);
 		Assert.True(SoundManager.Instance.songPlaying);
 		Assert.Equal(PlayerPrefs.GetFloat("Music"), SoundManager.Instance.volumeMusic);
-		Assert.Empty(Errors());
+		Assert.Empty(Engine.Errors);
 	}
 }

@@ -46,13 +46,6 @@ public class TutorialTests
 		return s;
 	}
 
-	/// Script errors, leaving out the menu's energy update that runs on while a mission loads after an earlier
-	/// test's (issue 8 mends it).
-	static System.Collections.Generic.List<System.Exception> Errors()
-	{
-		return Engine.Errors.FindAll(e => !e.StackTrace.Contains("MainMenu.energyUpdate"));
-	}
-
 	/// Back to the menu, as a player leaves.
 	static void Exit()
 	{
@@ -107,7 +100,7 @@ public class TutorialTests
 		Assert.Equal(new int[] { -1, 10, 25 }, new int[] { World.player.getWeaponBullet(0), World.player.getWeaponBullet(1), World.player.getWeaponBullet(2) });
 		Assert.Equal(0, World.player.getCurrentWeapon());
 		Exit();
-		Assert.Empty(Errors());
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -134,6 +127,6 @@ public class TutorialTests
 		Assert.Equal(25, World.player.getWeaponBullet(2));
 		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
 		Exit();
-		Assert.Empty(Errors());
+		Assert.Empty(Engine.Errors);
 	}
 }
