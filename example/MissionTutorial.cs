@@ -1,5 +1,6 @@
-// The host's part: Level_00_Scene's tutorial (TutorialManager with its screen wipe, camera, ground, waves and
-// triggers) from compact lists, with only the objects and inspector values the scripts look up; art is blank.
+// The host's part, from compact lists with only the objects and inspector values the scripts look up (art is blank):
+// every mission's checkpoint guides, and Level_00_Scene's intro, tutorial (TutorialManager with its screen wipe,
+// camera, ground, waves, triggers and targets), ambush cut scene, fuel tank and background scenery.
 using UnityEngine;
 
 public static class MissionTutorial
@@ -37,8 +38,8 @@ public static class MissionTutorial
 	public static void Prepare(MissionScene.Mission m)
 	{
 		if (m.objective == "objective01_tutorial01") {
-			// Then a camera checkpoint (a trigger: the camera only) before the last; a fuel tank on the way.
-			m.checkPoints = new Vector3[] { m.checkPoints[0], m.checkPoints[0] + new Vector3(0, 0, 4), new Vector3(0, 0, 40), m.checkPoints[2] };
+			// A fuel tank on the way.
+			m.checkPoints[1] = m.checkPoints[0] + new Vector3(0, 0, 4);
 			m.targets.Add(new MissionEnemies.Target { name = "FuelTank01", objective = "", at = new Vector3(0, 0, 30), hp = 20f, score = 50f,
 				drop = LootHandler.DropType.Nothing });
 		}
@@ -70,10 +71,6 @@ public static class MissionTutorial
 	{
 		BuildIntro(m);
 		BuildAmbush(new Vector3(0, 0, 100), 60f);
-		CheckPoint camera = SceneBuilder.At("CheckPoints/CheckPoint03").GetComponent<CheckPoint>();
-		camera.isTrigger = true;
-		camera.cameraYDelta = 24f;
-		camera.cameraXRotation = 60f;
 		Building tank = SceneBuilder.At("Buildings/FuelTank01").GetComponent<Building>();
 		tank.onExplosionHandlers = new GameObject[] { Explosion() };
 		tank.explosionScale = 1f;

@@ -135,7 +135,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void CameraFollowsWithTheCheckpointsDeltasAndShakesOnTheExplosion()
+	public void CameraFollowsThePlayerAndShakesOnTheExplosion()
 	{
 		SkipTutorial();
 		Transform cam = CameraHandler.mainCamera.transform;
@@ -156,13 +156,12 @@ public class SceneryTests
 		Assert.Equal(0f, CameraHandler.shake);
 		Assert.Equal(World.player.getPosition3D().x, cam.position.x, 3);
 
-		// Past the camera checkpoint the camera eases up and tilts down to its values (24 and 60).
-		Walk(KeyCode.W, 4.5f);
-		Assert.True(World.player.getPosition3D().z > 40f);
-		Host.Run(2f);
-		Assert.True(cam.position.y - World.player.getPosition3D().y > 21f);
-		Assert.True(cam.localEulerAngles.x > 55f);
-		Assert.True(GameObject.Find("CheckPoints/CheckPoint03") != null);
+		// Walking on, it keeps its place behind the player.
+		Walk(KeyCode.W, 2f);
+		Vector3 p2 = World.player.getPosition3D();
+		Assert.True(p2.z > p.z + 10f);
+		Assert.Equal(p2.x, cam.position.x, 3);
+		Assert.InRange(p2.z - cam.position.z, 9f, 11f);
 		Assert.Empty(Engine.Errors);
 	}
 
