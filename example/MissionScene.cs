@@ -168,12 +168,14 @@ public static class MissionScene
 		BuildCamera();
 		BuildGround();
 		GameObject player = BuildHumanPlayer("Player01", m.checkPoints[0]);
+		MissionTutorial.Prepare(m);
 		BuildCheckPoints(m, player);
 		MissionEnemies.Build(m);
 		MissionVehicles.Build(sceneName, player);
 		MissionBosses.Build(sceneName, player);
 		BuildSectors(4);
 		BuildHud();
+		MissionTutorial.Build(m);
 		MissionArena.Build(m, player);
 	}
 
