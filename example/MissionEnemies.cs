@@ -67,6 +67,20 @@ public static class MissionEnemies
 		m.props.Add(new Vector3(-8, 0, 45));
 	}
 
+	/// A trigger across the way at that z (on the CheckPoint layer, which bullets pass) that makes the spawn point emit
+	/// when the player walks in.
+	public static void Trigger(string path, float z, float width, SpawnPoint sp)
+	{
+		GameObject trigger = SceneBuilder.At(path);
+		trigger.layer = LayerMask.NameToLayer("CheckPoint");
+		trigger.transform.position = new Vector3(0, 0, z);
+		BoxCollider box = SceneBuilder.Add<BoxCollider>(trigger);
+		box.isTrigger = true;
+		box.size = new Vector3(width, 4, 2);
+		box.center = new Vector3(0, 2, 0);
+		SceneBuilder.Add<SpawnTrigger>(trigger).spawnPoints = new SpawnPoint[] { sp };
+	}
+
 	/// Prefabs this scene refers to, kept across loads.
 	static Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>();
 
@@ -82,14 +96,7 @@ public static class MissionEnemies
 			sp.minDispersion = 2f;
 			sp.objectiveName = s.objective;
 
-			GameObject trigger = SceneBuilder.At("Enemies/" + s.name + "_Trigger");
-			trigger.layer = LayerMask.NameToLayer("CheckPoint");
-			trigger.transform.position = new Vector3(0, 0, s.triggerZ);
-			BoxCollider box = SceneBuilder.Add<BoxCollider>(trigger);
-			box.isTrigger = true;
-			box.size = new Vector3(200, 4, 2);
-			box.center = new Vector3(0, 2, 0);
-			SceneBuilder.Add<SpawnTrigger>(trigger).spawnPoints = new SpawnPoint[] { sp };
+			Trigger("Enemies/" + s.name + "_Trigger", s.triggerZ, 200f, sp);
 		}
 		foreach (Target t in m.targets) {
 			GameObject go = SceneBuilder.At("Buildings/" + t.name);

@@ -263,13 +263,7 @@ public static class MissionTutorial
 		sp.minDispersion = 2f;
 		sp.objectiveName = "";
 		sp.cutSceneType = CutSceneHandler.CutSceneType.SLOW_MOTION_FOCUS;
-		GameObject trigger = SceneBuilder.At("Enemies/Ambush_Trigger");
-		trigger.transform.position = new Vector3(0, 0, triggerZ);
-		BoxCollider box = trigger.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(200, 4, 2);
-		box.center = new Vector3(0, 2, 0);
-		trigger.AddComponent<SpawnTrigger>().spawnPoints = new SpawnPoint[] { sp };
+		MissionEnemies.Trigger("Enemies/Ambush_Trigger", triggerZ, 200f, sp);
 	}
 
 	/// A scene copy of a prefab under parent (inactive there, so its scripts wait).

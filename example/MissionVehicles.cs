@@ -182,15 +182,7 @@ public static class MissionVehicles
 					SceneBuilder.Add<StopWayPoint>(wp).objectiveName = s.stopObjective;
 			}
 		}
-		// The trigger across the way that starts it when the player arrives.
-		GameObject trigger = SceneBuilder.At("SpawnTriggers/" + go.name);
-		trigger.layer = LayerMask.NameToLayer("CheckPoint");
-		trigger.transform.position = new Vector3(0, 0, s.triggerZ);
-		BoxCollider box = SceneBuilder.Add<BoxCollider>(trigger);
-		box.isTrigger = true;
-		box.size = new Vector3(40, 4, 2);
-		box.center = new Vector3(0, 2, 0);
-		SceneBuilder.Add<SpawnTrigger>(trigger).spawnPoints = new SpawnPoint[] { sp };
+		MissionEnemies.Trigger("SpawnTriggers/" + go.name, s.triggerZ, 40f, sp);
 		return sp;
 	}
 

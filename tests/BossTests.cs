@@ -6,12 +6,7 @@ public class BossTests
 {
 	static void StartLevel(string part, string completedKey)
 	{
-		TestHost.StartMenu(() => PlayerPrefs.SetInt(completedKey, 1));
-		TestHost.Tap("MainScreenNext");
-		TestHost.Tap(part);
-		TestHost.Tap("LevelSelectNext");
-		TestHost.Tap("UpgradeNext");
-		Host.Run(3f);
+		TestHost.StartMission(part, completedKey);
 		// The bosses pick vents, guns and sides at random: the same picks every run.
 		Random.seed = 5;
 	}

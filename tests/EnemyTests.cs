@@ -7,12 +7,7 @@ public class EnemyTests
 	/// Opens that part from level select with the part before it completed (its key in the save) and starts it.
 	static void StartLevel(string part, string completedKey)
 	{
-		TestHost.StartMenu(() => PlayerPrefs.SetInt(completedKey, 1));
-		TestHost.Tap("MainScreenNext");
-		TestHost.Tap(part);
-		TestHost.Tap("LevelSelectNext");
-		TestHost.Tap("UpgradeNext");
-		Host.Run(3f);
+		TestHost.StartMission(part, completedKey);
 	}
 
 	static void Walk(KeyCode key, float seconds)

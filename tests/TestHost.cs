@@ -33,9 +33,20 @@ public static class TestHost
 	/// Plays the menu's mission path: level select, that part of level 0, upgrades, then the download.
 	public static void StartMission(int part, Action savedBefore = null)
 	{
+		StartMission("Part" + part, savedBefore);
+	}
+
+	/// The same for a part of any level ("Level1/Part0"), open when the save has completedKey.
+	public static void StartMission(string part, string completedKey)
+	{
+		StartMission(part, () => PlayerPrefs.SetInt(completedKey, 1));
+	}
+
+	static void StartMission(string part, Action savedBefore)
+	{
 		StartMenu(savedBefore);
 		Tap("MainScreenNext");
-		Tap("Part" + part);
+		Tap(part);
 		Tap("LevelSelectNext");
 		Tap("UpgradeNext");
 		Host.Run(3f);
