@@ -53,6 +53,8 @@ public static class MissionVehicles
 		public Vector3[] turrets = new Vector3[0];
 		/// Objectives each checkpoint puts on the HUD besides the mission's own (index 0 is the first checkpoint).
 		public string[][] activate = new string[0][];
+		/// A water surface kept ahead of the camera (CameraFollower).
+		public bool water;
 	}
 
 	static Vector3 V(float x, float z)
@@ -96,6 +98,7 @@ public static class MissionVehicles
 					path = new Vector3[] { V(-4, 150), V(-4, 130), V(0, 110), V(4, 130), V(4, 150), V(0, 170) }, triggerZ = 70 }
 			},
 			activate = new string[][] { new string[0], new string[] { "objective04_01_02" } },
+			water = true,
 			vehicles = new VehicleSpec[] { new VehicleSpec { type = "Boat", checkPoint = 2, at = V(-8, 80),
 				path = new Vector3[] { V(-8, 78), V(-8, 80), V(-2, 90), V(0, 100), V(0, 130), V(0, 160), V(0, 200), V(0, 240), V(0, 280) } } }
 		} },
@@ -157,6 +160,8 @@ public static class MissionVehicles
 			BuildElevator01(level.elevatorAt, level.elevator01);
 		if (level.elevator02At >= 0f)
 			BuildElevator02(level.elevatorAt, level.elevator02At, level.elevator02CheckPoint);
+		if (level.water)
+			SceneBuilder.Add<MeshRenderer>("Water").gameObject.AddComponent<CameraFollower>();
 	}
 
 	// ---- spawn points ----

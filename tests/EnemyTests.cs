@@ -196,6 +196,8 @@ public class EnemyTests
 		Assert.True(boat.hp <= 0f);
 		Assert.Equal("Sink the enemy boat 1/1", Label("objective04_01_02"));
 		Assert.True(World.player.gameObject.transform.position.z > 100f);
+		// The water keeps 20 ahead of the camera (as the camera stood when it moved, before the camera's own move).
+		Assert.InRange(GameObject.Find("Water").transform.position.z - Camera.main.transform.position.z, 19f, 21f);
 		Host.Run(12f);
 		Assert.False(boat.getUsed());
 		Assert.Empty(Engine.Errors);
