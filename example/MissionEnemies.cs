@@ -134,7 +134,8 @@ public static class MissionEnemies
 	}
 
 	/// A soldier: Soldier with its animations, a collider and body on the Soldier layer, the model's weapon child
-	/// (named after the weapon, shown by Soldier.Start) and the weapon it fires.
+	/// (named after the weapon, shown by Soldier.Start) and the weapon it fires. The collider is tall, as the lock-on
+	/// expects of a standing target (Player.FindTarget aims below anything whose middle is lower, into the ground).
 	static GameObject SoldierPrefab(SoldierSpec spec)
 	{
 		GameObject soldier;
@@ -143,9 +144,9 @@ public static class MissionEnemies
 		soldier = BundlePrefabs.Prefab(spec.name, typeof(Animation), typeof(CapsuleCollider), typeof(Rigidbody));
 		soldier.layer = LayerMask.NameToLayer("Soldier");
 		CapsuleCollider capsule = soldier.GetComponent<CapsuleCollider>();
-		capsule.center = new Vector3(0, 1, 0);
+		capsule.center = new Vector3(0, 2.2f, 0);
 		capsule.radius = 0.5f;
-		capsule.height = 2f;
+		capsule.height = 4.4f;
 		// The body first (its renderer flashes on hits), then the weapon model; both fade when killed.
 		BundlePrefabs.Part(soldier, "soldier_body", typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = Placeholder("soldier_01");
 		GameObject model = BundlePrefabs.Part(soldier, spec.weapon + "_model", typeof(MeshRenderer));

@@ -313,8 +313,8 @@ public static class MissionTutorial
 	{
 		GameObject go = SceneBuilder.Under(parent, "Jeep");
 		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = new Vector3(3, 2, 5);
-		box.center = new Vector3(0, 1, 0);
+		box.size = new Vector3(3, 4.4f, 5);
+		box.center = new Vector3(0, 2.2f, 0);
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		go.AddComponent<Animation>();
 		go.AddComponent<MeshRenderer>();

@@ -8,6 +8,8 @@ public static class TestHost
 	public static void StartMenu(Action savedBefore = null)
 	{
 		Engine.Reset();
+		// The same draws from here in every run and order, so each test plays the same game.
+		UnityEngine.Random.seed = 1;
 		PlayerPrefs.path = null;
 		PlayerPrefs.ResetForTest();
 		if (savedBefore != null)

@@ -20,7 +20,7 @@ public class TutorialTests
 	static void ShootUntil(System.Func<bool> done, float seconds)
 	{
 		for (float t = 0f; t < seconds && !done(); t += 0.2f) {
-			GameObject enemy = Teams.GetClosestEnemy(Teams.TeamBList.FindAll(e => e.GetComponent<Spawnable>().hp > 0f), World.player.getPosition3D());
+			GameObject enemy = Teams.GetClosestEnemy(Teams.TeamBList.FindAll(e => e.activeInHierarchy && e.GetComponent<Spawnable>().hp > 0f), World.player.getPosition3D());
 			float dx = enemy == null ? 0f : enemy.transform.position.x - World.player.getPosition3D().x;
 			KeyCode key = Mathf.Abs(dx) < 0.3f ? KeyCode.UpArrow : (dx > 0 ? KeyCode.D : KeyCode.A);
 			Input.PressKey(key);
