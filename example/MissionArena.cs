@@ -1,5 +1,6 @@
 // The host's part: the arena scene's own parts (Arena_01_Scene), from compact lists: the wave handler, the spawn points the
 // player's MobileTriggerHandler fills with each wave of its objectives file, the wave banner and the finish and score menus.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class MissionArena
@@ -11,8 +12,12 @@ public static class MissionArena
 		new Vector3(-45, 0, 30), new Vector3(45, 0, 30), new Vector3(-25, 0, -8), new Vector3(25, 0, -8)
 	};
 
-	/// The units the waves name (Arena_01.xml's spawn entries).
+	/// Spawn points for the vehicles (Automobil), each with a GridPath: a grid of waypoints every 10 units over the arena.
+	static readonly Vector3[] PathPoints = { new Vector3(-40, 0, 40), new Vector3(40, 0, 40) };
+
+	/// The units the waves name (Arena_01.xml's spawn entries); the vehicles are the missions' own.
 	static readonly string[] Palette = { "Soldier_Arena_01" };
+	static readonly string[] Vehicles = { "EnemyJeep" };
 
 	static readonly string[] Buttons = { UI + "ArenaFinish/Center/ArenaButton", UI + "ArenaScoreMenu/Center/ArenaScoreButton" };
 
@@ -43,11 +48,22 @@ public static class MissionArena
 		}
 		MobileTriggerHandler trigger = SceneBuilder.Add<MobileTriggerHandler>(player);
 		trigger.spawnPoints = points;
-		trigger.spawnPointsWithPath = new GameObject[0];
-		trigger.spawnPalette = System.Array.ConvertAll(Palette, MissionEnemies.Soldier);
+		trigger.spawnPointsWithPath = new GameObject[PathPoints.Length];
+		for (int i = 0; i < PathPoints.Length; i++) {
+			GameObject go = trigger.spawnPointsWithPath[i] = SceneBuilder.At("Arena/PathSpawnPoint" + (i + 1).ToString("00"));
+			go.transform.position = PathPoints[i];
+			SceneBuilder.Add<SpawnPoint>(go);
+			SceneBuilder.Add<GridPath>(go);
+			for (int x = -40; x <= 40; x += 10)
+				for (int z = -20; z <= 40; z += 10)
+					SceneBuilder.Under(go, "WayPoint" + go.transform.childCount.ToString("00")).transform.position = new Vector3(x, 0, z);
+		}
+		List<GameObject> palette = new List<GameObject>(System.Array.ConvertAll(Palette, MissionEnemies.Soldier));
 		// Pooled deep enough for a wave of 16 while the last wave's dead still fade out.
-		foreach (GameObject unit in trigger.spawnPalette)
+		foreach (GameObject unit in palette)
 			unit.GetComponent<Spawnable>().spawnCount = 30;
+		palette.AddRange(System.Array.ConvertAll(Vehicles, MissionVehicles.Prefab));
+		trigger.spawnPalette = palette.ToArray();
 
 		// The wave banner (its animation slides it through the screen) and the menus the player's death brings.
 		SceneBuilder.Add<Animator>(UI + "Panel/ArenaWave");

@@ -68,14 +68,29 @@ public class ArenaTests
 		Assert.Equal("300", Label("UI Root/Panel/RightTopAnchor/Score"));
 
 		Assert.Equal("2", Label(Wave));
-		Assert.Equal("Wave 2: kill the enemies 0/5", Label("UI Root/Panel/LeftTopAnchor/Objectives/ObjectiveLABEL_arena_wave02"));
+		Assert.Equal("Wave 2: kill the enemies 0/6", Label("UI Root/Panel/LeftTopAnchor/Objectives/ObjectiveLABEL_arena_wave02"));
 		List<Spawnable> second = Enemies();
-		Assert.Equal(5, second.Count);
+		Assert.Equal(6, second.Count);
 		// Wave 2's multipliers: HP 1.2 (soldiers have 30), score 2.
 		Assert.Equal(36f, second[0].hp, 3);
 		Kill(second.GetRange(0, 1));
 		Host.Run(2f);
 		Assert.Equal("500", Label("UI Root/Panel/RightTopAnchor/Score"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheSecondWavesJeepDrivesItsGridPathAtThePlayer()
+	{
+		StartArena("arena-jeep");
+		Kill(Enemies());
+		Host.Run(7f);
+		Spawnable jeep = Enemies().Find(s => s is Automobil);
+		Vector3 player = World.player.gameObject.transform.position;
+		float far = Vector3.Distance(jeep.transform.position, player);
+		// Spawned at the grid's corner nearest its spawn point, it turns onto the waypoints that lead to the player.
+		Host.Run(6f);
+		Assert.True(Vector3.Distance(jeep.transform.position, player) < far - 10f);
 		Assert.Empty(Engine.Errors);
 	}
 
