@@ -236,8 +236,8 @@ public static class MissionVehicles
 	{
 		Kamikaze k = Enemy<Kamikaze>("Kamikaze", 20f, 50f, typeof(CapsuleCollider));
 		CapsuleCollider c = k.GetComponent<CapsuleCollider>();
-		c.center = new Vector3(0, 1, 0);
-		c.height = 2f;
+		c.center = new Vector3(0, 2.2f, 0);
+		c.height = 4.4f;
 		c.radius = 0.5f;
 		k.gameObject.AddComponent<Rigidbody>();
 		k.weaponGameObject = Weapon("KamikazeBomb", Bullet.BulletType.AREA, 0f, 0f, 0.2f, 2f);
