@@ -62,10 +62,7 @@ public static class MissionBosses
 	{
 		GameObject go = BundlePrefabs.Prefab(name, typeof(CapsuleCollider), typeof(Rigidbody), typeof(Animation));
 		go.layer = LayerMask.NameToLayer("Soldier");
-		CapsuleCollider c = go.GetComponent<CapsuleCollider>();
-		c.center = new Vector3(0, 2.2f, 0);
-		c.height = 4.4f;
-		c.radius = 1f;
+		MissionEnemies.StandTall(go.GetComponent<CapsuleCollider>(), 1f);
 		BundlePrefabs.Part(go, model, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material();
 		T boss = go.AddComponent<T>();
 		boss.hp = hp;

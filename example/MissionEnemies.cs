@@ -133,9 +133,17 @@ public static class MissionEnemies
 		return SoldierPrefab(System.Array.Find(Soldiers, x => x.name == name));
 	}
 
-	/// A soldier: Soldier with its animations, a collider and body on the Soldier layer, the model's weapon child
-	/// (named after the weapon, shown by Soldier.Start) and the weapon it fires. The collider is tall, as the lock-on
-	/// expects of a standing target (Player.FindTarget aims below anything whose middle is lower, into the ground).
+	/// A standing target's collider: tall, as the lock-on expects (Player.FindTarget aims at the middle of what stands
+	/// over 2 above the player's feet, and below anything whose middle is lower, into the ground).
+	public static void StandTall(CapsuleCollider capsule, float radius)
+	{
+		capsule.center = new Vector3(0, 2.2f, 0);
+		capsule.height = 4.4f;
+		capsule.radius = radius;
+	}
+
+	/// A soldier: Soldier with its animations, a tall collider and body on the Soldier layer, the model's weapon child
+	/// (named after the weapon, shown by Soldier.Start) and the weapon it fires.
 	static GameObject SoldierPrefab(SoldierSpec spec)
 	{
 		GameObject soldier;
@@ -143,10 +151,7 @@ public static class MissionEnemies
 			return soldier;
 		soldier = BundlePrefabs.Prefab(spec.name, typeof(Animation), typeof(CapsuleCollider), typeof(Rigidbody));
 		soldier.layer = LayerMask.NameToLayer("Soldier");
-		CapsuleCollider capsule = soldier.GetComponent<CapsuleCollider>();
-		capsule.center = new Vector3(0, 2.2f, 0);
-		capsule.radius = 0.5f;
-		capsule.height = 4.4f;
+		StandTall(soldier.GetComponent<CapsuleCollider>(), 0.5f);
 		// The body first (its renderer flashes on hits), then the weapon model; both fade when killed.
 		BundlePrefabs.Part(soldier, "soldier_body", typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = Placeholder("soldier_01");
 		GameObject model = BundlePrefabs.Part(soldier, spec.weapon + "_model", typeof(MeshRenderer));

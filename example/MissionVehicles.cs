@@ -235,10 +235,7 @@ public static class MissionVehicles
 	static GameObject Kamikaze()
 	{
 		Kamikaze k = Enemy<Kamikaze>("Kamikaze", 20f, 50f, typeof(CapsuleCollider));
-		CapsuleCollider c = k.GetComponent<CapsuleCollider>();
-		c.center = new Vector3(0, 2.2f, 0);
-		c.height = 4.4f;
-		c.radius = 0.5f;
+		MissionEnemies.StandTall(k.GetComponent<CapsuleCollider>(), 0.5f);
 		k.gameObject.AddComponent<Rigidbody>();
 		k.weaponGameObject = Weapon("KamikazeBomb", Bullet.BulletType.AREA, 0f, 0f, 0.2f, 2f);
 		k.aiDifficult = HumanAI.humanAIDifficult.KAMIKAZE_EASY;
@@ -311,10 +308,7 @@ public static class MissionVehicles
 	static GameObject Grenadier()
 	{
 		Soldier s = Enemy<Soldier>("Grenadier", 10f, 100f, typeof(CapsuleCollider));
-		CapsuleCollider c = s.GetComponent<CapsuleCollider>();
-		c.center = new Vector3(0, 2.2f, 0);
-		c.height = 4.4f;
-		c.radius = 0.5f;
+		MissionEnemies.StandTall(s.GetComponent<CapsuleCollider>(), 0.5f);
 		s.gameObject.AddComponent<Rigidbody>();
 		s.weaponGameObject = Weapon("GrenadierGun", Bullet.BulletType.NORMAL, 1f, 30f, 1f, 2f);
 		s.spawnCount = 6;
