@@ -22,9 +22,11 @@ public class TutorialTests
 		for (float t = 0f; t < seconds && !done(); t += 0.2f) {
 			GameObject enemy = Teams.GetClosestEnemy(Teams.TeamBList.FindAll(e => e.activeInHierarchy && e.GetComponent<Spawnable>().hp > 0f), World.player.getPosition3D());
 			float dx = enemy == null ? 0f : enemy.transform.position.x - World.player.getPosition3D().x;
-			KeyCode key = Mathf.Abs(dx) < 0.3f ? KeyCode.UpArrow : (dx > 0 ? KeyCode.D : KeyCode.A);
+			// In line with it, fire towards it (ahead or behind); else step sideways into line.
+			KeyCode fire = enemy != null && enemy.transform.position.z < World.player.getPosition3D().z ? KeyCode.DownArrow : KeyCode.UpArrow;
+			KeyCode key = Mathf.Abs(dx) < 0.3f ? fire : (dx > 0 ? KeyCode.D : KeyCode.A);
 			Input.PressKey(key);
-			Host.Run(key == KeyCode.UpArrow ? 0.2f : Mathf.Min(0.2f, Mathf.Abs(dx) / 6f));
+			Host.Run(key == fire ? 0.2f : Mathf.Min(0.2f, Mathf.Abs(dx) / 6f));
 			Input.ReleaseKey(key);
 		}
 		Host.Run(0.1f);
