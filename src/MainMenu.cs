@@ -1858,6 +1858,7 @@ public class MainMenu : MonoBehaviour {
 				message.transform.Find ("RefillButton").gameObject.SetActive (false);
 				message.transform.Find ("CloseButton").gameObject.SetActive (false);
 				message.transform.Find ("ShopButton").gameObject.SetActive (false);
+				message.transform.Find ("OkButton").gameObject.SetActive (false);
 				NGUITools.SetActive (message, false);
 			}
 			if (button.name.Equals ("ShopButton")) {
@@ -1865,6 +1866,7 @@ public class MainMenu : MonoBehaviour {
 				message.transform.Find ("RefillButton").gameObject.SetActive (false);
 				message.transform.Find ("CloseButton").gameObject.SetActive (false);
 				message.transform.Find ("ShopButton").gameObject.SetActive (false);
+				message.transform.Find ("OkButton").gameObject.SetActive (false);
 				NGUITools.SetActive (message, false);
 				goToShop();
 			}

@@ -47,5 +47,23 @@ public class MeshPoolable : MonoBehaviour
 			pooledMesh.free();
 			pooledMesh = null;
 		}
+		else if(renderer.isVisible && pooledMesh == null)
+		{
+			//once you are visible and have no mesh you take a free one from the pool
+			pooledMesh = MeshPoolHandler.GetMesh(mesh);
+			if(pooledMesh != null)
+				meshFilter.sharedMesh = pooledMesh.mesh;
+		}
+	}
+	
+	//a hidden or destroyed object is invisible too, and it gives its mesh away as well
+	void OnDisable()
+	{
+		if(pooledMesh != null)
+		{
+			meshFilter.sharedMesh = null;
+			pooledMesh.free();
+			pooledMesh = null;
+		}
 	}
 }

@@ -96,6 +96,7 @@ public static class MessageHandler
         if (icon != null)
         {
             GameObject.Destroy(icon);
+            icon = null;
         }
 
         messageBG.GetComponent<UISprite>().alpha = 0.9f;

@@ -304,14 +304,14 @@ public class Player : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the current HP is scaled by the upgrade; max_hp keeps the base value and addHP clamps
-	/// to it. The HP bar reads the parameter divided by max_hp, so it shows full.
+	/// The HP is scaled by the upgrade and max_hp follows it, so addHP clamps to the upgraded value
+	/// and the HP bar shows full.
 	/// </summary>
 	public void setHP(float hp)
 	{
 		this.hp = hp * References.upgradeHealthModifer[World.upgradeHealthValue];
-		max_hp = hp;
-		InGameGuiHandler.setHPBar(hp/ max_hp, 0);
+		max_hp = this.hp;
+		InGameGuiHandler.setHPBar(this.hp/ max_hp, 0);
 		InGameGuiHandler.setArmorBar(armor / maxArmor);
 	}
 	

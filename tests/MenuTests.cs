@@ -309,6 +309,22 @@ public class MenuTests
 		}
 	}
 
+	[Fact]
+	public void AMessageShowsOnlyTheButtonsOfItsOwnType()
+	{
+		TestHost.StartSignedIn(null, null);
+		TestHost.Tap("MainScreenArena");
+		Assert.NotNull(GameObject.Find(Panel + "Footer/Message/OkButton"));
+		TestHost.Tap("CloseButton");
+		PlayerPrefs.SetInt("Energy", 0);
+		TestHost.Tap("MainScreenNext");
+		TestHost.Tap("LevelSelectNext");
+		Assert.StartsWith("Not enough energy", Label("Footer/Message/MessageText"));
+		Assert.NotNull(GameObject.Find(Panel + "Footer/Message/RefillButton"));
+		Assert.Null(GameObject.Find(Panel + "Footer/Message/OkButton"));
+		Assert.Empty(Engine.Errors);
+	}
+
 	/// As at a fresh start: no versions list, no bundle loaded (MainMenu keeps them in statics).
 	static void ForgetLoadedBundles()
 	{

@@ -15,6 +15,7 @@ public class SceneryTests
 		for (int i = 0; i < 300 && (Application.loadedLevelName != "Level_00_Scene" || World.player == null); i++)
 			Host.Run(Host.FrameTime);
 		Host.Run(Host.FrameTime);
+		TestHost.StartHintClockOver();
 	}
 
 	/// Level 0 with the tutorial skipped: the hero at the first checkpoint, in play.
@@ -88,7 +89,7 @@ public class SceneryTests
 		Host.Run(0.5f);
 		// The move-down wave's hint: the bubble types its text out, with the icon, and hides after its 4 s.
 		GameObject bubble = Panel("MessageBG");
-		UILabel message = Panel("MessageBG/Message").GetComponent<UILabel>();
+		UILabel message = Panel("MessageBG/Message").GetComponent<UILabel>(), calculate = Panel("MessageBG/CalculateMessage").GetComponent<UILabel>();
 		Input.PressKey(KeyCode.W);
 		for (int i = 0; i < 100 && !bubble.activeInHierarchy; i++)
 			Host.Run(Host.FrameTime);
@@ -99,6 +100,14 @@ public class SceneryTests
 		Assert.NotNull(bubble.transform.Find("icon_hero_speech(Clone)"));
 		Host.Run(1f);
 		Assert.Equal("Pull the left stick down\nto walk back.", message.text);
+		// A weapon run dry meanwhile: its hint takes the bubble at once, with a new icon.
+		World.player.setWeaponBullet(2, 0);
+		Walk(KeyCode.Alpha3, 0.1f);
+		Walk(KeyCode.UpArrow, 0.1f);
+		Assert.Equal("Out of ammo!", calculate.text);
+		Host.Run(0.1f);
+		Assert.NotNull(bubble.transform.Find("icon_out_of_ammo(Clone)"));
+		Assert.Null(bubble.transform.Find("icon_hero_speech(Clone)"));
 
 		// The first objective completes (its checkmark shows), then goes; the second slides up into its place.
 		GameObject first = Panel("LeftTopAnchor/Objectives/ObjectiveLABEL_objective01_tutorial01");
@@ -180,10 +189,16 @@ public class SceneryTests
 		Assert.NotEqual(gust, GameObject.Find("WindZones/Gust").transform.position);
 		// One pooled set of the tree mesh, the copies named after it.
 		Assert.Equal("tree_01", MeshPoolHandler.LookMesh(near.GetComponent<MeshPoolable>().mesh).mesh.name);
+		// The trees in view share the four pooled copies: the fourth has one, the fifth none.
+		Assert.Equal("tree_01", near.GetComponent<MeshFilter>().sharedMesh.name);
+		Assert.Null(GameObject.Find("Sectors/Sector01/Tree02").GetComponent<MeshFilter>().sharedMesh);
 
 		World.player.setPosition3D(new Vector3(0, 0, 235));
 		Host.Run(1f);
 		Assert.True(far.activeInHierarchy);
+		// The hidden sectors gave their copies back to the trees now in view.
+		Assert.Null(near.GetComponent<MeshFilter>().sharedMesh);
+		Assert.Equal("tree_01", far.GetComponent<MeshFilter>().sharedMesh.name);
 		Assert.False(GameObject.Find("Sectors").transform.Find("Sector00/Tree01").gameObject.activeInHierarchy);
 
 		// The radar turns at 90 degrees a second; the tin cans rattled when they landed; the ambient wind loops.

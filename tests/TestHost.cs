@@ -12,6 +12,8 @@ public static class TestHost
 		UnityEngine.Random.seed = 1;
 		PlayerPrefs.path = null;
 		PlayerPrefs.ResetForTest();
+		// As in a fresh program, no meshes are pooled yet (MeshPoolHandler keeps them in a static list).
+		((System.Collections.IList)typeof(MeshPoolHandler).GetField("meshPool", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 		if (savedBefore != null)
 			savedBefore();
 		string dir = AppContext.BaseDirectory;
@@ -52,6 +54,15 @@ public static class TestHost
 		Tap("LevelSelectNext");
 		Tap("UpgradeNext");
 		Host.Run(3f);
+		StartHintClockOver();
+	}
+
+	/// Game time starts over with each test, as it does only once in a run of the program: so does the
+	/// out-of-ammo hint's own clock, a static of MessageHandler (in use once a mission has loaded).
+	public static void StartHintClockOver()
+	{
+		if (World.player != null)
+			typeof(MessageHandler).GetField("outOfAmmoTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
 	}
 
 	public static void Tap(string path)
