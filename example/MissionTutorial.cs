@@ -38,9 +38,9 @@ public static class MissionTutorial
 	public static void Prepare(MissionScene.Mission m)
 	{
 		if (m.objective == "objective01_tutorial01") {
-			// A fuel tank on the way.
+			// A fuel tank on the way, past the ambush's trigger: it stops the hero till he shoots it or walks round it.
 			m.checkPoints[1] = m.checkPoints[0] + new Vector3(0, 0, 4);
-			m.targets.Add(new MissionEnemies.Target { name = "FuelTank01", objective = "", at = new Vector3(0, 0, 30), hp = 20f, score = 50f,
+			m.targets.Add(new MissionEnemies.Target { name = "FuelTank01", objective = "", at = new Vector3(0, 0, 40), hp = 20f, score = 50f,
 				drop = LootHandler.DropType.Nothing });
 		}
 		// CheckPointHandler takes the checkpoints in child order.
@@ -70,7 +70,7 @@ public static class MissionTutorial
 	static void BuildTutorial(MissionScene.Mission m)
 	{
 		BuildIntro(m);
-		BuildAmbush(new Vector3(0, 0, 100), 60f);
+		BuildAmbush(new Vector3(0, 0, 100), 30f);
 		Building tank = SceneBuilder.At("Buildings/FuelTank01").GetComponent<Building>();
 		tank.onExplosionHandlers = new GameObject[] { Explosion() };
 		tank.explosionScale = 1f;

@@ -128,6 +128,22 @@ public class BossTests
 	}
 
 	[Fact]
+	public void TheBossWallHoldsTheHeroUntilTheMinigunnerDies()
+	{
+		StartLevel("Level1/Part2", "Level7_Completed");
+		Walk(KeyCode.W, 14f);
+		Assert.InRange(World.player.gameObject.transform.position.z, 100f, 110f);
+		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
+		Boss02 boss = GameObject.Find("Pool/Boss02").GetComponentsInChildren<Boss02>(true)[0];
+		Input.PressKey(KeyCode.DownArrow);
+		Assert.True(RunUntil(() => boss.hp <= 0f, 8f));
+		Input.ReleaseKey(KeyCode.DownArrow);
+		Walk(KeyCode.W, 6f);
+		Host.Run(5f);
+		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
+	}
+
+	[Fact]
 	public void TheGunShipComesForTheSentryOpensItsGunsInTurnAndSinksWhenTheyAreDown()
 	{
 		StartLevel("Level2/Part2", "Level10_Completed");

@@ -160,7 +160,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// A capsule along y that moves only when told to; it stands on non-trigger colliders below it.
+	/// A capsule along y that moves only when told to; it stands on non-trigger colliders below it and is stopped by those
+	/// in its way.
 	public class CharacterController : Collider
 	{
 		public float radius = 0.5f;
@@ -182,7 +183,9 @@ namespace UnityEngine
 			return CapsuleCollider.CapsuleExtents(radius, height, 1, scale);
 		}
 
-		/// Moves by motion, landing on the highest non-trigger collider the bottom reaches.
+		/// Moves by motion: sideways the non-trigger colliders in its way stop it (except its own and those on layers set
+		/// to ignore its layer), but it steps onto those whose top is within stepOffset of its bottom; then it lands on the
+		/// highest non-trigger collider the bottom reaches.
 		public CollisionFlags Move(Vector3 motion)
 		{
 			if (!isLive) {
@@ -192,11 +195,22 @@ namespace UnityEngine
 			Transform t = transform;
 			Vector3 start = t.position;
 			Bounds before = WorldBounds();
+			CollisionFlags flags = CollisionFlags.None;
+			// Along x, then z: each stops at the face of the first box in the way.
+			Bounds box = before;
+			for (int axis = 0; axis < 3; axis += 2) {
+				float d = Physics.Sweep(box, axis, motion[axis], box.min.y + stepOffset, gameObject.layer, c => Owns(c));
+				if (d != motion[axis])
+					flags |= CollisionFlags.Sides;
+				motion[axis] = d;
+				Vector3 shift = Vector3.zero;
+				shift[axis] = d;
+				box.center += shift;
+			}
 			t.position = start + motion;
 			Bounds after = WorldBounds();
 			float top;
 			Collider ground = Physics.FindGround(before, after, c => Owns(c), out top);
-			CollisionFlags flags = CollisionFlags.None;
 			grounded = false;
 			if (ground != null && (motion.y <= 0f || after.min.y < top)) {
 				Vector3 p = t.position;
@@ -479,7 +493,7 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
 		// The project's layer collision matrix (set by the host, as the project's physics settings): colliders on
-		// two layers marked here never touch, so they get no trigger messages.
+		// two layers marked here never touch: they get no trigger messages and a character controller passes through.
 		static readonly bool[,] ignoredLayers = new bool[32, 32];
 
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -608,6 +622,26 @@ namespace UnityEngine
 				}
 			}
 			return best;
+		}
+
+		/// How far a box may go along x (0) or z (2) before a non-trigger collider in its way stops it at its face. None
+		/// stops it whose top is at or below stepTop (it steps onto those), that it is already inside, that ignore picks
+		/// or whose layer is set to ignore layer.
+		internal static float Sweep(Bounds box, int axis, float distance, float stepTop, int layer, Func<Collider, bool> ignore)
+		{
+			int side = 2 - axis;
+			foreach (Collider c in LiveColliders()) {
+				if (c.isTrigger || ignore(c) || ignoredLayers[layer, c.gameObject.layer])
+					continue;
+				Bounds b = c.WorldBounds();
+				if (b.max.y <= stepTop || b.min.y >= box.max.y || box.min[side] >= b.max[side] - RestTolerance || box.max[side] <= b.min[side] + RestTolerance)
+					continue;
+				if (distance > 0f && box.max[axis] <= b.min[axis] + RestTolerance)
+					distance = Math.Min(distance, Math.Max(0f, b.min[axis] - box.max[axis]));
+				else if (distance < 0f && box.min[axis] >= b.max[axis] - RestTolerance)
+					distance = Math.Max(distance, Math.Min(0f, b.max[axis] - box.min[axis]));
+			}
+			return distance;
 		}
 
 		// Trigger pairs touching after the last step, in the order they began.
