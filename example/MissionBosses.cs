@@ -22,8 +22,10 @@ public static class MissionBosses
 
 	public static void Build(string sceneName, GameObject player)
 	{
-		// The layer settings: bullets pass the boss hitters (the flame's reach, the lava, the player's BossHitter).
+		// The layer settings: bullets pass the boss hitters (the flame's reach, the lava, the player's BossHitter), and
+		// the flame's reach passes checkpoints.
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullet"), LayerMask.NameToLayer("Boss01Hitter"));
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Boss01Hitter"), LayerMask.NameToLayer("CheckPoint"));
 		if (sceneName == "Level_01_004_Scene")
 			BuildBoss01();
 		if (sceneName == "Level_02_003_Scene")

@@ -162,9 +162,10 @@ public static class MissionScene
 		// The bundle's prefabs again if an engine reset destroyed them.
 		BundlePrefabs.Register();
 		Mission m = Describe(sceneName);
-		// The project's layer collision settings: bullets pass through checkpoints (only the player reaches one), and
-		// the player passes the enemies' bodies (walls hold him).
+		// The project's layer collision settings: bullets and enemies pass through checkpoints (only the player reaches
+		// one), and the player passes the enemies' bodies (walls hold him).
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullet"), LayerMask.NameToLayer("CheckPoint"));
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Soldier"), LayerMask.NameToLayer("CheckPoint"));
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Default"), LayerMask.NameToLayer("Soldier"));
 		BuildWorld(m);
 		BuildCamera();

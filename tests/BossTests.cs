@@ -84,6 +84,17 @@ public class BossTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	[Fact]
+	public void TheBossCrossingACheckpointDoesNotReachIt()
+	{
+		StartLevel("Part4", "Level4_Completed");
+		Walk(KeyCode.W, 1f);
+		Boss01 boss = GameObject.Find("Pool/Boss01").GetComponentsInChildren<Boss01>(true)[0];
+		Assert.True(RunUntil(() => boss.transform.position.z < 79f, 20f));
+		Assert.NotNull(GameObject.Find("CheckPoints/CheckPoint02"));
+		Assert.Equal(0, PlayerPrefs.GetInt("Level5_CheckPointReached"));
+	}
+
 	static bool Playing(string path)
 	{
 		return GameObject.Find("Buildings/Props_Lattice_01/" + path).particleSystem.isPlaying;
