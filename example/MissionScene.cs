@@ -50,6 +50,7 @@ public static class MissionScene
 			m.objective = "objective" + (int.Parse(parts[1]) + 1).ToString("00") + "_" + int.Parse(parts[2]).ToString("00");
 		}
 		MissionEnemies.Describe(m, parts);
+		MissionVehicles.Describe(m, sceneName);
 		MissionBosses.Describe(m, sceneName);
 		return m;
 	}

@@ -55,6 +55,8 @@ public static class MissionVehicles
 		public string[][] activate = new string[0][];
 		/// A water surface kept ahead of the camera (CameraFollower).
 		public bool water;
+		/// Checkpoint positions, where they differ from MissionScene's.
+		public Vector3[] checkPoints;
 	}
 
 	static Vector3 V(float x, float z)
@@ -79,15 +81,17 @@ public static class MissionVehicles
 					stopAt = 2, stopObjective = "objective03_01_03" }
 			}
 		} },
-		// The turret: an animal, a loot spawner and a lift on foot, then the sentry gun.
+		// The turret: an animal, a loot spawner and a lift on foot, then the sentry gun at the last checkpoint (only
+		// Boss03 takes the hero off a sentry gun, so the part ends where he takes it).
 		{ "Level_02_002_Scene", new Level {
+			checkPoints = new Vector3[] { V(0, 10), V(0, 40), V(0, 80) },
 			spawns = new SpawnSpec[] {
 				new SpawnSpec { prefab = "Chicken", at = V(0, 30), triggerZ = 15 },
 				new SpawnSpec { prefab = "Elevator01", at = V(0, 50), triggerZ = 50 },
 				new SpawnSpec { prefab = "Helicopter", at = new Vector3(0, 10, 120), objective = "objective03_02_02", triggerZ = 70 }
 			},
 			activate = new string[][] { new string[0], new string[] { "objective03_02_02" } },
-			vehicles = new VehicleSpec[] { new VehicleSpec { type = "Sentry", checkPoint = 2, at = V(0, 84) } },
+			vehicles = new VehicleSpec[] { new VehicleSpec { type = "Sentry", checkPoint = 3, at = V(0, 84) } },
 			loot = new object[][] { new object[] { V(-3, 20), LootHandler.DropType.HpRegenLowChance, 2f } },
 			elevator01 = 4f, elevatorAt = V(0, 50)
 		} },
@@ -127,6 +131,14 @@ public static class MissionVehicles
 			elevator02At = 3f, elevator02CheckPoint = 2, elevatorAt = V(0, 80)
 		} }
 	};
+
+	/// The level's own checkpoint positions, if it has them.
+	public static void Describe(MissionScene.Mission m, string sceneName)
+	{
+		Level level;
+		if (Levels.TryGetValue(sceneName, out level) && level.checkPoints != null)
+			m.checkPoints = level.checkPoints;
+	}
 
 	/// Adds the level's parts (if it has any) after the player and the checkpoints are built.
 	public static void Build(string sceneName, GameObject player)

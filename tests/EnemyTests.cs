@@ -164,6 +164,25 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void TheTurretPartEndsWhereTheHeroTakesTheSentryGunAndOpensTheNext()
+	{
+		StartLevel("Level1/Part1", "Level6_Completed");
+		WalkToSecondCheckPoint();
+		// The helicopter shot down scores a medal (none saves the part as not completed).
+		HoldFire(true);
+		Host.Run(3f);
+		HoldFire(false);
+		Host.Run(4f);
+		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
+		TestHost.Tap("FullScreenMCButton");
+		Host.Run(8f);
+		TestHost.Tap("ScoreButton");
+		Host.Run(2f);
+		Assert.True(PlayerPrefs.GetInt("Level7_Completed") > 0);
+		Assert.True(Host.Tap("Level1/Part2"));
+	}
+
+	[Fact]
 	public void TheLiftCarriesThePlayerAndTheLootSpawnerDropsChests()
 	{
 		StartLevel("Level1/Part1", "Level6_Completed");
