@@ -387,10 +387,7 @@ public static class MissionVehicles
 	static GameObject Chicken()
 	{
 		Animal a = Enemy<Animal>("Chicken", 12f, 10f, typeof(CapsuleCollider));
-		CapsuleCollider c = a.GetComponent<CapsuleCollider>();
-		c.center = new Vector3(0, 1, 0);
-		c.height = 2f;
-		c.radius = 0.5f;
+		MissionEnemies.StandTall(a.GetComponent<CapsuleCollider>(), 0.5f);
 		a.hitAnimations = new string[] { "animals_chicken_hit_01" };
 		a.killedAnimations = new string[] { "animals_chicken_death_01" };
 		return a.gameObject;
