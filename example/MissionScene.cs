@@ -50,6 +50,7 @@ public static class MissionScene
 			m.objective = "objective" + (int.Parse(parts[1]) + 1).ToString("00") + "_" + int.Parse(parts[2]).ToString("00");
 		}
 		MissionEnemies.Describe(m, parts);
+		MissionVehicles.Describe(m, sceneName);
 		MissionBosses.Describe(m, sceneName);
 		return m;
 	}
@@ -162,8 +163,11 @@ public static class MissionScene
 		// The bundle's prefabs again if an engine reset destroyed them.
 		BundlePrefabs.Register();
 		Mission m = Describe(sceneName);
-		// The project's layer collision settings: bullets pass through checkpoints (only the player reaches one).
+		// The project's layer collision settings: bullets and enemies pass through checkpoints (only the player reaches
+		// one), and the player passes the enemies' bodies (walls hold him).
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullet"), LayerMask.NameToLayer("CheckPoint"));
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Soldier"), LayerMask.NameToLayer("CheckPoint"));
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Default"), LayerMask.NameToLayer("Soldier"));
 		BuildWorld(m);
 		BuildCamera();
 		BuildGround();

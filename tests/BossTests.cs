@@ -84,6 +84,17 @@ public class BossTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	[Fact]
+	public void TheBossCrossingACheckpointDoesNotReachIt()
+	{
+		StartLevel("Part4", "Level4_Completed");
+		Walk(KeyCode.W, 1f);
+		Boss01 boss = GameObject.Find("Pool/Boss01").GetComponentsInChildren<Boss01>(true)[0];
+		Assert.True(RunUntil(() => boss.transform.position.z < 79f, 20f));
+		Assert.NotNull(GameObject.Find("CheckPoints/CheckPoint02"));
+		Assert.Equal(0, PlayerPrefs.GetInt("Level5_CheckPointReached"));
+	}
+
 	static bool Playing(string path)
 	{
 		return GameObject.Find("Buildings/Props_Lattice_01/" + path).particleSystem.isPlaying;
@@ -125,6 +136,22 @@ public class BossTests
 		Assert.Equal("Kill the minigunner 1/1", Text("UI Root/Panel/LeftTopAnchor/Objectives/ObjectiveLABEL_objective03_03_02"));
 		Assert.NotNull(GameObject.Find("p_smoke_torch_01(Clone)"));
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheBossWallHoldsTheHeroUntilTheMinigunnerDies()
+	{
+		StartLevel("Level1/Part2", "Level7_Completed");
+		Walk(KeyCode.W, 14f);
+		Assert.InRange(World.player.gameObject.transform.position.z, 100f, 110f);
+		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
+		Boss02 boss = GameObject.Find("Pool/Boss02").GetComponentsInChildren<Boss02>(true)[0];
+		Input.PressKey(KeyCode.DownArrow);
+		Assert.True(RunUntil(() => boss.hp <= 0f, 8f));
+		Input.ReleaseKey(KeyCode.DownArrow);
+		Walk(KeyCode.W, 6f);
+		Host.Run(5f);
+		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
 	}
 
 	[Fact]
