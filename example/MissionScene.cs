@@ -164,10 +164,9 @@ public static class MissionScene
 		BundlePrefabs.Register();
 		Mission m = Describe(sceneName);
 		// The project's layer collision settings: bullets and enemies pass through checkpoints (only the player reaches
-		// one), and the player passes the enemies' bodies (walls hold him).
+		// one).
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullet"), LayerMask.NameToLayer("CheckPoint"));
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Soldier"), LayerMask.NameToLayer("CheckPoint"));
-		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Default"), LayerMask.NameToLayer("Soldier"));
 		BuildWorld(m);
 		BuildCamera();
 		BuildGround();

@@ -86,7 +86,7 @@ public static class MissionVehicles
 		{ "Level_02_002_Scene", new Level {
 			checkPoints = new Vector3[] { V(0, 10), V(0, 40), V(0, 80) },
 			spawns = new SpawnSpec[] {
-				new SpawnSpec { prefab = "Chicken", at = V(0, 30), triggerZ = 15 },
+				new SpawnSpec { prefab = "Chicken", at = V(2, 30), triggerZ = 15 },
 				new SpawnSpec { prefab = "Elevator01", at = V(0, 50), triggerZ = 50 },
 				new SpawnSpec { prefab = "Helicopter", at = new Vector3(0, 10, 120), objective = "objective03_02_02", triggerZ = 70 }
 			},

@@ -139,17 +139,19 @@ public class BossTests
 	}
 
 	[Fact]
-	public void TheBossWallHoldsTheHeroUntilTheMinigunnerDies()
+	public void TheMinigunnerAndItsWallHoldTheHeroUntilItsDeath()
 	{
 		StartLevel("Level1/Part2", "Level7_Completed");
 		Walk(KeyCode.W, 14f);
-		Assert.InRange(World.player.gameObject.transform.position.z, 100f, 110f);
+		Assert.InRange(World.player.gameObject.transform.position.z, 95f, 100f);
 		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
 		Boss02 boss = GameObject.Find("Pool/Boss02").GetComponentsInChildren<Boss02>(true)[0];
-		Input.PressKey(KeyCode.DownArrow);
+		// A step back, out of point-blank range, and fire.
+		Walk(KeyCode.S, 1f);
+		Input.PressKey(KeyCode.UpArrow);
 		Assert.True(RunUntil(() => boss.hp <= 0f, 8f));
-		Input.ReleaseKey(KeyCode.DownArrow);
-		Walk(KeyCode.W, 6f);
+		Input.ReleaseKey(KeyCode.UpArrow);
+		Walk(KeyCode.W, 9f);
 		Host.Run(5f);
 		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
 	}

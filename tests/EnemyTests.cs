@@ -124,6 +124,8 @@ public class EnemyTests
 		Walk(KeyCode.W, 0.8f);
 		Animal chicken = (Animal)Pooled("Chicken")[0];
 		Assert.True(chicken.animation.IsPlaying("animals_chicken_idle_01"));
+		// It idles beside the way: a step right lines the hero up with it.
+		Walk(KeyCode.D, 0.25f);
 		Fire(0.1f);
 		Host.Run(0.5f);
 		Assert.Equal(2f, chicken.hp);

@@ -202,7 +202,7 @@ public class MissionTests
 		Assert.True(Fill("ArmourBar") < 1f);
 
 		World.player.setHP(4f);
-		RunUntil(() => World.player.getHP() < 4f, 10f);
+		RunUntil(() => World.player.getHP() < 4f, 15f);
 		Host.Run(0.1f);
 		Assert.True(GameObject.Find(Panel + "Blood/BloodTopRight").GetComponent<UITexture>().enabled);
 		RunUntil(() => InGameGuiHandler.getGameState() == InGameGuiHandler.GameState.missionFailed, 5f);
