@@ -196,16 +196,19 @@ namespace UnityEngine
 			Vector3 start = t.position;
 			Bounds before = WorldBounds();
 			CollisionFlags flags = CollisionFlags.None;
-			// Along x, then z: each stops at the face of the first box in the way.
-			Bounds box = before;
-			for (int axis = 0; axis < 3; axis += 2) {
-				float d = Physics.Sweep(box, axis, motion[axis], box.min.y + stepOffset, gameObject.layer, c => Owns(c));
-				if (d != motion[axis])
-					flags |= CollisionFlags.Sides;
-				motion[axis] = d;
-				Vector3 shift = Vector3.zero;
-				shift[axis] = d;
-				box.center += shift;
+			// Along x, then z: each stops at the face of the first box in the way (the boxes found once, for both).
+			if (motion.x != 0f || motion.z != 0f) {
+				List<Bounds> solids = Physics.Solids(gameObject.layer, c => Owns(c));
+				Bounds box = before;
+				for (int axis = 0; axis < 3; axis += 2) {
+					float d = Physics.Sweep(box, axis, motion[axis], box.min.y + stepOffset, solids);
+					if (d != motion[axis])
+						flags |= CollisionFlags.Sides;
+					motion[axis] = d;
+					Vector3 shift = Vector3.zero;
+					shift[axis] = d;
+					box.center += shift;
+				}
 			}
 			t.position = start + motion;
 			Bounds after = WorldBounds();
@@ -624,16 +627,23 @@ namespace UnityEngine
 			return best;
 		}
 
-		/// How far a box may go along x (0) or z (2) before a non-trigger collider in its way stops it at its face. None
-		/// stops it whose top is at or below stepTop (it steps onto those), that it is already inside, that ignore picks
-		/// or whose layer is set to ignore layer.
-		internal static float Sweep(Bounds box, int axis, float distance, float stepTop, int layer, Func<Collider, bool> ignore)
+		/// The world boxes of the live non-trigger colliders that a mover on that layer runs into: not those that ignore
+		/// picks, nor those whose layer is set to ignore layer.
+		internal static List<Bounds> Solids(int layer, Func<Collider, bool> ignore)
+		{
+			List<Bounds> solids = new List<Bounds>();
+			foreach (Collider c in LiveColliders())
+				if (!c.isTrigger && !ignore(c) && !ignoredLayers[layer, c.gameObject.layer])
+					solids.Add(c.WorldBounds());
+			return solids;
+		}
+
+		/// How far a box may go along x (0) or z (2) before one of the solids in its way stops it at its face. None stops
+		/// it whose top is at or below stepTop (it steps onto those) or that it is already inside.
+		internal static float Sweep(Bounds box, int axis, float distance, float stepTop, List<Bounds> solids)
 		{
 			int side = 2 - axis;
-			foreach (Collider c in LiveColliders()) {
-				if (c.isTrigger || ignore(c) || ignoredLayers[layer, c.gameObject.layer])
-					continue;
-				Bounds b = c.WorldBounds();
+			foreach (Bounds b in solids) {
 				if (b.max.y <= stepTop || b.min.y >= box.max.y || box.min[side] >= b.max[side] - RestTolerance || box.max[side] <= b.min[side] + RestTolerance)
 					continue;
 				if (distance > 0f && box.max[axis] <= b.min[axis] + RestTolerance)
