@@ -865,7 +865,7 @@ public static class InGameGuiHandler
 	{
 		DateTime TimeStart = new DateTime(2015, 1, 1, 0, 0, 0, 0).ToLocalTime();
 		TimeSpan  Span = (System.DateTime.Now) - TimeStart;
-		return Mathf.RoundToInt((float)Span.TotalSeconds);
+		return (int)Math.Round(Span.TotalSeconds);
 	}
 
 	private static void setupCredit(int credit)
@@ -1695,9 +1695,8 @@ public static class InGameGuiHandler
 			{
 				menuBG.GetComponent<UISprite>().alpha = menuBG.GetComponent<UISprite>().alpha + 0.01F*speed;
 		
-				// The timer reaches 89 only when the speed is 1 (timer values 0, 1, ..., 89). With
-				// speed 3 or 6 the timer jumps past 89, so this branch does not run.
-				if (action.timer == 89)
+				// The last step of the action, whatever its speed (timer values 0, 3, ..., 87 at speed 3).
+				if (action.timer + action.speed >= 90)
 				{
 					energyUpdate();
 				}
@@ -1941,11 +1940,11 @@ public static class InGameGuiHandler
 		}	
 		
 		// The HP bar eases toward hp by a fixed step each frame instead of jumping there. A gap
-		// above 10 uses the faster step.
+		// above a tenth of the bar uses the faster step.
 		if (hpBar.fillAmount!=hp)
 		{
 			float barSpeed;
-			if (Mathf.Abs(hpBar.fillAmount-hp)>10)
+			if (Mathf.Abs(hpBar.fillAmount-hp)>0.1f)
 			{
 				barSpeed = 0.036F;
 			}
@@ -2008,7 +2007,7 @@ public static class InGameGuiHandler
 				bloodBottomLeft.enabled = true;
 				bloodBottomRight.enabled = true;				
 			}
-			blood-=0.02f;
+			blood = Mathf.Max(blood-0.02f, 0.0f);
 		}
 				
 

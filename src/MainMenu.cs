@@ -202,7 +202,7 @@ public class MainMenu : MonoBehaviour {
 
 	WWW sceneWWW;
 
-	string lastScene=string.Empty;
+	static string lastScene=string.Empty;
 
 	/// <summary>
 	/// All loaded levels.
@@ -569,7 +569,7 @@ public class MainMenu : MonoBehaviour {
 				if (currentKonvervDoboz != null) {
 					dailyKnife.audio.Play ();
 					dailyKnife.renderer.enabled =true;
-					dailyKnifeTimer = Time.time+1.5f;
+					dailyKnifeTimer = 1.5f;
 					dailyKnife.transform.position = new Vector3(currentKonvervDoboz.transform.position.x,currentKonvervDoboz.transform.position.y+0.5f,currentKonvervDoboz.transform.position.z-5f);
 				}
 			}
@@ -586,7 +586,7 @@ public class MainMenu : MonoBehaviour {
 			dailyKnifeTimer -= Time.deltaTime;
 			directInput =0;
 		}
-		if ((currentKonvervDoboz !=null && dailyKnifeTimer < Time.time) && !gifted) {
+		if ((currentKonvervDoboz !=null && dailyKnifeTimer < 0) && !gifted) {
 			dailyKnife.renderer.enabled =false;
 			if (konzervDoboz1.name != currentKonvervDoboz.name) {
 				konzervDoboz1.rigidbody.useGravity = true;
@@ -773,7 +773,7 @@ public class MainMenu : MonoBehaviour {
 		DateTime refDateTime = new DateTime(2015, 1, 1, 0, 0, 0, 0).ToLocalTime();
 		//current date
 		TimeSpan currTimeSpan = DateTime.Now - refDateTime;
-		return Mathf.RoundToInt((float)currTimeSpan.TotalSeconds);
+		return (int)Math.Round(currTimeSpan.TotalSeconds);
 	}
 	private void setupEnergy() {
 		UnityEngine.Debug.Log ("energy:" + energy);
@@ -1095,7 +1095,7 @@ public class MainMenu : MonoBehaviour {
 			selectedLevel=PlayerPrefs.GetInt ("LastLoadedLevel");
 			selectedLevelPart=PlayerPrefs.GetInt ("LastLoadedLevelPart");
 			NGUITools.SetActive(levelSelect, true); 
-			levelSelectScrollView.MoveRelative (new Vector3 (maxSelectedLevel * -550, 0, 0));
+			levelSelectScrollView.MoveRelative (new Vector3 (selectedLevel * -550, 0, 0));
 			levelSelectSetActive (true);
 			header.SetActive(true);
 		} else {
@@ -1145,6 +1145,8 @@ public class MainMenu : MonoBehaviour {
 
 			}
 			);
+		} else {
+			StartCoroutine(GetRewardUpdate());
 		}
 
 	}
@@ -1216,6 +1218,7 @@ public class MainMenu : MonoBehaviour {
 				isOffline = true;
 				UnityEngine.Debug.Log("Offline mode");
 				versions_return=true;
+				loadingStartTime = 0;
 				yield break;
 			}
 			isOffline = false;
@@ -1229,6 +1232,8 @@ public class MainMenu : MonoBehaviour {
 				
 			} catch(Exception e) {
 				progressLabel.text=e.StackTrace;
+				isOffline = true;
+				versions_return=true;
 			}
 		}
 		yield break;
@@ -1306,7 +1311,7 @@ public class MainMenu : MonoBehaviour {
 			
 			
 			if (www.error != null) {
-				showError(www.error,"Unknown");
+				showError(www.error,assetName);
 				yield break;
 			}
 			
@@ -1738,6 +1743,7 @@ public class MainMenu : MonoBehaviour {
 			
 			if (button.name.Equals ("ArenaNext")) {
 				UnityEngine.Debug.Log("StartArena");
+				energyCost=1;
 				if (EnergyDec (energyCost, true)) {
 					header.SetActive(false);
 					arenaScreen.SetActive(false);

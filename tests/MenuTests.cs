@@ -165,7 +165,7 @@ public class MenuTests
 	/// MainMenu's clock: seconds since 2015.
 	static int Now()
 	{
-		return Mathf.RoundToInt((float)(System.DateTime.Now - new System.DateTime(2015, 1, 1, 0, 0, 0, 0).ToLocalTime()).TotalSeconds);
+		return (int)System.Math.Round((System.DateTime.Now - new System.DateTime(2015, 1, 1, 0, 0, 0, 0).ToLocalTime()).TotalSeconds);
 	}
 
 	[Fact]
@@ -369,6 +369,33 @@ public class MenuTests
 		}
 		Assert.Equal("Level_00_Scene", Application.loadedLevelName);
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AVersionsBundleWithNoListPlaysOfflineAndTheMissionStillLoads()
+	{
+		// A server whose Versions bundle is empty; the other bundles are assets/'s own.
+		string assets = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "no-versions-" + System.Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(assets, "Versions"));
+		foreach (string dir in System.IO.Directory.GetDirectories(TestHost.Assets))
+			if (System.IO.Path.GetFileName(dir) != "Versions")
+				System.IO.Directory.CreateSymbolicLink(System.IO.Path.Combine(assets, System.IO.Path.GetFileName(dir)), dir);
+		Host.serverAddress = GameServer.Start(assets);
+		try {
+			ForgetLoadedBundles();
+			TestHost.StartMenu();
+			TestHost.Tap("MainScreenNext");
+			TestHost.Tap("LevelSelectNext");
+			TestHost.Tap("UpgradeNext");
+			Host.Run(3f);
+			Assert.Equal("Level_00_Scene", Application.loadedLevelName);
+			Assert.Empty(Engine.Errors);
+		} finally {
+			// The next start serves assets/ again.
+			Host.serverAddress = null;
+			ForgetLoadedBundles();
+			System.IO.Directory.Delete(assets, true);
+		}
 	}
 
 	[Fact]

@@ -229,6 +229,24 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void BloodShowsAtEachHitAndFadesOut()
+	{
+		Start();
+		UITexture blood = GameObject.Find(Panel + "Blood/BloodTopRight").GetComponent<UITexture>();
+		World.player.hit(130f, Vector3.zero);
+		Host.Run(0.1f);
+		Assert.True(blood.enabled);
+		Host.Run(3f);
+		Assert.False(blood.enabled);
+		// A small hit after the fade shows it again, faintly.
+		World.player.hit(10f, Vector3.zero);
+		Host.Run(0.1f);
+		Assert.True(blood.enabled);
+		Assert.InRange(blood.alpha, 0.05f, 0.1f);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void PauseFreezesReturnResumesRestartCostsEnergyAndExitFails()
 	{
 		Start();
@@ -244,7 +262,13 @@ public class MissionTests
 		Hold(KeyCode.W, 1f);
 		Assert.True(World.player.gameObject.transform.position.z > p.z + 5f);
 
+		// Paused, the header shows the energy the clock has refilled meanwhile.
+		PlayerPrefs.SetInt("Energy", 2);
+		PlayerPrefs.SetInt("EnergyFillTime", 1);
 		TestHost.Tap("Pause");
+		Host.Run(1f);
+		Assert.Equal(10, PlayerPrefs.GetInt("Energy"));
+		Assert.NotNull(GameObject.Find("UI Root/Header_ingame/Top/Background/EnergyBars/Bar9"));
 		PlayerPrefs.SetInt("Energy", 0);
 		TestHost.Tap("Restart");
 		Assert.Equal("Not enough energy", Label("UI Root/Footer/Message"));

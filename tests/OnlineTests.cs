@@ -63,7 +63,8 @@ public class OnlineTests
 	[Fact]
 	public void ArenaNextStartsTheArenaAndItsScoreIsInTheLeagueOnReturn()
 	{
-		TestHost.StartSignedIn("round-trip", "Bob");
+		// The newest part open is Level0/Part4, which costs 2 energy; the arena costs 1.
+		TestHost.StartSignedIn("round-trip", "Bob", () => PlayerPrefs.SetInt("Level4_Completed", 1));
 		TestHost.Tap("MainScreenArena");
 		TestHost.Tap("ArenaNext");
 		Host.Run(3f);
@@ -80,6 +81,12 @@ public class OnlineTests
 		Assert.Equal("", PlayerPrefs.GetString("Action"));
 		Assert.Equal("1. Bob", Label(Rows + "Item0/Name"));
 		Assert.Equal("420", Label(Rows + "Item0/Score"));
+
+		// Again from the league shown on return: the arena's cost still.
+		TestHost.Tap("ArenaNext");
+		Host.Run(3f);
+		Assert.Equal("Arena_01_Scene", Application.loadedLevelName);
+		Assert.Equal(8, PlayerPrefs.GetInt("Energy"));
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -16,11 +16,19 @@ public static class TestHost
 		((System.Collections.IList)typeof(MeshPoolHandler).GetField("meshPool", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 		if (savedBefore != null)
 			savedBefore();
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(System.IO.Path.Combine(dir, "Game.csproj")))
-			dir = System.IO.Path.GetDirectoryName(dir);
-		Host.Start(System.IO.Path.Combine(dir, "assets"), null);
+		Host.Start(Assets, null);
 		Host.Run(1f);
+	}
+
+	/// assets/ of the project, what the server stand-in serves.
+	public static string Assets
+	{
+		get {
+			string dir = AppContext.BaseDirectory;
+			while (!File.Exists(System.IO.Path.Combine(dir, "Game.csproj")))
+				dir = System.IO.Path.GetDirectoryName(dir);
+			return System.IO.Path.Combine(dir, "assets");
+		}
 	}
 
 	/// The menu started by a player with that sign-in setting (null: none); the last test's sign-in is undone first.
