@@ -382,9 +382,9 @@ public class Bullet : Poolable
 						}
 						else if (bulletType == BulletType.AREA)
 						{
-							// Area damage scales with distance over 10: at 5 units it is doubled,
-							// at 20 halved; at distance zero the division gives infinity.
-							destroyable.hit(modifedDamage / (Vector3.Distance(gameObjectInstance.transform.position, hitPosition)/10), hitPosition, owner);
+							// Area damage is full within 10 units and falls with distance beyond:
+							// at 20 it is halved.
+							destroyable.hit(modifedDamage / Mathf.Max(1f, Vector3.Distance(gameObjectInstance.transform.position, hitPosition)/10), hitPosition, owner);
 						}
 						
 						continue;
@@ -408,7 +408,7 @@ public class Bullet : Poolable
 							}
 							else if (bulletType == BulletType.AREA)
 							{
-								spawnable.hit(modifedDamage / (Vector3.Distance(gameObjectInstance.transform.position, hitPosition)/10), hitPosition, owner);
+								spawnable.hit(modifedDamage / Mathf.Max(1f, Vector3.Distance(gameObjectInstance.transform.position, hitPosition)/10), hitPosition, owner);
 							}
 							
 							continue;
@@ -427,7 +427,7 @@ public class Bullet : Poolable
 						}
 						else if (bulletType == BulletType.AREA)
 						{
-							nonFunctionalObject.hit(modifedDamage / (Vector3.Distance(gameObjectInstance.transform.position, hitPosition)/10), hitPosition, owner);
+							nonFunctionalObject.hit(modifedDamage / Mathf.Max(1f, Vector3.Distance(gameObjectInstance.transform.position, hitPosition)/10), hitPosition, owner);
 						}
 						
 						continue;
@@ -455,7 +455,7 @@ public class Bullet : Poolable
 							}
 							else if (bulletType == BulletType.AREA)
 							{
-								playerHandler.hit(modifedDamage / (Vector3.Distance(gameObjectInstance.transform.position, hitPosition)/10), hitPosition);
+								playerHandler.hit(modifedDamage / Mathf.Max(1f, Vector3.Distance(gameObjectInstance.transform.position, hitPosition)/10), hitPosition);
 								
 							}				
 							else if (bulletType == BulletType.TRAP)

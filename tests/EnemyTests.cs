@@ -37,6 +37,8 @@ public class EnemyTests
 		Host.Run(8f);
 		Assert.Equal("Kill the kamikazes 3/3", Label("objective03_01_02"));
 		Assert.True(World.player.getArmor() < 100f);
+		// Three blasts of damage 2 each, however close to the player they went off.
+		Assert.True(World.player.getArmor() > 90f);
 		Assert.All(Pooled("Kamikaze"), k => Assert.False(k.gameObject.activeSelf));
 
 		float armor = World.player.getArmor(), hp = World.player.getHP();
