@@ -272,9 +272,9 @@ public class Boss01 : Spawnable {
 					break;
 				case Phases.Fire:
 					playAnim("Flame_fire_01");
-					// Fires the second weapon once per second; the delay counts down each step and
-					// the first shot is immediate.
-					if(secondWeaponDelay <= 0f) {
+					// Fires the second weapon, if it has one, once per second; the delay counts down
+					// each step and the first shot is immediate.
+					if(secondWeapon != null && secondWeaponDelay <= 0f) {
 						secondWeapon.shot(new Vector3(381f,30f,2000));
 						secondWeaponDelay = 1f;
 					}

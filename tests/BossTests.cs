@@ -85,6 +85,18 @@ public class BossTests
 	}
 
 	[Fact]
+	public void AFlamethrowerWithoutASecondWeaponFiresAndOverheats()
+	{
+		StartLevel("Part4", "Level4_Completed");
+		Boss01 boss = GameObject.Find("Pool/Boss01").GetComponentsInChildren<Boss01>(true)[0];
+		// As set up from a prefab with no second weapon object (its init allows that).
+		typeof(Boss01).GetField("secondWeapon", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(boss, null);
+		Walk(KeyCode.W, 1f);
+		Assert.True(RunUntil(() => Text("UI Root/Panel/MessageBG/Message").Contains("overheated"), 35f));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TheBossCrossingACheckpointDoesNotReachIt()
 	{
 		StartLevel("Part4", "Level4_Completed");
