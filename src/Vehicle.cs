@@ -100,9 +100,11 @@ public class Vehicle : Spawnable {
 		gameObject.collider.enabled = false;
 		yield return new WaitForSeconds(10);
 		
-		destroyedGameObject.GetComponent<MegaCacheOBJ>().time = 0;
+		if(destroyedGameObject!=null&&destroyedGameObject.GetComponent<MegaCacheOBJ>()!=null){
+			destroyedGameObject.GetComponent<MegaCacheOBJ>().time = 0;
 
-		destroyedGameObject.GetComponent<MegaCacheOBJ>().animate = false;
+			destroyedGameObject.GetComponent<MegaCacheOBJ>().animate = false;
+		}
 		
 		FreeSpawnable();
 	}

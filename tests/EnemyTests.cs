@@ -93,11 +93,13 @@ public class EnemyTests
 	public void EnemyVehiclesComeFireAndDieIntoTheirWrecksBackToThePool()
 	{
 		StartLevel("Level1/Part0", "Level5_Completed");
+		Spawnable car = Pooled("EnemyJeep")[0], heli = Pooled("Helicopter")[0];
+		// A wreck without a Mega Cache playback, which LateDestroy allows (the boat's below has one).
+		Object.Destroy(car.transform.Find("destroyed").GetComponent<MegaCacheOBJ>());
 		WalkToSecondCheckPoint();
 		HoldFire(true);
 		Host.Run(6f);
 		HoldFire(false);
-		Spawnable car = Pooled("EnemyJeep")[0], heli = Pooled("Helicopter")[0];
 		Assert.True(car.transform.position.z < 135f);
 		Assert.True(car.hp <= 0f);
 		Assert.True(car.transform.Find("destroyed").gameObject.activeSelf);
