@@ -589,7 +589,7 @@ public class Player : MonoBehaviour
 				target_angle = FindTarget(right_angle);
 				currTarget = currentWeapon.getTarget();
 				if (currTarget == null) {
-					if (targetArrow.renderer.enabled) {
+					if (targetArrow != null && targetArrow.renderer.enabled) {
 						targetArrow.renderer.enabled = false;
 						targetArrow.transform.GetChild(0).renderer.enabled = false;
 					}
@@ -604,7 +604,7 @@ public class Player : MonoBehaviour
 			}
 		}
 		
-		if (currTarget != null && currTarget.layer == soldierLayer) {
+		if (targetArrow != null && currTarget != null && currTarget.layer == soldierLayer) {
 			//対象が存在する場合は、対象物を赤矢印で印をする
 			if (currTarget.collider != null && !currTarget.collider.enabled) {
 				targetArrow.renderer.enabled = false;

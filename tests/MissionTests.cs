@@ -110,6 +110,19 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void AHeroWithoutTheTargetArrowShootsWithAndWithoutATarget()
+	{
+		Start();
+		// As a hero model without the arrow child leaves it (loadAvatar finds none).
+		typeof(Player).GetField("targetArrow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(World.player, null);
+		Hold(KeyCode.UpArrow, 0.5f);
+		Hold(KeyCode.W, 2.6f);
+		Hold(KeyCode.UpArrow, 1f);
+		Assert.Contains(Teams.TeamBList, go => go.GetComponent<Soldier>().hp < 30f);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void WeaponsFireCountDownRunDryAndSwitch()
 	{
 		Start();
