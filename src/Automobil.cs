@@ -12,6 +12,10 @@ public class Automobil : Vehicle {
     private float brakeTorque;
     private float thrustTorque;
     public float speed = 3f;
+    /// <summary>
+    /// The speed set up, given back when the path goes on after its end or a stop.
+    /// </summary>
+    private float pathSpeed;
     public float thrust = 1000f;
     private float turn;
     private Vector3 prevPosition = Vector3.zero;
@@ -24,6 +28,7 @@ public class Automobil : Vehicle {
 	void Start () {
         this.fl = this.mFl.GetComponent<WheelCollider>();
         this.fr = this.mFr.GetComponent<WheelCollider>();
+        this.pathSpeed = this.speed;
         init();
         this.gameObject.SetActive(false);
 	}
@@ -135,10 +140,14 @@ public class Automobil : Vehicle {
                         Vector3 direction = this.path.GetNextWayPoint(this.gameObject.transform.position, this.prevPosition);
                         this.prevPosition = this.gameObject.transform.position;
                         // A zero waypoint marks the end of the path; speed zero stops throttle and
-                        // wheel spin.
+                        // wheel spin until a waypoint comes again (a stop let go, or a reused car).
                         if (direction == Vector3.zero)
                         {
                             this.speed = 0f;
+                        }
+                        else
+                        {
+                            this.speed = this.pathSpeed;
                         }
 
                         this.DriveToTarget(direction);

@@ -113,6 +113,27 @@ public class EnemyTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	[Fact]
+	public void AnEnemyJeepTakenAgainAfterTheEndOfItsPathDrivesItAgain()
+	{
+		StartLevel("Level1/Part0", "Level5_Completed");
+		Spawnable car = Pooled("EnemyJeep")[0];
+		// Its spawn point goes off with the hero far back, out of its range: it drives to the end of its path and stops.
+		SpawnPoint spawnPoint = GameObject.Find("SpawnPoints/SpawnPoint02").GetComponent<SpawnPoint>();
+		spawnPoint.spawn();
+		Host.Run(16f);
+		Assert.True(car.transform.position.z < 100f);
+		car.hit(car.hp, car.transform.position, null);
+		Host.Run(12f);
+		Assert.False(car.getUsed());
+
+		spawnPoint.spawn();
+		Host.Run(4f);
+		Assert.True(car.getUsed());
+		Assert.True(car.transform.position.z < 132f);
+		Assert.Empty(Engine.Errors);
+	}
+
 	static void Fire(float seconds)
 	{
 		Input.PressKey(KeyCode.UpArrow);
