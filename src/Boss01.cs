@@ -20,9 +20,11 @@ public class Boss01 : Spawnable {
 	UISprite iconSprite;
 	public GameObject messageIcon;
 	public GameObject smokeTorch;
+	GameObject enemyHitter;
 
 	/// <summary>
-	/// Starts at z = 100000 so the first waypoint read is never treated as the end of the path.
+	/// Starts at z = 100000 (again on each setUsed) so the first waypoint read is never treated as
+	/// the end of the path.
 	/// </summary>
 	Vector3 lastWayPoint = new Vector3(0,0,100000);
 
@@ -134,9 +136,9 @@ public class Boss01 : Spawnable {
 		
 		isKilled = false;
 		phase = Phases.FirstStep;
-		// A new hitter is parented to the player on every setUsed, so reuse adds another one each
-		// time.
-		GameObject enemyHitter = new GameObject();
+		lastWayPoint = new Vector3(0,0,100000);
+		// A new hitter is parented to the player on every setUsed; freeObject destroys it.
+		enemyHitter = new GameObject();
 		
 		GameObject player = GameObject.Find("World").gameObject.GetComponent<World>().getPlayer().gameObject;
 		enemyHitter.transform.parent = player.transform;
@@ -157,6 +159,7 @@ public class Boss01 : Spawnable {
 		
 		isKilled = false;
 		phase = Phases.Nothing;
+		Destroy(enemyHitter);
 		
 		base.freeObject();
 	}

@@ -97,6 +97,24 @@ public class BossTests
 	}
 
 	[Fact]
+	public void AFlamethrowerTakenAgainFromThePoolWalksItsPathAgainWithOneHitter()
+	{
+		StartLevel("Part4", "Level4_Completed");
+		Walk(KeyCode.W, 1f);
+		Boss01 boss = GameObject.Find("Pool/Boss01").GetComponentsInChildren<Boss01>(true)[0];
+		Assert.True(RunUntil(() => Text("UI Root/Panel/MessageBG/Message").Contains("I will kill you"), 20f));
+		// Back to the pool, and out again from its spawn point.
+		boss.FreeSpawnable();
+		GameObject.Find("SpawnPoints/Boss").GetComponent<SpawnPoint>().spawn();
+		Host.Run(3f);
+		Assert.True(boss.getUsed());
+		Assert.True(boss.animation.IsPlaying("Flame_walk_01"));
+		Assert.True(boss.transform.position.z < 84f);
+		Assert.Single(World.player.gameObject.GetComponentsInChildren<Boss01HitHandler>(false));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TheBossCrossingACheckpointDoesNotReachIt()
 	{
 		StartLevel("Part4", "Level4_Completed");
