@@ -15,6 +15,7 @@ public class Boss02 : Spawnable {
 	public GameObject messageIcon;
 	public GameObject smokeTorch;
 	GameObject playerGO;
+	GameObject enemyHitter;
 	float dirAngle = 0;
 	float fireAngle = 0f;
 	Weapon weapon;
@@ -166,7 +167,8 @@ public class Boss02 : Spawnable {
 		isKilled = false;
 		phase = Phases.FirstStep;
 
-		GameObject enemyHitter = new GameObject();
+		// freeObject destroys the hitter, so a reused boss adds only its own.
+		enemyHitter = new GameObject();
 		
 		playerGO = GameObject.Find("World").gameObject.GetComponent<World>().getPlayer().gameObject;
 		enemyHitter.transform.parent = playerGO.transform;
@@ -184,8 +186,9 @@ public class Boss02 : Spawnable {
 		Rigidbody playerRigidbody = enemyHitter.AddComponent<Rigidbody>();
 		playerRigidbody.isKinematic = true;
 
-		// Faces the player at spawn, but dirAngle stays 0 until Walk turns the boss step by step.
-		rotate(directionToAngle(getDirection()));
+		// Faces the player at spawn; Walk turns the boss step by step from there.
+		dirAngle = directionToAngle(getDirection());
+		rotate(dirAngle);
 
 	}
 	
@@ -194,6 +197,7 @@ public class Boss02 : Spawnable {
 		
 		isKilled = false;
 		phase = Phases.Nothing;
+		Destroy(enemyHitter);
 
 		base.freeObject();
 	}
@@ -345,7 +349,7 @@ public class Boss02 : Spawnable {
 						angleFinish += 360;
 					}
 
-					if(angleFinish > 2){
+					if(angleFinish > 2 && angleFinish <= 180){
 						angleFinish = 2;
 					}
 					
@@ -399,7 +403,7 @@ public class Boss02 : Spawnable {
 						rotateSpeed = 5.5f;
 					}
 
-					if(angleFinish > 1){
+					if(angleFinish > 1 && angleFinish <= 180){
 						angleFinish = 1;
 					}
 	

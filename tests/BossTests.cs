@@ -168,6 +168,39 @@ public class BossTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	/// How far (degrees) the minigunner faces off the hero.
+	static float OffAim(Boss02 boss)
+	{
+		Vector3 to = World.player.gameObject.transform.position - boss.transform.position, facing = boss.transform.forward;
+		to.y = facing.y = 0f;
+		return Vector3.Angle(facing, to);
+	}
+
+	[Fact]
+	public void TheMinigunnerTurnsTheShortWayAndKeepsOneHitterWhenTakenAgain()
+	{
+		StartLevel("Level1/Part2", "Level7_Completed");
+		Walk(KeyCode.W, 1f);
+		Boss02 boss = GameObject.Find("Pool/Boss02").GetComponentsInChildren<Boss02>(true)[0];
+		Host.Run(1f);
+		// A step right, where the boss must turn back a little: it does so walking, and again firing close by.
+		Walk(KeyCode.D, 0.3f);
+		Host.Run(1f);
+		Assert.True(OffAim(boss) < 5f);
+		Walk(KeyCode.W, 8.6f);
+		Walk(KeyCode.D, 0.3f);
+		Host.Run(1f);
+		Assert.True(boss.animation.IsPlaying("hero_minigun_shoot_01"));
+		Assert.True(OffAim(boss) < 5f);
+
+		// Back to the pool and taken again: still one hitter on the hero.
+		boss.FreeSpawnable();
+		boss.setUsed();
+		Host.Run(0.1f);
+		Assert.Single(World.player.gameObject.GetComponentsInChildren<Boss01HitHandler>(false));
+		Assert.Empty(Engine.Errors);
+	}
+
 	[Fact]
 	public void TheMinigunnerAndItsWallHoldTheHeroUntilItsDeath()
 	{
