@@ -21,6 +21,8 @@ public class Kamikaze : Spawnable {
 	private float serviceTimer = 0;
 	
 	private byte fadeOut = 255;
+	// The children's own materials, given back on reuse (the death fade tints copies of them).
+	private Material[] childMaterials;
 	
 	public void rotate(float angle) {
 		//set rotation
@@ -32,6 +34,13 @@ public class Kamikaze : Spawnable {
 		// Joins team B while in use so team A's AI can find it; freeObject removes it again.
 		Teams.AddToTeam(Teams.TeamBList, gameObject);
 		isKilled = false;
+		// A reused kamikaze starts unfaded.
+		fadeOut = 255;
+		for(int i=0; i < childMaterials.Length; i++) {
+			if(childMaterials[i] != null) {
+				gameObject.transform.GetChild(i).gameObject.renderer.sharedMaterial = childMaterials[i];
+			}
+		}
 	}
 	
 	public override void freeObject() {
@@ -61,6 +70,12 @@ public class Kamikaze : Spawnable {
 		ai = HumanAI.GetAI(aiDifficult, gameObject, weaponGameObject, Teams.TeamAList);
 		
 		init();
+		childMaterials = new Material[gameObject.transform.childCount];
+		for(int i=0; i < childMaterials.Length; i++) {
+			if(gameObject.transform.GetChild(i).gameObject.renderer != null) {
+				childMaterials[i] = gameObject.transform.GetChild(i).gameObject.renderer.sharedMaterial;
+			}
+		}
 		// Everything is built once up front, then the object is left inactive until it is taken
 		// into use.
 		gameObject.SetActive(false);

@@ -36,6 +36,8 @@ public class Soldier : Spawnable {
 	private float speed = 0;
 
 	private byte fadeOut = 255;
+	// The children's own materials, given back on reuse (the death fade tints copies of them).
+	private Material[] childMaterials;
 	
 	public void rotate(float angle) {
 		this.gameObject.transform.localEulerAngles = new Vector3(0f, angle, 0f);
@@ -46,6 +48,13 @@ public class Soldier : Spawnable {
 
 		Teams.AddToTeam(Teams.TeamBList, this.gameObject);
 		isKilled = false;
+		// A reused soldier starts unfaded.
+		fadeOut = 255;
+		for( int k = 0; k < childMaterials.Length; ++k){
+			if (childMaterials[k] != null) {
+				gameObject.transform.GetChild(k).gameObject.renderer.sharedMaterial = childMaterials[k];
+			}
+		}
 		// Random initial delays keep soldiers from the same wave from throwing grenades and
 		// rolling in the same frame.
 		secondWeaponDelay = Random.Range(0f, 2f);
@@ -106,6 +115,13 @@ public class Soldier : Spawnable {
 		// init caches the original material and builds the hp bar, so it must run after the weapon
 		// setup above.
 		init();
+
+		childMaterials = new Material[this.gameObject.transform.childCount];
+		for( int k = 0; k < childMaterials.Length; ++k){
+			if (gameObject.transform.GetChild(k).gameObject.renderer != null) {
+				childMaterials[k] = gameObject.transform.GetChild(k).gameObject.renderer.sharedMaterial;
+			}
+		}
 
 		// Starts inactive; the pool activates the soldier when it is spawned.
 		this.gameObject.SetActive(false);

@@ -307,6 +307,11 @@ public class EnemyTests
 		Walk(KeyCode.W, 9f);
 		Host.Run(1f);
 		Assert.Contains(Pooled("Grenadier"), s => s.getUsed() && s.transform.position.z > 100f && s.hp == 10f && s.collider.enabled);
+		// The one that faded out before is back in full view, and killed again it fades only after its death animation.
+		Assert.True(dead.getUsed());
+		dead.hit(dead.hp, dead.transform.position, null);
+		Host.Run(0.5f);
+		Assert.Equal(1f, dead.transform.Find("GrenadierGun_model").renderer.sharedMaterial.color.a);
 		Assert.Empty(Engine.Errors);
 	}
 
