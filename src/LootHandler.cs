@@ -56,18 +56,18 @@ public static class LootHandler {
 		case DropType.Nothing:
 			return;
 		case DropType.AmmoLowChance:
-			// Random.Range(0, 100) gives 0..99, so this passes for 99 of 100 values.
-			if(Random.Range(0, 100) > 0) {
+			// Random.Range(0, 100) gives 0..99, so this passes for 10 of 100 values.
+			if(Random.Range(0, 100) < 10) {
 				loot = (Touchable)PoolHandler.GetObject(gunAmmoChest);
 			}
 			break;
 		case DropType.RPGLowChance:
-			if(Random.Range(0, 100) > 0) {
+			if(Random.Range(0, 100) < 10) {
 				loot = (Touchable)PoolHandler.GetObject(rpgAmmoChest);
 			}
 			break;
 		case DropType.HpRegenLowChance:
-			if(Random.Range(0, 100) > 0) {
+			if(Random.Range(0, 100) < 10) {
 				loot = (Touchable)PoolHandler.GetObject(hpRegenChest);
 			}
 			break;

@@ -213,8 +213,11 @@ public class EnemyTests
 	public void TheLiftCarriesThePlayerAndTheLootSpawnerDropsChests()
 	{
 		StartLevel("Level1/Part1", "Level6_Completed");
-		Touchable chest = System.Array.Find(GameObject.Find("Pool").GetComponentsInChildren<Touchable>(true), t => t.getUsed());
-		Assert.True(Vector3.Distance(chest.transform.position, new Vector3(-3, 0.5f, 20)) < 3f);
+		// The loot spawner rolls its low chance every 2 s: in a minute a chest or a few by it, not one each time.
+		Host.Run(60f);
+		Touchable[] dropped = System.Array.FindAll(GameObject.Find("Pool").GetComponentsInChildren<Touchable>(true), t => t.getUsed());
+		Assert.InRange(dropped.Length, 1, 4);
+		Assert.All(dropped, chest => Assert.True(Vector3.Distance(chest.transform.position, new Vector3(-3, 0.5f, 20)) < 3f));
 
 		Walk(KeyCode.W, 5f);
 		Assert.Equal(4.3f, World.player.gameObject.transform.position.y, 2);

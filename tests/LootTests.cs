@@ -6,7 +6,8 @@ public class LootTests
 	/// Drops a chest of that kind 5 units ahead of the player, lets it land and touches it where it lies.
 	static GameObject DropAndTouch(LootHandler.DropType dropType)
 	{
-		Random.seed = 7;
+		// A seed whose first roll (4 of 0..99) passes the low chance.
+		Random.seed = 14;
 		LootHandler.drop(World.player.gameObject.transform.position + new Vector3(0f, 0f, 5f), dropType);
 		Host.Run(2f);
 		GameObject chest = GameObject.FindWithTag("Loot");
