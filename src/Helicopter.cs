@@ -64,11 +64,13 @@ public class Helicopter : Vehicle {
           alpha -= 360;
         }
         float angle = 0;
-        // A 1-degree dead zone stops jitter; the turn rate is capped at 0.6 degrees per step.
-        if (alpha > gameObject.transform.localEulerAngles.y+1) {
+        // A 1-degree dead zone stops jitter; the turn rate is capped at 0.6 degrees per step, the
+        // shorter way round.
+        float delta = Mathf.DeltaAngle(gameObject.transform.localEulerAngles.y, alpha);
+        if (delta > 1) {
           angle += 0.6f;
         }
-        if (alpha < gameObject.transform.localEulerAngles.y-1) {
+        if (delta < -1) {
           angle -= 0.6f;
         }
         rotate(angular_offset,angle);
