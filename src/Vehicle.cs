@@ -84,7 +84,7 @@ public class Vehicle : Spawnable {
 	/// returned to the pool.
 	/// </summary>
 	public virtual IEnumerator LateDestroy(){
-		if(destroyAnimation!=null){
+		if(destroyedGameObject.GetComponent<Animation>()!=null){
 			destroyAnimation = destroyedGameObject.GetComponent<Animation>();
 			yield return new WaitForSeconds(destroyAnimation.clip.length);
 		}   
