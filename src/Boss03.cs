@@ -375,10 +375,12 @@ public class Boss03 : Spawnable
 		}
 		base.gameObject.collider.enabled = false;
 		yield return new WaitForSeconds(10f);
-		// Unlike the first check, this runs with no null test on destroyedGameObject or its
-		// MegaCacheOBJ.
-		this.destroyedGameObject.GetComponent<MegaCacheOBJ>().time = 0f;
-		this.destroyedGameObject.GetComponent<MegaCacheOBJ>().animate = false;
+		// As in the first check, only a wreck with a MegaCacheOBJ is rewound.
+		if (this.destroyedGameObject != null && this.destroyedGameObject.GetComponent<MegaCacheOBJ>() != null)
+		{
+			this.destroyedGameObject.GetComponent<MegaCacheOBJ>().time = 0f;
+			this.destroyedGameObject.GetComponent<MegaCacheOBJ>().animate = false;
+		}
 		this.FreeSpawnable();
 		yield break;
 	}
