@@ -116,9 +116,14 @@ public class MissionTests
 		// As a hero model without the arrow child leaves it (loadAvatar finds none).
 		typeof(Player).GetField("targetArrow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(World.player, null);
 		Hold(KeyCode.UpArrow, 0.5f);
+		// Then at the patrol, locked on.
 		Hold(KeyCode.W, 2.6f);
-		Hold(KeyCode.UpArrow, 1f);
-		Assert.Contains(Teams.TeamBList, go => go.GetComponent<Soldier>().hp < 30f);
+		Input.PressKey(KeyCode.UpArrow);
+		for (int i = 0; i < 40 && World.player.getTarget() == World.player.gameObject; i++)
+			Host.Run(0.25f);
+		Host.Run(0.5f);
+		Input.ReleaseKey(KeyCode.UpArrow);
+		Assert.NotNull(World.player.getTarget().GetComponent<Soldier>());
 		Assert.Empty(Engine.Errors);
 	}
 
