@@ -85,6 +85,36 @@ public class BossTests
 	}
 
 	[Fact]
+	public void AFlamethrowerWithoutASecondWeaponFiresAndOverheats()
+	{
+		StartLevel("Part4", "Level4_Completed");
+		Boss01 boss = GameObject.Find("Pool/Boss01").GetComponentsInChildren<Boss01>(true)[0];
+		// As set up from a prefab with no second weapon object (its init allows that).
+		typeof(Boss01).GetField("secondWeapon", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(boss, null);
+		Walk(KeyCode.W, 1f);
+		Assert.True(RunUntil(() => Text("UI Root/Panel/MessageBG/Message").Contains("overheated"), 35f));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AFlamethrowerTakenAgainFromThePoolWalksItsPathAgainWithOneHitter()
+	{
+		StartLevel("Part4", "Level4_Completed");
+		Walk(KeyCode.W, 1f);
+		Boss01 boss = GameObject.Find("Pool/Boss01").GetComponentsInChildren<Boss01>(true)[0];
+		Assert.True(RunUntil(() => Text("UI Root/Panel/MessageBG/Message").Contains("I will kill you"), 20f));
+		// Back to the pool, and out again from its spawn point.
+		boss.FreeSpawnable();
+		GameObject.Find("SpawnPoints/Boss").GetComponent<SpawnPoint>().spawn();
+		Host.Run(3f);
+		Assert.True(boss.getUsed());
+		Assert.True(boss.animation.IsPlaying("Flame_walk_01"));
+		Assert.True(boss.transform.position.z < 84f);
+		Assert.Single(World.player.gameObject.GetComponentsInChildren<Boss01HitHandler>(false));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TheBossCrossingACheckpointDoesNotReachIt()
 	{
 		StartLevel("Part4", "Level4_Completed");
@@ -135,6 +165,39 @@ public class BossTests
 		Assert.Null(GameObject.Find("Collider_group/Collider_boss/Collider_Boss"));
 		Assert.Equal("Kill the minigunner 1/1", Text("UI Root/Panel/LeftTopAnchor/Objectives/ObjectiveLABEL_objective03_03_02"));
 		Assert.NotNull(GameObject.Find("p_smoke_torch_01(Clone)"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	/// How far (degrees) the minigunner faces off the hero.
+	static float OffAim(Boss02 boss)
+	{
+		Vector3 to = World.player.gameObject.transform.position - boss.transform.position, facing = boss.transform.forward;
+		to.y = facing.y = 0f;
+		return Vector3.Angle(facing, to);
+	}
+
+	[Fact]
+	public void TheMinigunnerTurnsTheShortWayAndKeepsOneHitterWhenTakenAgain()
+	{
+		StartLevel("Level1/Part2", "Level7_Completed");
+		Walk(KeyCode.W, 1f);
+		Boss02 boss = GameObject.Find("Pool/Boss02").GetComponentsInChildren<Boss02>(true)[0];
+		Host.Run(1f);
+		// A step right, where the boss must turn back a little: it does so walking, and again firing close by.
+		Walk(KeyCode.D, 0.3f);
+		Host.Run(1f);
+		Assert.True(OffAim(boss) < 5f);
+		Walk(KeyCode.W, 8.6f);
+		Walk(KeyCode.D, 0.3f);
+		Host.Run(1f);
+		Assert.True(boss.animation.IsPlaying("hero_minigun_shoot_01"));
+		Assert.True(OffAim(boss) < 5f);
+
+		// Back to the pool and taken again: still one hitter on the hero.
+		boss.FreeSpawnable();
+		boss.setUsed();
+		Host.Run(0.1f);
+		Assert.Single(World.player.gameObject.GetComponentsInChildren<Boss01HitHandler>(false));
 		Assert.Empty(Engine.Errors);
 	}
 

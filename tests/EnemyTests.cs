@@ -37,6 +37,8 @@ public class EnemyTests
 		Host.Run(8f);
 		Assert.Equal("Kill the kamikazes 3/3", Label("objective03_01_02"));
 		Assert.True(World.player.getArmor() < 100f);
+		// Three blasts of damage 2 each, however close to the player they went off.
+		Assert.True(World.player.getArmor() > 90f);
 		Assert.All(Pooled("Kamikaze"), k => Assert.False(k.gameObject.activeSelf));
 
 		float armor = World.player.getArmor(), hp = World.player.getHP();
@@ -91,11 +93,13 @@ public class EnemyTests
 	public void EnemyVehiclesComeFireAndDieIntoTheirWrecksBackToThePool()
 	{
 		StartLevel("Level1/Part0", "Level5_Completed");
+		Spawnable car = Pooled("EnemyJeep")[0], heli = Pooled("Helicopter")[0];
+		// A wreck without a Mega Cache playback, which LateDestroy allows (the boat's below has one).
+		Object.Destroy(car.transform.Find("destroyed").GetComponent<MegaCacheOBJ>());
 		WalkToSecondCheckPoint();
 		HoldFire(true);
 		Host.Run(6f);
 		HoldFire(false);
-		Spawnable car = Pooled("EnemyJeep")[0], heli = Pooled("Helicopter")[0];
 		Assert.True(car.transform.position.z < 135f);
 		Assert.True(car.hp <= 0f);
 		Assert.True(car.transform.Find("destroyed").gameObject.activeSelf);
@@ -106,6 +110,27 @@ public class EnemyTests
 		Assert.True(heli.GetComponentInChildren<Weapon>().getNoShot() > 0);
 		Assert.False(car.gameObject.activeSelf);
 		Assert.False(car.getUsed());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AnEnemyJeepTakenAgainAfterTheEndOfItsPathDrivesItAgain()
+	{
+		StartLevel("Level1/Part0", "Level5_Completed");
+		Spawnable car = Pooled("EnemyJeep")[0];
+		// Its spawn point goes off with the hero far back, out of its range: it drives to the end of its path and stops.
+		SpawnPoint spawnPoint = GameObject.Find("SpawnPoints/SpawnPoint02").GetComponent<SpawnPoint>();
+		spawnPoint.spawn();
+		Host.Run(16f);
+		Assert.True(car.transform.position.z < 100f);
+		car.hit(car.hp, car.transform.position, null);
+		Host.Run(12f);
+		Assert.False(car.getUsed());
+
+		spawnPoint.spawn();
+		Host.Run(4f);
+		Assert.True(car.getUsed());
+		Assert.True(car.transform.position.z < 132f);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -188,8 +213,11 @@ public class EnemyTests
 	public void TheLiftCarriesThePlayerAndTheLootSpawnerDropsChests()
 	{
 		StartLevel("Level1/Part1", "Level6_Completed");
-		Touchable chest = System.Array.Find(GameObject.Find("Pool").GetComponentsInChildren<Touchable>(true), t => t.getUsed());
-		Assert.True(Vector3.Distance(chest.transform.position, new Vector3(-3, 0.5f, 20)) < 3f);
+		// The loot spawner rolls its low chance every 2 s: in a minute a chest or a few by it, not one each time.
+		Host.Run(60f);
+		Touchable[] dropped = System.Array.FindAll(GameObject.Find("Pool").GetComponentsInChildren<Touchable>(true), t => t.getUsed());
+		Assert.InRange(dropped.Length, 1, 4);
+		Assert.All(dropped, chest => Assert.True(Vector3.Distance(chest.transform.position, new Vector3(-3, 0.5f, 20)) < 3f));
 
 		Walk(KeyCode.W, 5f);
 		Assert.Equal(4.3f, World.player.gameObject.transform.position.y, 2);
@@ -282,6 +310,11 @@ public class EnemyTests
 		Walk(KeyCode.W, 9f);
 		Host.Run(1f);
 		Assert.Contains(Pooled("Grenadier"), s => s.getUsed() && s.transform.position.z > 100f && s.hp == 10f && s.collider.enabled);
+		// The one that faded out before is back in full view, and killed again it fades only after its death animation.
+		Assert.True(dead.getUsed());
+		dead.hit(dead.hp, dead.transform.position, null);
+		Host.Run(0.5f);
+		Assert.Equal(1f, dead.transform.Find("GrenadierGun_model").renderer.sharedMaterial.color.a);
 		Assert.Empty(Engine.Errors);
 	}
 
