@@ -13,10 +13,8 @@ public class MobileTriggerHandler : MonoBehaviour
 
     private int compareSpawnPoints(GameObject a, GameObject b)
     {
-        // Distances are floored to whole units, so points less than one unit apart in distance
-        // compare as equal and their order is unspecified. The offset does not change the sign of
-        // the result.
-        return -Mathf.FloorToInt(Vector3.Distance(gameObject.transform.position, a.transform.position) - Vector3.Distance(gameObject.transform.position, b.transform.position)) + 9999;
+        // Negated, so the farthest point comes first; equal distances compare as equal.
+        return -Vector3.Distance(gameObject.transform.position, a.transform.position).CompareTo(Vector3.Distance(gameObject.transform.position, b.transform.position));
     }
 
 
@@ -70,14 +68,11 @@ public class MobileTriggerHandler : MonoBehaviour
         System.Array.Sort(spawnPointsWithPath, (a, b) => this.compareSpawnPoints(a, b));
 
         // Objects of type Automobil use the path points and all other objects use the plain
-        // points, each in order from nearest.
+        // points, each in order from farthest.
         int c = 0; int d = 0;
 
 		for(int i=0; i< objective.spawns.Count; i++)
         {
-           // The log reads spawnPoints by spawn index, so there must be at least as many plain
-           // points as spawn entries.
-           Debug.Log("mobile trigger spawnPoint:" + spawnPoints[i].name + "..."+ objective.spawns[i].prefabName);
 	       GameObject spawnObject = getPrefabByName(objective.spawns[i].prefabName);
             SpawnPoint sp;
             if (spawnObject.GetComponent<Automobil>() == null)
@@ -90,8 +85,10 @@ public class MobileTriggerHandler : MonoBehaviour
                 sp = spawnPointsWithPath[d].GetComponent<SpawnPoint>();
                 d++;
             }
+           // The log names the point this entry uses.
+           Debug.Log("mobile trigger spawnPoint:" + sp.name + "..."+ objective.spawns[i].prefabName);
 
-            // Each spawn entry uses up one point; points are filled in order from nearest, with no
+            // Each spawn entry uses up one point; points are filled in order from farthest, with no
             // wrap-around.
             sp.setNeedToDestroy(false);
 	        sp.spawnObject = getPrefabByName(objective.spawns[i].prefabName);

@@ -80,6 +80,39 @@ public class ArenaTests
 	}
 
 	[Fact]
+	public void EachWaveComesFromTheSpawnPointsFarthestFromThePlayer()
+	{
+		StartArena("arena-far");
+		Kill(Enemies());
+		// The player steps to the left: the next wave comes from the right.
+		Input.PressKey(KeyCode.A);
+		Host.Run(1.5f);
+		Input.ReleaseKey(KeyCode.A);
+		for (int i = 0; i < 50 && Enemies().Count == 0; i++)
+			Host.Run(0.2f);
+		Assert.Equal(6, Enemies().Count);
+		Assert.All(Enemies(), s => Assert.True(s.transform.position.x > 10f));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AWaveWithMoreEntriesThanSpawnPointsStillSendsItsJeep()
+	{
+		StartArena("arena-entries");
+		// Four soldier entries use up the four spawn points; the jeep takes a path point.
+		ObjectiveHandler.Objective wave = new ObjectiveHandler.Objective();
+		wave.name = "arena_wave01";
+		for (int i = 0; i < 4; i++)
+			wave.spawns.Add(new ObjectiveHandler.Spawn { prefabName = "Soldier_Arena_01", count = 1 });
+		wave.spawns.Add(new ObjectiveHandler.Spawn { prefabName = "EnemyJeep", count = 1 });
+		World.player.GetComponent<MobileTriggerHandler>().trigger(wave);
+		Host.Run(0.5f);
+		Assert.Equal(8, Enemies().Count);
+		Assert.Contains(Enemies(), s => s is Automobil);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TheSecondWavesJeepDrivesItsGridPathAtThePlayer()
 	{
 		StartArena("arena-jeep");
