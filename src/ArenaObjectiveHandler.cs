@@ -14,7 +14,8 @@ public class ArenaObjectiveHandler : MonoBehaviour {
         if (this.timer < 0f)
         {
             this.timer = 1f;
-            if (ObjectiveHandler.activeObjectives.Count == 0)
+            // After the last wave no further one starts.
+            if (ObjectiveHandler.activeObjectives.Count == 0 && ObjectiveHandler.currentObjective < ObjectiveHandler.objectives.Count)
             {
                 // Longer wait after starting a wave so the coroutine's 1.2 s delay ends before the
                 // next check.
@@ -45,8 +46,7 @@ public class ArenaObjectiveHandler : MonoBehaviour {
         if (ObjectiveHandler.objectives[ObjectiveHandler.currentObjective].DamageMultiplier > 0f) { ObjectiveHandler.worldProperty.customDamageMultiplier = ObjectiveHandler.objectives[ObjectiveHandler.currentObjective].DamageMultiplier; }
         World.player.GetComponent<MobileTriggerHandler>().trigger(ObjectiveHandler.objectives[ObjectiveHandler.currentObjective]);
 
-        // Advances only after triggering; no bound check, so running past the objectives list
-        // throws.
+        // Advances only after triggering; Update starts no wave past the end of the list.
         ObjectiveHandler.currentObjective += 1;
     }
 

@@ -113,6 +113,25 @@ public class ArenaTests
 	}
 
 	[Fact]
+	public void AfterTheLastWaveNoFurtherWaveStarts()
+	{
+		StartArena("arena-last");
+		// Each wave takes the player a few seconds (time for the last wave's fallen to go back to the pool).
+		for (int wave = 1; wave <= 10; wave++) {
+			for (int i = 0; i < 50 && Enemies().Count == 0; i++)
+				Host.Run(0.2f);
+			Host.Run(4f);
+			Assert.Equal(wave.ToString(), Label(Wave));
+			Kill(Enemies());
+		}
+		Host.Run(10f);
+		Assert.Equal("10", Label(Wave));
+		Assert.Empty(Enemies());
+		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TheSecondWavesJeepDrivesItsGridPathAtThePlayer()
 	{
 		StartArena("arena-jeep");
