@@ -128,21 +128,20 @@ public static class ObjectiveHandler
                     string HPMultiplierST = xml.GetAttribute("HPMultiplier");
                     if (HPMultiplierST != null)
                     {
-                        // float.Parse uses the current culture, so a comma-decimal locale reads
-                        // "1.5" differently.
-                        parseObjective.HPMultiplier = float.Parse(HPMultiplierST);
+                        // The files write a dot decimal, read the same in every locale.
+                        parseObjective.HPMultiplier = float.Parse(HPMultiplierST, System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     string ScoreMultiplierST = xml.GetAttribute("ScoreMultiplier");
                     if (ScoreMultiplierST != null)
                     {
-                        parseObjective.ScoreMultiplier = float.Parse(ScoreMultiplierST);
+                        parseObjective.ScoreMultiplier = float.Parse(ScoreMultiplierST, System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     string DamageMultiplierST = xml.GetAttribute("DamageMultiplier");
                     if (DamageMultiplierST != null)
                     {
-                        parseObjective.DamageMultiplier = float.Parse(DamageMultiplierST);
+                        parseObjective.DamageMultiplier = float.Parse(DamageMultiplierST, System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                 }

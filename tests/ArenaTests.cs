@@ -52,6 +52,21 @@ public class ArenaTests
 	[Fact]
 	public void EachWaveSpawnsItsSoldiersWhoComeForThePlayerAndKillingThemStartsTheNext()
 	{
+		// On a phone set to a language that writes a decimal comma.
+		System.Globalization.CultureInfo was = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try {
+			PlayWaves();
+		} finally {
+			System.Globalization.CultureInfo.CurrentCulture = was;
+		}
+	}
+
+	static void PlayWaves()
+	{
 		StartArena("arena-waves");
 		Assert.Equal("1", Label(Wave));
 		Assert.Equal("Wave 1: kill the enemies 0/3", Label("UI Root/Panel/LeftTopAnchor/Objectives/ObjectiveLABEL_arena_wave01"));
