@@ -412,7 +412,8 @@ public static class ObjectiveHandler
             return pool;
         }
 
-        // Without a collider the pooled indicator stays parented and taken but null is returned.
+        // Without a collider there is nothing to size it by: the indicator goes back to the pool.
+        freeIndicator(pool);
         return null;
     }
 
