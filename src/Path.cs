@@ -107,8 +107,8 @@ public class Path : MonoBehaviour
 
     public virtual Vector3 getDirection()
     {
-        // Tangent is a small step along the curve; near the end of a finite path it looks back one
-        // segment instead.
+        // Tangent is a small step along the curve; near the end of a segment of a finite path it
+        // looks back a small step instead.
         if (((wayPoints.Length > currWayPoint + 3) && (walkTime + 0.05f < 1)) || infinity)
         {
             Vector3 origin = GetBezier(currWayPoint, walkTime);
@@ -121,13 +121,13 @@ public class Path : MonoBehaviour
             Vector3 next;
             if (wayPoints.Length > 2)
             {
-                origin = GetBezier(currWayPoint - 1, walkTime - 0.01f);
-                next = GetBezier(currWayPoint - 1, walkTime);
+                origin = GetBezier(currWayPoint, walkTime - 0.01f);
+                next = GetBezier(currWayPoint, walkTime);
             }
             else
             {
-                origin = GetWayPoint(currWayPoint - 1);
-                next = GetWayPoint(currWayPoint);
+                origin = GetWayPoint(currWayPoint);
+                next = GetWayPoint(currWayPoint + 1);
             }
             return (next - origin); 
         }
@@ -219,7 +219,12 @@ public class Path : MonoBehaviour
                 }
             }
 
-            return GetWayPoint(currWayPoint);
+            // Past the last waypoint a finite path holds, as above.
+            if (currWayPoint < wayPoints.Length || infinity)
+            {
+                return GetWayPoint(currWayPoint);
+            }
+            return new Vector3(0, 0, 0);
         }
 
     }

@@ -88,6 +88,24 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void ADriverAtTheEndOfARouteThatDoesNotLoopHoldsThere()
+	{
+		StartLevel("Level1/Part0", "Level5_Completed");
+		// The enemy jeep's route, taken point by point as Automobil steers along it (it brakes in range before the end).
+		Path path = GameObject.Find("SpawnPoints/SpawnPoint02").GetComponent<Path>();
+		Assert.False(path.infinity);
+		path.init();
+		Vector3 at = path.GetWayPoint(0), next;
+		while ((next = path.GetNextWayPoint(at)) != Vector3.zero)
+			at = next;
+		Assert.Equal(new Vector3(-4, 0, 95), at);
+		// Still there on the next frames: no target, so it stays put and does not head back to the start.
+		Assert.Equal(Vector3.zero, path.GetNextWayPoint(at));
+		Assert.Equal(Vector3.zero, path.GetNextWayPoint(at + new Vector3(0, 0, 1.5f)));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void EnemyVehiclesComeFireAndDieIntoTheirWrecksBackToThePool()
 	{
 		StartLevel("Level1/Part0", "Level5_Completed");
@@ -221,6 +239,21 @@ public class EnemyTests
 		Assert.InRange(GameObject.Find("Water").transform.position.z - Camera.main.transform.position.z, 19f, 21f);
 		Host.Run(12f);
 		Assert.False(boat.getUsed());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ABoatOnARouteThatDoesNotLoopRunsItToTheLastCheckpoint()
+	{
+		StartLevel("Level2/Part0", "Level8_Completed");
+		// The boat's route ends at its last waypoint, beyond the last checkpoint.
+		GameObject.Find("BoatPath").GetComponent<Path>().infinity = false;
+		WalkToSecondCheckPoint();
+		Host.Run(1f);
+		Assert.IsType<BoatPlayer>(World.player);
+		Host.Run(20f);
+		Assert.True(World.player.gameObject.transform.position.z > 200f);
+		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
 		Assert.Empty(Engine.Errors);
 	}
 
