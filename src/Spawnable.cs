@@ -122,8 +122,10 @@ public class Spawnable : Poolable {
 		}
 		
 		// Throws if objectiveName is null; callers must pass an empty string for "no objective".
+		// A reused object keeps no objective or indicator from its last spawn.
+		this.objectiveName = objectiveName;
+		this.indicator = null;
 		if (objectiveName.Length > 0) {
-			this.objectiveName = objectiveName;
 			this.indicator = ObjectiveHandler.getIndicator(this.gameObject, objectiveIndicatorSize);
 		}
 		

@@ -319,6 +319,32 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void AGrenadierTakenBackFromThePoolByTheAmbushNoLongerCountsForItsFormerObjective()
+	{
+		StartLevel("Level3/Part0", "Level11_Completed");
+		Walk(KeyCode.W, 1.5f);
+		Host.Run(1f);
+		// The kill objective's first two (from its spawn point at 0, 45) fall; its second wave comes.
+		foreach (Spawnable s in Pooled("Grenadier"))
+			if (s.getUsed() && Vector3.Distance(s.transform.position, new Vector3(0, 0, 45)) < 5f)
+				s.hit(s.hp, s.transform.position, World.player);
+		Host.Run(0.5f);
+		Assert.Equal("Kill the grenadiers 2/4", Label("objective05_01_02"));
+		// Back out of range while the fallen go back to the pool, then on to the ambush, which takes them out again.
+		Walk(KeyCode.S, 1.5f);
+		Host.Run(15f);
+		Walk(KeyCode.W, 12f);
+		Host.Run(1f);
+		Spawnable[] ambush = System.Array.FindAll(Pooled("Grenadier"), s => s.getUsed() && s.transform.position.z > 100f);
+		Assert.Equal(2, ambush.Length);
+		foreach (Spawnable s in ambush)
+			s.hit(s.hp, s.transform.position, World.player);
+		Host.Run(0.5f);
+		Assert.Equal("Kill the grenadiers 2/4", Label("objective05_01_02"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void ABunkerTurretFiresUntilShotDownIntoItsWreck()
 	{
 		StartLevel("Level3/Part0", "Level11_Completed");
