@@ -97,7 +97,10 @@ public static class CutSceneHandler
 		
 		currCutSceneType = cutSceneType;
 		
-		oldFixedDeltaTime = Time.fixedDeltaTime;
+		// While an earlier scene's slow motion lasts, the step is the slowed one: the normal step
+		// saved then stays.
+		if(Time.timeScale >= 1)
+			oldFixedDeltaTime = Time.fixedDeltaTime;
 		
 		switch (cutSceneType)
 		{

@@ -69,6 +69,8 @@ public class SceneryTests
 		Host.Run(0.3f);
 		// The camera closes in on the spawn point (ahead and lower), then goes back and time speeds up again.
 		Assert.True(Camera.main.transform.position.z > before.z && Camera.main.transform.position.y < before.y + 5f);
+		// Another spawn point's slow motion starts meanwhile, as a second ambush would set it off.
+		CutSceneHandler.Play(CutSceneHandler.CutSceneType.SLOW_MOTION, World.player.getPosition3D());
 		Host.Run(6f);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0.05f, Time.fixedDeltaTime, 3);
