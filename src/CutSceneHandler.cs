@@ -95,6 +95,8 @@ public static class CutSceneHandler
 		if(Camera.main.GetComponent<Animator>().enabled)
 			return;
 		
+		// A focus scene still running has moved the camera off its start.
+		bool focusRunning = cutSceneLength > 0.0f && currCutSceneType == CutSceneType.SLOW_MOTION_FOCUS;
 		currCutSceneType = cutSceneType;
 		
 		// While an earlier scene's slow motion lasts, the step is the slowed one: the normal step
@@ -105,7 +107,8 @@ public static class CutSceneHandler
 		switch (cutSceneType)
 		{
 			case CutSceneType.SLOW_MOTION_FOCUS:
-				cameraOrigPosition = Camera.main.transform.position;
+				if(!focusRunning)
+					cameraOrigPosition = Camera.main.transform.position;
 	
 				cameraDestPosition = new Vector3(position.x, cameraOrigPosition.y + 5.0f, position.z - 15.0f);
 				
