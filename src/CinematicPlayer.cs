@@ -7,6 +7,7 @@ public class CinematicPlayer : Player
     private Animator animator;
     private float timer;
     private GameObject humanPlayerChildObject;
+    private bool mainCameraAnimatorEnabled;
 
     public GameObject playerCamera;
 
@@ -33,8 +34,10 @@ public class CinematicPlayer : Player
     {
         if (playerCamera != null)
         {
-            // Swaps the main camera for the cutscene camera and moves the audio listener with it.
+            // Swaps the main camera for the cutscene camera and moves the audio listener with it;
+            // the main camera's Animator is off till deactivatePlayer turns it back as it was.
             CameraHandler.mainCamera.enabled = false;
+            mainCameraAnimatorEnabled = CameraHandler.mainCamera.gameObject.GetComponent<Animator>().enabled;
             CameraHandler.mainCamera.gameObject.GetComponent<Animator>().enabled = false;
             playerCamera.GetComponent<Camera>().enabled = true;
             playerCamera.GetComponent<Animator>().enabled = true;
@@ -52,6 +55,7 @@ public class CinematicPlayer : Player
         if (playerCamera != null)
         {
             CameraHandler.mainCamera.enabled = true;
+            CameraHandler.mainCamera.gameObject.GetComponent<Animator>().enabled = mainCameraAnimatorEnabled;
             playerCamera.GetComponent<Camera>().enabled = false;
             playerCamera.GetComponent<Animator>().enabled = false;
             CameraHandler.attachEar(CameraHandler.mainCamera.gameObject);

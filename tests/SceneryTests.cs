@@ -4,16 +4,21 @@ using Xunit;
 /// The mission's other parts: the intro and cut scenes, messages, the camera and the background.
 public class SceneryTests
 {
-	/// The menu's path to level 0, up to the frame the mission is loaded.
-	static void LoadLevel0(System.Action savedBefore = null)
+	/// The menu's path to level 0, up to the frame the mission is loaded (built: run once its scene is there, before it starts).
+	static void LoadLevel0(System.Action savedBefore = null, System.Action built = null)
 	{
 		TestHost.StartMenu(savedBefore);
 		TestHost.Tap("MainScreenNext");
 		TestHost.Tap("Part0");
 		TestHost.Tap("LevelSelectNext");
 		Host.Tap("UpgradeNext");
-		for (int i = 0; i < 300 && (Application.loadedLevelName != "Level_00_Scene" || World.player == null); i++)
+		for (int i = 0; i < 300 && (Application.loadedLevelName != "Level_00_Scene" || World.player == null); i++) {
+			if (built != null && Application.loadedLevelName == "Level_00_Scene") {
+				built();
+				built = null;
+			}
 			Host.Run(Host.FrameTime);
+		}
 		Host.Run(Host.FrameTime);
 		TestHost.StartHintClockOver();
 	}
@@ -38,17 +43,20 @@ public class SceneryTests
 	[Fact]
 	public void IntroPlaysOnItsCameraAndHandsOverToTheHeroAtTheNextCheckpoint()
 	{
-		LoadLevel0();
+		// The main camera's Animator on as the level starts (its fly-in; the host's scene has it off, as after it).
+		LoadLevel0(null, () => Camera.main.GetComponent<Animator>().enabled = true);
 		Assert.Equal("Player01_Intro", World.player.gameObject.name);
 		Camera introCamera = GameObject.Find("Player01_Intro/playerCamera").GetComponent<Camera>();
 		Assert.True(introCamera.enabled);
 		Assert.False(CameraHandler.mainCamera.enabled);
+		Assert.False(CameraHandler.mainCamera.GetComponent<Animator>().enabled);
 
 		// spawnDelay is 3 s; the tutorial starts at 4 s.
 		Host.Run(3.3f);
 		Assert.Equal("Player01", World.player.gameObject.name);
 		Assert.False(introCamera.enabled);
 		Assert.True(CameraHandler.mainCamera.enabled);
+		Assert.True(CameraHandler.mainCamera.GetComponent<Animator>().enabled);
 		Assert.False(GameObject.Find("Player01_Intro") != null && GameObject.Find("Player01_Intro/Player01_start") != null);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level00_CheckPointReached"));
 		Assert.Empty(Engine.Errors);
