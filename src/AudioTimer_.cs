@@ -9,14 +9,18 @@ public class AudioTimer_ : MonoBehaviour {
     protected float timer = 0f;
     public AudioClip audioClip;
     /// <summary>
-    /// Never reset here, so a reused pooled object will not play again unless something else clears
-    /// it.
+    /// Cleared with the timer each time the pooled object is taken into use again (OnEnable).
     /// </summary>
     protected bool played = false;
     
 	// Use this for initialization
 	void Start () {
         this.poolable = this.gameObject.GetComponent<Poolable>();
+	}
+
+	void OnEnable () {
+        this.played = false;
+        this.timer = 0f;
 	}
 	
 	// Update is called once per frame

@@ -181,6 +181,13 @@ public class SceneryTests
 		Assert.True(p2.z > p.z + 10f);
 		Assert.Equal(p2.x, cam.position.x, 3);
 		Assert.InRange(p2.z - cam.position.z, 9f, 11f);
+
+		// Back in the pool, the blast goes off again for the next wreck (as Destroyable takes it): it bangs again.
+		Host.Run(2f);
+		GameObject blast = GameObject.Find("Buildings/FuelTank01").GetComponent<Building>().onExplosionHandlers[0];
+		((OnExplosionHandler)PoolHandler.GetObject(blast)).onExplosion(p2 + new Vector3(0, 0, 10), Vector3.zero, 1f);
+		Host.Run(0.5f);
+		Assert.Contains(SoundManager.Instance.playingSFXs, x => x.clip.name == "explosion_01");
 		Assert.Empty(Engine.Errors);
 	}
 
