@@ -14,10 +14,15 @@ public class ShakeTimer : MonoBehaviour {
 	void Start () {
         poolable = gameObject.GetComponent<Poolable>();
 	}
+
+	// A reused pooled object is enabled again: it shakes again.
+	void OnEnable () {
+        played = false;
+        timer = 0;
+	}
 	
 	// Update is called once per frame
 	void Update () {
-        // played is never cleared here, so a reused pooled object does not shake again.
         if (!played && poolable.getUsed())
         {
             timer += Time.deltaTime;
