@@ -365,8 +365,7 @@ public class World : MonoBehaviour
 
     void LateUpdate()
     {
-        // Frames are counted over about one second; fps restarts at 0, so the checks below see a
-        // partial count for most of each second.
+        // Frames are counted over about one second; the checks below read the last full count.
         fps++;
         fpsTimer += Time.deltaTime;
         if (fpsTimer > 1f)
@@ -376,12 +375,12 @@ public class World : MonoBehaviour
             fps = 0;
         }
 
-        // Under 20 the two changes cancel out; only counts from 20 to 29 raise the balancer.
-        if (fps < 20)
+        // Under 20 frames a second the balancer falls, at 30 or more it rises.
+        if (fpsWrite < 20)
         {
             qualifyBalancer--;
         }
-        if (fps < 30)
+        if (fpsWrite >= 30)
         {
             qualifyBalancer++;
         }

@@ -77,6 +77,21 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void QualityComesBackAtFullFrameRateAndDropsOnSlowFrames()
+	{
+		Start();
+		int best = References.defaultQualitySettings;
+		// At the game's 30 frames a second the quality is back at its best within seconds.
+		Host.Run(4f);
+		Assert.Equal(best, QualitySettings.GetQualityLevel());
+		// On a slow phone, 10 frames a second, it drops a level.
+		for (int i = 0; i < 200; i++)
+			Engine.Frame(0.1f);
+		Assert.Equal(best - 1, QualitySettings.GetQualityLevel());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void SticksAndKeysMoveAimAndFire()
 	{
 		Start();
