@@ -699,12 +699,13 @@ public class World : MonoBehaviour
         {
             Vector2 testJoyPos = joyPos;
 
-            // Outside the circle the knob is pulled back onto the rim; the distance is computed
-            // again after x has moved, so y is scaled with the new distance.
-            if (Vector2.Distance(testJoyPos, new Vector2(leftStickCircleCenter.x, leftStickCircleCenter.y)) > scaledSize.y)
+            // Outside the circle the knob is pulled back onto the rim; x and y are scaled by the
+            // same distance.
+            float joyDistance = Vector2.Distance(testJoyPos, new Vector2(leftStickCircleCenter.x, leftStickCircleCenter.y));
+            if (joyDistance > scaledSize.y)
             {
-                testJoyPos.x = leftStickCircleCenter.x + (testJoyPos.x - leftStickCircleCenter.x) / (Vector2.Distance(testJoyPos, new Vector2(leftStickCircleCenter.x, leftStickCircleCenter.y)) / scaledSize.y);
-                testJoyPos.y = leftStickCircleCenter.y + (testJoyPos.y - leftStickCircleCenter.y) / (Vector2.Distance(testJoyPos, new Vector2(leftStickCircleCenter.x, leftStickCircleCenter.y)) / scaledSize.y);
+                testJoyPos.x = leftStickCircleCenter.x + (testJoyPos.x - leftStickCircleCenter.x) / (joyDistance / scaledSize.y);
+                testJoyPos.y = leftStickCircleCenter.y + (testJoyPos.y - leftStickCircleCenter.y) / (joyDistance / scaledSize.y);
             }
             leftJoy.transform.position = guiCamera.ScreenToWorldPoint(new Vector2(testJoyPos.x, Screen.height - testJoyPos.y));
         }
@@ -720,10 +721,11 @@ public class World : MonoBehaviour
         {
             Vector2 testJoyShootPos = joyShootPos;
 
-            if (Vector2.Distance(testJoyShootPos, new Vector2(rightStickCircleCenter.x, rightStickCircleCenter.y)) > scaledSize.y)
+            float joyShootDistance = Vector2.Distance(testJoyShootPos, new Vector2(rightStickCircleCenter.x, rightStickCircleCenter.y));
+            if (joyShootDistance > scaledSize.y)
             {
-                testJoyShootPos.x = rightStickCircleCenter.x + (testJoyShootPos.x - rightStickCircleCenter.x) / (Vector2.Distance(testJoyShootPos, new Vector2(rightStickCircleCenter.x, rightStickCircleCenter.y)) / scaledSize.y);
-                testJoyShootPos.y = rightStickCircleCenter.y + (testJoyShootPos.y - rightStickCircleCenter.y) / (Vector2.Distance(testJoyShootPos, new Vector2(rightStickCircleCenter.x, rightStickCircleCenter.y)) / scaledSize.y);
+                testJoyShootPos.x = rightStickCircleCenter.x + (testJoyShootPos.x - rightStickCircleCenter.x) / (joyShootDistance / scaledSize.y);
+                testJoyShootPos.y = rightStickCircleCenter.y + (testJoyShootPos.y - rightStickCircleCenter.y) / (joyShootDistance / scaledSize.y);
             }
             rightJoy.transform.position = guiCamera.ScreenToWorldPoint(new Vector2(testJoyShootPos.x, Screen.height - testJoyShootPos.y));
         }
