@@ -238,7 +238,7 @@ public class WindZoneVictim : MonoBehaviour
                     // attenuation of the power of wind
                     if (Time.time + timeOffset - lastModTimeD > 2f)
                     {
-                        lastModTimeD = Time.time;
+                        lastModTimeD = Time.time + timeOffset;
                         vars[1] -= Random.Range(0.0f, 0.01f);
                     }
                 }

@@ -204,6 +204,13 @@ public class SceneryTests
 		Vector3 gust = GameObject.Find("WindZones/Gust").transform.position;
 		Host.Run(0.5f);
 		Assert.NotEqual(gust, GameObject.Find("WindZones/Gust").transform.position);
+		// The steady wind kicks a tree's leaf spring every two seconds: it sways about its rest, not held off it.
+		float sway = 0f;
+		for (int i = 0; i < 90; i++) {
+			Host.Run(Host.FrameTime);
+			sway += near.GetComponent<MeshRenderer>().material.GetVector("_leafAnimation").y / 90f;
+		}
+		Assert.InRange(sway, -0.008f, 0.008f);
 		// One pooled set of the tree mesh, the copies named after it.
 		Assert.Equal("tree_01", MeshPoolHandler.LookMesh(near.GetComponent<MeshPoolable>().mesh).mesh.name);
 		// The trees in view share the four pooled copies: the fourth has one, the fifth none.
