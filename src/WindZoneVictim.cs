@@ -176,6 +176,13 @@ public class WindZoneVictim : MonoBehaviour
 
         distanceA = gameObject.transform.position;
 	}
+
+	private void OnDestroy()
+	{
+		// The material copies made in Awake go with the object.
+		Destroy(materialNormalTree);
+		Destroy(materialAlphaTree);
+	}
 	
 	Vector3[] bendAxes;
 	
