@@ -63,6 +63,12 @@ public class WindZoneAC : MonoBehaviour
         }
 	}
 	
+	void OnDisable()
+	{
+		// Update does not run on an inactive zone, so the huge range is set here.
+		range = 9999.0f;
+	}
+	
 	void OnDrawGizmos()
 	{
 		Gizmos.color = Color.yellow;
