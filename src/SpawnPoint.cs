@@ -72,9 +72,9 @@ public class SpawnPoint : MonoBehaviour {
 				} while (badPositions && iteration < 10);
 				
 				positions.Add(randomPosition);
-				// A sound plays only when the first candidate spot was accepted; iteration is at
-				// least 1 after the loop.
-				tSpawanble.Spawn(this.gameObject, path, randomPosition, objectiveName, iteration==0?true:false, needFeedbackOnDie);
+				// A sound plays only when the first candidate spot was accepted, that is after one
+				// iteration.
+				tSpawanble.Spawn(this.gameObject, path, randomPosition, objectiveName, iteration==1?true:false, needFeedbackOnDie);
 			}
 		}
 	}
