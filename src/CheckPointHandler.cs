@@ -206,9 +206,9 @@ public class CheckPointHandler : MonoBehaviour {
     {
         float deltaTime = 0;
         delay *= 1;
-        // Each step advances by 0.05 of the delay in seconds and blends the position from the exit
-        // point toward spawnPosition. For example, a delay of 1 gives 20 steps, the last at 95% of
-        // the way.
+        // Each step advances by its own 0.02 s wait and blends the position from the exit point
+        // toward spawnPosition. For example, a delay of 1 gives 50 steps, the last at 98% of the
+        // way.
         while (deltaTime < delay)
         {
             yield return new WaitForSeconds(0.02f);
@@ -216,7 +216,7 @@ public class CheckPointHandler : MonoBehaviour {
                                                  prevPlayer.getExitPosition().transform.position.y * ((delay - deltaTime) / delay) + checkPoint.spawnPosition.transform.position.y * (deltaTime) / delay,
                                                  prevPlayer.getExitPosition().transform.position.z * ((delay - deltaTime) / delay) + checkPoint.spawnPosition.transform.position.z * (deltaTime) / delay));
 
-            deltaTime += 0.05f;
+            deltaTime += 0.02f;
         }
         // Control is handed back only after the glide ends.
         Debug.Log("varakozas utan");
