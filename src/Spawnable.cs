@@ -272,7 +272,7 @@ public class Spawnable : Poolable {
 							0)
 							.normalized * 0.9f;
 						// Alpha is 1 up to a distance of 32 and falls to 0.5 at 44 and beyond.
-						enemyIndicator.alpha = Mathf.Clamp(1 / ((Vector3.Distance(World.player.gameObject.transform.position, this.transform.position)-20)/12),0.5f, 1f);
+						enemyIndicator.alpha = Mathf.Clamp(1 / (Mathf.Max(Vector3.Distance(World.player.gameObject.transform.position, this.transform.position)-20, 0f)/12),0.5f, 1f);
 					}
 				}	
 			}
