@@ -122,8 +122,10 @@ public class Spawnable : Poolable {
 		}
 		
 		// Throws if objectiveName is null; callers must pass an empty string for "no objective".
+		// A reused object keeps no objective or indicator from its last spawn.
+		this.objectiveName = objectiveName;
+		this.indicator = null;
 		if (objectiveName.Length > 0) {
-			this.objectiveName = objectiveName;
 			this.indicator = ObjectiveHandler.getIndicator(this.gameObject, objectiveIndicatorSize);
 		}
 		
@@ -270,7 +272,7 @@ public class Spawnable : Poolable {
 							0)
 							.normalized * 0.9f;
 						// Alpha is 1 up to a distance of 32 and falls to 0.5 at 44 and beyond.
-						enemyIndicator.alpha = Mathf.Clamp(1 / ((Vector3.Distance(World.player.gameObject.transform.position, this.transform.position)-20)/12),0.5f, 1f);
+						enemyIndicator.alpha = Mathf.Clamp(1 / (Mathf.Max(Vector3.Distance(World.player.gameObject.transform.position, this.transform.position)-20, 0f)/12),0.5f, 1f);
 					}
 				}	
 			}

@@ -176,6 +176,13 @@ public class WindZoneVictim : MonoBehaviour
 
         distanceA = gameObject.transform.position;
 	}
+
+	private void OnDestroy()
+	{
+		// The material copies made in Awake go with the object.
+		Destroy(materialNormalTree);
+		Destroy(materialAlphaTree);
+	}
 	
 	Vector3[] bendAxes;
 	
@@ -238,7 +245,7 @@ public class WindZoneVictim : MonoBehaviour
                     // attenuation of the power of wind
                     if (Time.time + timeOffset - lastModTimeD > 2f)
                     {
-                        lastModTimeD = Time.time;
+                        lastModTimeD = Time.time + timeOffset;
                         vars[1] -= Random.Range(0.0f, 0.01f);
                     }
                 }

@@ -365,8 +365,7 @@ public class World : MonoBehaviour
 
     void LateUpdate()
     {
-        // Frames are counted over about one second; fps restarts at 0, so the checks below see a
-        // partial count for most of each second.
+        // Frames are counted over about one second; the checks below read the last full count.
         fps++;
         fpsTimer += Time.deltaTime;
         if (fpsTimer > 1f)
@@ -376,12 +375,12 @@ public class World : MonoBehaviour
             fps = 0;
         }
 
-        // Under 20 the two changes cancel out; only counts from 20 to 29 raise the balancer.
-        if (fps < 20)
+        // Under 20 frames a second the balancer falls, at 30 or more it rises.
+        if (fpsWrite < 20)
         {
             qualifyBalancer--;
         }
-        if (fps < 30)
+        if (fpsWrite >= 30)
         {
             qualifyBalancer++;
         }
@@ -700,12 +699,13 @@ public class World : MonoBehaviour
         {
             Vector2 testJoyPos = joyPos;
 
-            // Outside the circle the knob is pulled back onto the rim; the distance is computed
-            // again after x has moved, so y is scaled with the new distance.
-            if (Vector2.Distance(testJoyPos, new Vector2(leftStickCircleCenter.x, leftStickCircleCenter.y)) > scaledSize.y)
+            // Outside the circle the knob is pulled back onto the rim; x and y are scaled by the
+            // same distance.
+            float joyDistance = Vector2.Distance(testJoyPos, new Vector2(leftStickCircleCenter.x, leftStickCircleCenter.y));
+            if (joyDistance > scaledSize.y)
             {
-                testJoyPos.x = leftStickCircleCenter.x + (testJoyPos.x - leftStickCircleCenter.x) / (Vector2.Distance(testJoyPos, new Vector2(leftStickCircleCenter.x, leftStickCircleCenter.y)) / scaledSize.y);
-                testJoyPos.y = leftStickCircleCenter.y + (testJoyPos.y - leftStickCircleCenter.y) / (Vector2.Distance(testJoyPos, new Vector2(leftStickCircleCenter.x, leftStickCircleCenter.y)) / scaledSize.y);
+                testJoyPos.x = leftStickCircleCenter.x + (testJoyPos.x - leftStickCircleCenter.x) / (joyDistance / scaledSize.y);
+                testJoyPos.y = leftStickCircleCenter.y + (testJoyPos.y - leftStickCircleCenter.y) / (joyDistance / scaledSize.y);
             }
             leftJoy.transform.position = guiCamera.ScreenToWorldPoint(new Vector2(testJoyPos.x, Screen.height - testJoyPos.y));
         }
@@ -721,10 +721,11 @@ public class World : MonoBehaviour
         {
             Vector2 testJoyShootPos = joyShootPos;
 
-            if (Vector2.Distance(testJoyShootPos, new Vector2(rightStickCircleCenter.x, rightStickCircleCenter.y)) > scaledSize.y)
+            float joyShootDistance = Vector2.Distance(testJoyShootPos, new Vector2(rightStickCircleCenter.x, rightStickCircleCenter.y));
+            if (joyShootDistance > scaledSize.y)
             {
-                testJoyShootPos.x = rightStickCircleCenter.x + (testJoyShootPos.x - rightStickCircleCenter.x) / (Vector2.Distance(testJoyShootPos, new Vector2(rightStickCircleCenter.x, rightStickCircleCenter.y)) / scaledSize.y);
-                testJoyShootPos.y = rightStickCircleCenter.y + (testJoyShootPos.y - rightStickCircleCenter.y) / (Vector2.Distance(testJoyShootPos, new Vector2(rightStickCircleCenter.x, rightStickCircleCenter.y)) / scaledSize.y);
+                testJoyShootPos.x = rightStickCircleCenter.x + (testJoyShootPos.x - rightStickCircleCenter.x) / (joyShootDistance / scaledSize.y);
+                testJoyShootPos.y = rightStickCircleCenter.y + (testJoyShootPos.y - rightStickCircleCenter.y) / (joyShootDistance / scaledSize.y);
             }
             rightJoy.transform.position = guiCamera.ScreenToWorldPoint(new Vector2(testJoyShootPos.x, Screen.height - testJoyShootPos.y));
         }

@@ -52,6 +52,21 @@ public class ArenaTests
 	[Fact]
 	public void EachWaveSpawnsItsSoldiersWhoComeForThePlayerAndKillingThemStartsTheNext()
 	{
+		// On a phone set to a language that writes a decimal comma.
+		System.Globalization.CultureInfo was = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try {
+			PlayWaves();
+		} finally {
+			System.Globalization.CultureInfo.CurrentCulture = was;
+		}
+	}
+
+	static void PlayWaves()
+	{
 		StartArena("arena-waves");
 		Assert.Equal("1", Label(Wave));
 		Assert.Equal("Wave 1: kill the enemies 0/3", Label("UI Root/Panel/LeftTopAnchor/Objectives/ObjectiveLABEL_arena_wave01"));
@@ -76,6 +91,58 @@ public class ArenaTests
 		Kill(second.GetRange(0, 1));
 		Host.Run(2f);
 		Assert.Equal("500", Label("UI Root/Panel/RightTopAnchor/Score"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void EachWaveComesFromTheSpawnPointsFarthestFromThePlayer()
+	{
+		StartArena("arena-far");
+		Kill(Enemies());
+		// The player steps to the left: the next wave comes from the right.
+		Input.PressKey(KeyCode.A);
+		Host.Run(1.5f);
+		Input.ReleaseKey(KeyCode.A);
+		for (int i = 0; i < 50 && Enemies().Count == 0; i++)
+			Host.Run(0.2f);
+		Assert.Equal(6, Enemies().Count);
+		Assert.All(Enemies(), s => Assert.True(s.transform.position.x > 10f));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AWaveWithMoreEntriesThanSpawnPointsStillSendsItsJeep()
+	{
+		StartArena("arena-entries");
+		// Four soldier entries use up the four spawn points; the jeep takes a path point.
+		ObjectiveHandler.Objective wave = new ObjectiveHandler.Objective();
+		wave.name = "arena_wave01";
+		for (int i = 0; i < 4; i++)
+			wave.spawns.Add(new ObjectiveHandler.Spawn { prefabName = "Soldier_Arena_01", count = 1 });
+		wave.spawns.Add(new ObjectiveHandler.Spawn { prefabName = "EnemyJeep", count = 1 });
+		World.player.GetComponent<MobileTriggerHandler>().trigger(wave);
+		Host.Run(0.5f);
+		Assert.Equal(8, Enemies().Count);
+		Assert.Contains(Enemies(), s => s is Automobil);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AfterTheLastWaveNoFurtherWaveStarts()
+	{
+		StartArena("arena-last");
+		// Each wave takes the player a few seconds (time for the last wave's fallen to go back to the pool).
+		for (int wave = 1; wave <= 10; wave++) {
+			for (int i = 0; i < 50 && Enemies().Count == 0; i++)
+				Host.Run(0.2f);
+			Host.Run(4f);
+			Assert.Equal(wave.ToString(), Label(Wave));
+			Kill(Enemies());
+		}
+		Host.Run(10f);
+		Assert.Equal("10", Label(Wave));
+		Assert.Empty(Enemies());
+		Assert.Equal(InGameGuiHandler.GameState.inGame, InGameGuiHandler.getGameState());
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -90,6 +90,24 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void ADriverAtTheEndOfARouteThatDoesNotLoopHoldsThere()
+	{
+		StartLevel("Level1/Part0", "Level5_Completed");
+		// The enemy jeep's route, taken point by point as Automobil steers along it (it brakes in range before the end).
+		Path path = GameObject.Find("SpawnPoints/SpawnPoint02").GetComponent<Path>();
+		Assert.False(path.infinity);
+		path.init();
+		Vector3 at = path.GetWayPoint(0), next;
+		while ((next = path.GetNextWayPoint(at)) != Vector3.zero)
+			at = next;
+		Assert.Equal(new Vector3(-4, 0, 95), at);
+		// Still there on the next frames: no target, so it stays put and does not head back to the start.
+		Assert.Equal(Vector3.zero, path.GetNextWayPoint(at));
+		Assert.Equal(Vector3.zero, path.GetNextWayPoint(at + new Vector3(0, 0, 1.5f)));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void EnemyVehiclesComeFireAndDieIntoTheirWrecksBackToThePool()
 	{
 		StartLevel("Level1/Part0", "Level5_Completed");
@@ -253,6 +271,21 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void ABoatOnARouteThatDoesNotLoopRunsItToTheLastCheckpoint()
+	{
+		StartLevel("Level2/Part0", "Level8_Completed");
+		// The boat's route ends at its last waypoint, beyond the last checkpoint.
+		GameObject.Find("BoatPath").GetComponent<Path>().infinity = false;
+		WalkToSecondCheckPoint();
+		Host.Run(1f);
+		Assert.IsType<BoatPlayer>(World.player);
+		Host.Run(20f);
+		Assert.True(World.player.gameObject.transform.position.z > 200f);
+		Assert.Equal(InGameGuiHandler.GameState.missionComplete, InGameGuiHandler.getGameState());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TheLootCampLiftRunsAtItsCheckPointAndTheSledRacesPastTheSnowjet()
 	{
 		StartLevel("Level2/Part1", "Level9_Completed");
@@ -315,6 +348,32 @@ public class EnemyTests
 		dead.hit(dead.hp, dead.transform.position, null);
 		Host.Run(0.5f);
 		Assert.Equal(1f, dead.transform.Find("GrenadierGun_model").renderer.sharedMaterial.color.a);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AGrenadierTakenBackFromThePoolByTheAmbushNoLongerCountsForItsFormerObjective()
+	{
+		StartLevel("Level3/Part0", "Level11_Completed");
+		Walk(KeyCode.W, 1.5f);
+		Host.Run(1f);
+		// The kill objective's first two (from its spawn point at 0, 45) fall; its second wave comes.
+		foreach (Spawnable s in Pooled("Grenadier"))
+			if (s.getUsed() && Vector3.Distance(s.transform.position, new Vector3(0, 0, 45)) < 5f)
+				s.hit(s.hp, s.transform.position, World.player);
+		Host.Run(0.5f);
+		Assert.Equal("Kill the grenadiers 2/4", Label("objective05_01_02"));
+		// Back out of range while the fallen go back to the pool, then on to the ambush, which takes them out again.
+		Walk(KeyCode.S, 1.5f);
+		Host.Run(15f);
+		Walk(KeyCode.W, 12f);
+		Host.Run(1f);
+		Spawnable[] ambush = System.Array.FindAll(Pooled("Grenadier"), s => s.getUsed() && s.transform.position.z > 100f);
+		Assert.Equal(2, ambush.Length);
+		foreach (Spawnable s in ambush)
+			s.hit(s.hp, s.transform.position, World.player);
+		Host.Run(0.5f);
+		Assert.Equal("Kill the grenadiers 2/4", Label("objective05_01_02"));
 		Assert.Empty(Engine.Errors);
 	}
 

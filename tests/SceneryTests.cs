@@ -4,16 +4,21 @@ using Xunit;
 /// The mission's other parts: the intro and cut scenes, messages, the camera and the background.
 public class SceneryTests
 {
-	/// The menu's path to level 0, up to the frame the mission is loaded.
-	static void LoadLevel0(System.Action savedBefore = null)
+	/// The menu's path to level 0, up to the frame the mission is loaded (built: run once its scene is there, before it starts).
+	static void LoadLevel0(System.Action savedBefore = null, System.Action built = null)
 	{
 		TestHost.StartMenu(savedBefore);
 		TestHost.Tap("MainScreenNext");
 		TestHost.Tap("Part0");
 		TestHost.Tap("LevelSelectNext");
 		Host.Tap("UpgradeNext");
-		for (int i = 0; i < 300 && (Application.loadedLevelName != "Level_00_Scene" || World.player == null); i++)
+		for (int i = 0; i < 300 && (Application.loadedLevelName != "Level_00_Scene" || World.player == null); i++) {
+			if (built != null && Application.loadedLevelName == "Level_00_Scene") {
+				built();
+				built = null;
+			}
 			Host.Run(Host.FrameTime);
+		}
 		Host.Run(Host.FrameTime);
 		TestHost.StartHintClockOver();
 	}
@@ -38,17 +43,20 @@ public class SceneryTests
 	[Fact]
 	public void IntroPlaysOnItsCameraAndHandsOverToTheHeroAtTheNextCheckpoint()
 	{
-		LoadLevel0();
+		// The main camera's Animator on as the level starts (its fly-in; the host's scene has it off, as after it).
+		LoadLevel0(null, () => Camera.main.GetComponent<Animator>().enabled = true);
 		Assert.Equal("Player01_Intro", World.player.gameObject.name);
 		Camera introCamera = GameObject.Find("Player01_Intro/playerCamera").GetComponent<Camera>();
 		Assert.True(introCamera.enabled);
 		Assert.False(CameraHandler.mainCamera.enabled);
+		Assert.False(CameraHandler.mainCamera.GetComponent<Animator>().enabled);
 
 		// spawnDelay is 3 s; the tutorial starts at 4 s.
 		Host.Run(3.3f);
 		Assert.Equal("Player01", World.player.gameObject.name);
 		Assert.False(introCamera.enabled);
 		Assert.True(CameraHandler.mainCamera.enabled);
+		Assert.True(CameraHandler.mainCamera.GetComponent<Animator>().enabled);
 		Assert.False(GameObject.Find("Player01_Intro") != null && GameObject.Find("Player01_Intro/Player01_start") != null);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level00_CheckPointReached"));
 		Assert.Empty(Engine.Errors);
@@ -69,6 +77,8 @@ public class SceneryTests
 		Host.Run(0.3f);
 		// The camera closes in on the spawn point (ahead and lower), then goes back and time speeds up again.
 		Assert.True(Camera.main.transform.position.z > before.z && Camera.main.transform.position.y < before.y + 5f);
+		// Another spawn point's slow motion starts meanwhile, as a second ambush would set it off.
+		CutSceneHandler.Play(CutSceneHandler.CutSceneType.SLOW_MOTION, World.player.getPosition3D());
 		Host.Run(6f);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0.05f, Time.fixedDeltaTime, 3);
@@ -171,6 +181,13 @@ public class SceneryTests
 		Assert.True(p2.z > p.z + 10f);
 		Assert.Equal(p2.x, cam.position.x, 3);
 		Assert.InRange(p2.z - cam.position.z, 9f, 11f);
+
+		// Back in the pool, the blast goes off again for the next wreck (as Destroyable takes it): it bangs again.
+		Host.Run(2f);
+		GameObject blast = GameObject.Find("Buildings/FuelTank01").GetComponent<Building>().onExplosionHandlers[0];
+		((OnExplosionHandler)PoolHandler.GetObject(blast)).onExplosion(p2 + new Vector3(0, 0, 10), Vector3.zero, 1f);
+		Host.Run(0.5f);
+		Assert.Contains(SoundManager.Instance.playingSFXs, x => x.clip.name == "explosion_01");
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -187,6 +204,13 @@ public class SceneryTests
 		Vector3 gust = GameObject.Find("WindZones/Gust").transform.position;
 		Host.Run(0.5f);
 		Assert.NotEqual(gust, GameObject.Find("WindZones/Gust").transform.position);
+		// The steady wind kicks a tree's leaf spring every two seconds: it sways about its rest, not held off it.
+		float sway = 0f;
+		for (int i = 0; i < 90; i++) {
+			Host.Run(Host.FrameTime);
+			sway += near.GetComponent<MeshRenderer>().material.GetVector("_leafAnimation").y / 90f;
+		}
+		Assert.InRange(sway, -0.008f, 0.008f);
 		// One pooled set of the tree mesh, the copies named after it.
 		Assert.Equal("tree_01", MeshPoolHandler.LookMesh(near.GetComponent<MeshPoolable>().mesh).mesh.name);
 		// The trees in view share the four pooled copies: the fourth has one, the fifth none.
