@@ -107,8 +107,8 @@ public class Path : MonoBehaviour
 
     public virtual Vector3 getDirection()
     {
-        // Tangent is a small step along the curve; near the end of a segment of a finite path it
-        // looks back a small step instead.
+        // Tangent is a small step along the curve; near the end of a finite path it looks back one
+        // segment instead (on the first segment, which has none before it, a small step back).
         if (((wayPoints.Length > currWayPoint + 3) && (walkTime + 0.05f < 1)) || infinity)
         {
             Vector3 origin = GetBezier(currWayPoint, walkTime);
@@ -121,8 +121,8 @@ public class Path : MonoBehaviour
             Vector3 next;
             if (wayPoints.Length > 2)
             {
-                origin = GetBezier(currWayPoint, walkTime - 0.01f);
-                next = GetBezier(currWayPoint, walkTime);
+                origin = GetBezier(Mathf.Max(currWayPoint - 1, 0), walkTime - 0.01f);
+                next = GetBezier(Mathf.Max(currWayPoint - 1, 0), walkTime);
             }
             else
             {
