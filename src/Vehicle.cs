@@ -155,8 +155,8 @@ public class Vehicle : Spawnable {
 			
 			float new_shoot_angle = Mathf.Atan2(world_represent_z,world_represent_x) * Mathf.Rad2Deg - 90;
 			
-			if(new_shoot_angle<-180){
-				new_shoot_angle+=360;
+			if(new_shoot_angle>90){
+				new_shoot_angle-=360;
 			}
 			
 			float angle;
