@@ -1116,7 +1116,7 @@ public class MainMenu : MonoBehaviour {
 		setMission (selectedLevel, selectedLevelPart, true);
 	}
 
-	void foo()
+	void signInAndGetRewards()
 	{
 		GooglePlayGames.PlayGamesPlatform.Activate ();
 
@@ -1157,7 +1157,7 @@ public class MainMenu : MonoBehaviour {
 	void Start () {
 		
 		StartCoroutine (CleanMemory());
-		foo ();
+		signInAndGetRewards ();
 		
 	}
 
@@ -1881,7 +1881,7 @@ public class MainMenu : MonoBehaviour {
 				message.transform.Find ("OkButton").gameObject.SetActive (false);
 				message.transform.Find ("CloseButton").gameObject.SetActive (false);
 				NGUITools.SetActive (message, false);
-				foo();
+				signInAndGetRewards();
 			}
 			
 			if (button.name.Equals ("UpgradeButton")) {
