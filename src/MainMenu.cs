@@ -620,30 +620,30 @@ public class MainMenu : MonoBehaviour {
 			gifted = true;
 			giftCreditPack.transform.Find("Amount").GetComponent<UILabel>().text = "" +gift;
 			TweenPosition giftTransformTween = giftCreditPack.GetComponent<TweenPosition>();
-			int tmpnum = int.Parse(currentKonvervDoboz.name.Split('_')[2])  -1;
-			if (tmpnum == 0) {
+			int canIndex = int.Parse(currentKonvervDoboz.name.Split('_')[2])  -1;
+			if (canIndex == 0) {
 				giftTransformTween.from = new Vector3(-150f,-100f,0);
 			}
-			if (tmpnum == 1) {
+			if (canIndex == 1) {
 				giftTransformTween.from = new Vector3(0f,-100f,0);
 			}
-			if (tmpnum == 2) {
+			if (canIndex == 2) {
 				giftTransformTween.from = new Vector3(150f,-100f,0);
 			}
-			if (tmpnum == 3) {
+			if (canIndex == 3) {
 				giftTransformTween.from = new Vector3(-75f,50f,0);
 			}
-			if (tmpnum == 4) {
+			if (canIndex == 4) {
 				giftTransformTween.from = new Vector3(75f,50f,0);
 			}
 			giftTransformTween.enabled =true;
 			giftTransformTween.Play();
-			TweenScale giftTransformTween1 = giftCreditPack.GetComponent<TweenScale>();
-			giftTransformTween1.enabled =true;
-			giftTransformTween1.Play();
-			TweenAlpha giftTransformTween2 = giftCreditPack.GetComponent<TweenAlpha>();
-			giftTransformTween2.enabled =true;
-			giftTransformTween2.Play();
+			TweenScale giftScaleTween = giftCreditPack.GetComponent<TweenScale>();
+			giftScaleTween.enabled =true;
+			giftScaleTween.Play();
+			TweenAlpha giftAlphaTween = giftCreditPack.GetComponent<TweenAlpha>();
+			giftAlphaTween.enabled =true;
+			giftAlphaTween.Play();
 			currentSoundControl=SoundManager.GetCurrentSoundConnection();
 			SoundManager.SetCrossDuration(1f);
 			SoundManager.Play(SoundManager.GetSoundConnectionForThisLevel("winer").soundsToPlay[0],false, playBackMusic);
@@ -2111,19 +2111,19 @@ public class MainMenu : MonoBehaviour {
 	}
 	public void rewardTap() {
 		rewardScreenBackButton.collider.enabled=false;
-		GameObject rewardPrefab =rewardScreen.transform.Find("Center").Find("Scroll View").Find("Grid").gameObject;
+		GameObject rewardGrid =rewardScreen.transform.Find("Center").Find("Scroll View").Find("Grid").gameObject;
 		GameObject giftCreditPack = rewardScreen.transform.Find("Center").Find("Scroll View").Find("GiftCreditPack").gameObject;
 		rewardScreen.transform.Find ("Center").Find ("Scroll View").Find("BG").gameObject.SetActive(true);
 		giftCreditPack.GetComponent<TweenScale>().ResetToBeginning();
 		giftCreditPack.GetComponent<TweenScale>().enabled=true;
 		giftCreditPack.GetComponent<TweenAlpha>().ResetToBeginning();
 		giftCreditPack.GetComponent<TweenAlpha>().enabled=true;
-		giftCreditPack.transform.Find("Amount").GetComponent<UILabel>().text=rewardPrefab.transform.GetChild(0).Find("Value").GetComponent<UILabel>().text;
+		giftCreditPack.transform.Find("Amount").GetComponent<UILabel>().text=rewardGrid.transform.GetChild(0).Find("Value").GetComponent<UILabel>().text;
 		giftCreditPack.SetActive(true);
-		currRewardId=int.Parse(rewardPrefab.transform.GetChild(0).gameObject.name);
-		Destroy (rewardPrefab.transform.GetChild(0).gameObject);
-		for(int i=0;i<rewardPrefab.transform.childCount;i++) {
-			GameObject reward=rewardPrefab.transform.GetChild(i).gameObject;
+		currRewardId=int.Parse(rewardGrid.transform.GetChild(0).gameObject.name);
+		Destroy (rewardGrid.transform.GetChild(0).gameObject);
+		for(int i=0;i<rewardGrid.transform.childCount;i++) {
+			GameObject reward=rewardGrid.transform.GetChild(i).gameObject;
 			float height = reward.GetComponent<BoxCollider>().size.y;
 			reward.GetComponent<TweenPosition>().from=reward.GetComponent<TweenPosition>().to;
 			reward.GetComponent<TweenPosition>().to = new Vector3(0.5f,75-(i-1)*height,0);
@@ -2175,9 +2175,9 @@ public class MainMenu : MonoBehaviour {
 			levelSelectNextButton.SetActive (false);
 		}
 		levelSelect.transform.Find ("BottomCenter").Find ("PageIndicator" + level).Find ("PageIndicatorOn").gameObject.SetActive (value);
-		foreach (energyCostType value2 in energyCosts) {
-			if (value2.scene == "level"+level+"part"+part) {
-				energyCost = value2.energyCost;
+		foreach (energyCostType costEntry in energyCosts) {
+			if (costEntry.scene == "level"+level+"part"+part) {
+				energyCost = costEntry.energyCost;
 				setupEnergy ();
 			}
 		}
