@@ -1475,8 +1475,7 @@ public class MainMenu : MonoBehaviour {
 		}
 		tempEnergyOld = tempEnergyOld - value;
 		
-		int tempEnergy = getCurrTimeStamp ();
-		PlayerPrefs.SetInt ("EnergyFillTime", tempEnergy);
+		PlayerPrefs.SetInt ("EnergyFillTime", getCurrTimeStamp ());
 		PlayerPrefs.SetInt ("Energy", tempEnergyOld);
 		manageEnergy ();
 		return true;
@@ -2019,7 +2018,7 @@ public class MainMenu : MonoBehaviour {
 			}
 			setUser(i, (string) row ["user_name"],(string)row ["score"],highlight,(string)leagueDetail["rank"]);
 		}
-		arenaScreen.transform.Find ("Center").Find ("Scroll View").GetComponent<UIScrollView>().MoveRelative (new Vector3 (0, 0 + currRow*50, 0));
+		arenaScreen.transform.Find ("Center").Find ("Scroll View").GetComponent<UIScrollView>().MoveRelative (new Vector3 (0, currRow*50, 0));
 		arenaScreen.transform.Find ("Center").Find ("Scroll View").GetComponent<UIPanel>().enabled=false;
 		arenaScreen.transform.Find ("Center").Find ("Scroll View").GetComponent<UIPanel>().enabled=true;
 		arenaScreen.transform.Find ("Center").Find ("Scroll View").BroadcastMessage ("UpdateAnchors");
