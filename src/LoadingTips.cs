@@ -11,9 +11,9 @@ public class LoadingTips : MonoBehaviour {
 	 * called when loading screen is displaying
 	 */
 	void OnEnable() {
-		UILabel text = gameObject.GetComponent<UILabel>();
+		UILabel label = gameObject.GetComponent<UILabel>();
 		// Tips written in the inspector contain a literal backslash-n, which becomes a real line
 		// break here. tips must not be empty.
-		text.text = tips[Random.Range(0, tips.Length)].Replace("\\n", "\n");
+		label.text = tips[Random.Range(0, tips.Length)].Replace("\\n", "\n");
 	}
 }
