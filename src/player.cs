@@ -439,9 +439,9 @@ public class Player : MonoBehaviour
 			}
 			currentWeapon = weapons[id];
 			currentWeapon.activate(weaponPosition);
-			GameObject foundObject2 = FindWeaponObject(weaponContainer.transform, currentWeapon.name);
-			if (foundObject2 != null) {
-				foundObject2.SetActive(true);
+			GameObject newWeaponObject = FindWeaponObject(weaponContainer.transform, currentWeapon.name);
+			if (newWeaponObject != null) {
+				newWeaponObject.SetActive(true);
 			}
 			weapon_short_name = currentWeapon.getAnimNamePrefix();
 			
