@@ -549,8 +549,7 @@ public class Player : MonoBehaviour
 			float temp_dz = 0 + target_direction.z;
 			
 			// Turns the direction into a yaw: (0,0,1) gives 0 and (1,0,0) gives 90.
-			float temp_angle = Mathf.Atan2(temp_dz, temp_dx) * Mathf.Rad2Deg - 90;
-			return temp_angle;
+			return Mathf.Atan2(temp_dz, temp_dx) * Mathf.Rad2Deg - 90;
 		} else {
 			target = null;
 			
