@@ -44,10 +44,10 @@ public class BoatPlayer : Player
         {
             Vector3 direction = this.path.getDirection();
 
-            float _y = 0 - direction.x;
-            float _x = 0 + direction.z;
+            float dx = 0 - direction.x;
+            float dz = 0 + direction.z;
 
-            float rot = Mathf.Atan2(_x, _y) * Mathf.Rad2Deg - 90;
+            float rot = Mathf.Atan2(dz, dx) * Mathf.Rad2Deg - 90;
 
             this.gameObject.transform.localEulerAngles = new Vector3(0f, rot, 0f);
 
