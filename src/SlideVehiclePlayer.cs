@@ -44,19 +44,19 @@ public class SlideVehiclePlayer : VehiclePlayer
             Vector3 dir = path.getDirection();
             // The path direction becomes a yaw in degrees; (0,0,1) gives atan2(1,0)=90, minus 90 =
             // 0, so forward along +z is 0°.
-            float angle =  0 - dir.x;
-            float aG =  0 + dir.z;
-            float direction = Mathf.Atan2(aG, angle) * Mathf.Rad2Deg - 90;
-            this.gameObject.transform.localEulerAngles = new Vector3(0f, direction, 0f);
+            float dx =  0 - dir.x;
+            float dz =  0 + dir.z;
+            float yaw = Mathf.Atan2(dz, dx) * Mathf.Rad2Deg - 90;
+            this.gameObject.transform.localEulerAngles = new Vector3(0f, yaw, 0f);
             // Speeds up by 0.005 per frame, so it reaches 0.4 after 80 frames.
             magnitude += 0.005f;
             // turn builds up from heading changes and is limited to ±10°.
-            turn -= (prev_angle - direction);
+            turn -= (prev_angle - yaw);
             if (turn > 10) turn = 10;
             if (turn < -10) turn = -10;
             mFl.transform.localEulerAngles = new Vector3(0f, turn, 0f);
             mFr.transform.localEulerAngles = mFl.transform.localEulerAngles;
-            prev_angle = direction;
+            prev_angle = yaw;
 
             if (magnitude > speed)
                 magnitude = speed;
