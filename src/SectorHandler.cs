@@ -19,33 +19,33 @@ public class SectorHandler : MonoBehaviour {
     }
 
     /// <summary>
-    /// Flag 0 queues hide, flag 1 queues show, flag 2 disables at once. Objects with more than two
+    /// Mode 0 queues hide, mode 1 queues show, mode 2 disables at once. Objects with more than two
     /// components are treated as leaves and their children are not visited.
     /// </summary>
-    private void activateObject(GameObject parent, int flag)
+    private void activateObject(GameObject parent, int mode)
     {
         Component[] comps = parent.GetComponents(typeof(Component));
         if (comps.Length > 2)
         {
-            if (flag == 0)
+            if (mode == 0)
             {
                 // Removing from the opposite queue stops a pending show from undoing this hide,
                 // and the other way round.
                 SectorManager.deActivateQueue.Add(parent.gameObject);
                 SectorManager.activateQueue.Remove(parent.gameObject);
             }
-            if (flag == 1)
+            if (mode == 1)
             {
                 SectorManager.activateQueue.Add(parent.gameObject);
                 SectorManager.deActivateQueue.Remove(parent.gameObject);
             }
-            if (flag == 2)
+            if (mode == 2)
                 parent.SetActive(false);
             return;
         }
         for (int i = 0; i < parent.transform.childCount; i++)
         {
-            activateObject(parent.transform.GetChild(i).gameObject, flag);
+            activateObject(parent.transform.GetChild(i).gameObject, mode);
         }
     }
 
