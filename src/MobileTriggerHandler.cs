@@ -69,7 +69,7 @@ public class MobileTriggerHandler : MonoBehaviour
 
         // Objects of type Automobil use the path points and all other objects use the plain
         // points, each in order from farthest.
-        int c = 0; int d = 0;
+        int pointIndex = 0; int pathPointIndex = 0;
 
 		for(int i=0; i< objective.spawns.Count; i++)
         {
@@ -77,13 +77,13 @@ public class MobileTriggerHandler : MonoBehaviour
             SpawnPoint sp;
             if (spawnObject.GetComponent<Automobil>() == null)
             {
-                sp = spawnPoints[c].GetComponent<SpawnPoint>();
-                c++;
+                sp = spawnPoints[pointIndex].GetComponent<SpawnPoint>();
+                pointIndex++;
             }
             else
             {
-                sp = spawnPointsWithPath[d].GetComponent<SpawnPoint>();
-                d++;
+                sp = spawnPointsWithPath[pathPointIndex].GetComponent<SpawnPoint>();
+                pathPointIndex++;
             }
            // The log names the point this entry uses.
            Debug.Log("mobile trigger spawnPoint:" + sp.name + "..."+ objective.spawns[i].prefabName);
