@@ -278,14 +278,14 @@ public class CheckPointHandler : MonoBehaviour {
         InGameGuiHandler.missionCompleteActivate();
     }
 
-    public void ManageGuide(GameObject gameObject)
+    public void ManageGuide(GameObject checkPointObject)
     {
 		int cp_id = -1;
         // The loop stops before the last checkpoint, so the guide moves to the checkpoint after
         // the given one. Nothing happens for the last checkpoint or an unknown object.
         for (int i = 0; i < checkPoints.Length - 1; i++)
         {
-            if (checkPoints[i].Equals(gameObject))
+            if (checkPoints[i].Equals(checkPointObject))
             {
                 if (i < checkPoints.Length)
                 {
@@ -297,13 +297,13 @@ public class CheckPointHandler : MonoBehaviour {
             checkPoints[cp_id].GetComponent<CheckPoint>().setGuide(true);
     }
 
-    public void ReachCheckPoint(GameObject gameObject)
+    public void ReachCheckPoint(GameObject checkPointObject)
     {
-        Debug.Log("ReachCheckPoint : " + gameObject.name);
+        Debug.Log("ReachCheckPoint : " + checkPointObject.name);
 
         for (int idx = 0; idx < checkPoints.Length; idx++)
         {
-            if (checkPoints[idx].Equals(gameObject))
+            if (checkPoints[idx].Equals(checkPointObject))
             {
                 // Compares against the previous checkpoint's player, so idx must be at least 1
                 // here.
@@ -334,9 +334,9 @@ public class CheckPointHandler : MonoBehaviour {
         }
 
         // The reached effect plays only for checkpoints that are not flagged isTrigger.
-        if (reachedEffectGO != null && !gameObject.GetComponent<CheckPoint>().isTrigger)
+        if (reachedEffectGO != null && !checkPointObject.GetComponent<CheckPoint>().isTrigger)
         {
-            reachedEffectGO.transform.position = gameObject.transform.position;
+            reachedEffectGO.transform.position = checkPointObject.transform.position;
             Tools.SetParticle(reachedEffectGO.transform, true);
         }
     }
