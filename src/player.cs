@@ -439,9 +439,9 @@ public class Player : MonoBehaviour
 			}
 			currentWeapon = weapons[id];
 			currentWeapon.activate(weaponPosition);
-			GameObject foundObject2 = FindWeaponObject(weaponContainer.transform, currentWeapon.name);
-			if (foundObject2 != null) {
-				foundObject2.SetActive(true);
+			GameObject newWeaponObject = FindWeaponObject(weaponContainer.transform, currentWeapon.name);
+			if (newWeaponObject != null) {
+				newWeaponObject.SetActive(true);
 			}
 			weapon_short_name = currentWeapon.getAnimNamePrefix();
 			
@@ -549,8 +549,7 @@ public class Player : MonoBehaviour
 			float temp_dz = 0 + target_direction.z;
 			
 			// Turns the direction into a yaw: (0,0,1) gives 0 and (1,0,0) gives 90.
-			float temp_angle = Mathf.Atan2(temp_dz, temp_dx) * Mathf.Rad2Deg - 90;
-			return temp_angle;
+			return Mathf.Atan2(temp_dz, temp_dx) * Mathf.Rad2Deg - 90;
 		} else {
 			target = null;
 			
