@@ -190,11 +190,11 @@ public class Kamikaze : Spawnable {
 				
 					//set rotation
 					//numbers are relative to player rotation, last one is origin non zero rotation
-					float dy = 0f - moveDirection.x;
-					float dx = 0f + moveDirection.z;
+					float deltaX = 0f - moveDirection.x;
+					float deltaZ = 0f + moveDirection.z;
 					// Converts the move direction to a yaw in degrees. For example, direction
 					// (1,0,0) gives atan2(0,-1) = 180, minus 90 = 90.
-					float angle = (Mathf.Atan2(dx, dy) * 180f / Mathf.PI) - 90f;
+					float angle = (Mathf.Atan2(deltaZ, deltaX) * 180f / Mathf.PI) - 90f;
 					rotate(angle);
 				
 					//set anim
