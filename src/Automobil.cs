@@ -92,12 +92,12 @@ public class Automobil : Vehicle {
                     Vector3 shoot_direction = this.ai.GetShootDirection();
                     // Aims slightly downward.
                     shoot_direction.y -= 0.1f;
-                    float _y = 0 - shoot_direction.x;
-                    float _x = 0 + shoot_direction.z;
+                    float world_represent_x = 0 - shoot_direction.x;
+                    float world_represent_z = 0 + shoot_direction.z;
 
                     // Converts the shot direction to a yaw. Example: direction (0,0,1) gives
                     // Atan2(1,0)=90, minus 90 = 0.
-                    float shoot_angle_prom = Mathf.Atan2(_x, _y) * Mathf.Rad2Deg - 90;
+                    float shoot_angle_prom = Mathf.Atan2(world_represent_z, world_represent_x) * Mathf.Rad2Deg - 90;
                     float finishedLerpValue;
                     // The two branches add 360 when the old and new angles lie across the wrap
                     // point so the blend does not swing the long way.

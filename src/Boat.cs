@@ -19,10 +19,10 @@ public class Boat : Vehicle {
                 {
                     Vector3 shoot_direction = this.ai.GetShootDirection();
 
-                    float _y = 0 - shoot_direction.x;
-                    float _x = 0 + shoot_direction.z;
+                    float world_represent_x = 0 - shoot_direction.x;
+                    float world_represent_z = 0 + shoot_direction.z;
 
-                    float shoot_angle_prom = Mathf.Atan2(_x, _y) * Mathf.Rad2Deg - 90;
+                    float shoot_angle_prom = Mathf.Atan2(world_represent_z, world_represent_x) * Mathf.Rad2Deg - 90;
                     float finishedLerpValue;
                     // Same wrap-aware 80/20 turret smoothing as Automobil.
                     if (this.prev_shoot_angle < (-180) && shoot_angle_prom > 0)
@@ -64,10 +64,10 @@ public class Boat : Vehicle {
                     {
                         Vector3 direction = this.path.getDirection();
 
-                        float _y = 0 - direction.x;
-                        float _x = 0 + direction.z;
+                        float world_represent_x = 0 - direction.x;
+                        float world_represent_z = 0 + direction.z;
 
-                        float rot = Mathf.Atan2(_x, _y) * Mathf.Rad2Deg - 90;
+                        float rot = Mathf.Atan2(world_represent_z, world_represent_x) * Mathf.Rad2Deg - 90;
                         this.rotate(rot);
 
                         // Accelerates by 0.01 per physics step up to the AI speed.
