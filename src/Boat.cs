@@ -75,10 +75,10 @@ public class Boat : Vehicle {
                         {
                             this.magnitude += 0.01f;
                         }
-                        float nextRotation = 0f;
+                        float walkSpeed = 0f;
 
                         // Position is taken straight from the path, not from physics.
-                        this.gameObject.transform.position = this.path.walk(this.magnitude, out nextRotation);                
+                        this.gameObject.transform.position = this.path.walk(this.magnitude, out walkSpeed);                
                     }
                       
                 }
