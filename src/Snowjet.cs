@@ -24,9 +24,9 @@ public class Snowjet : Vehicle
             if (ai.readyForShoot)
             {
                 Vector3 dir = ai.GetShootDirection();
-                float angle = 0 - dir.x;
-                float aG = 0 + dir.z;
-                float direction = Mathf.Atan2(aG, angle) * Mathf.Rad2Deg - 90;
+                float worldX = 0 - dir.x;
+                float worldZ = 0 + dir.z;
+                float direction = Mathf.Atan2(worldZ, worldX) * Mathf.Rad2Deg - 90;
                 float fixedDirection = 0f;
                 // Blends 80% of the old angle with 20% of the new one. When the angles sit either
                 // side of the -180 wrap, one is moved by 360 first so the blend does not swing the
@@ -67,16 +67,16 @@ public class Snowjet : Vehicle
                 if (path != null)
                 {
                     Vector3 dir = path.getDirection();
-                    float angle = 0 - dir.x;
-                    float aG = 0 + dir.z;
-                    float direction = Mathf.Atan2(aG, angle) * Mathf.Rad2Deg - 90;
+                    float worldX = 0 - dir.x;
+                    float worldZ = 0 + dir.z;
+                    float direction = Mathf.Atan2(worldZ, worldX) * Mathf.Rad2Deg - 90;
                     rotate(direction);
                     if (magnitude < ai.speed)
                     {
                         magnitude += 0.01f;
                     }
-                    float z;
-                    this.gameObject.transform.position = path.walk(magnitude, out z);
+                    float walkSpeed;
+                    this.gameObject.transform.position = path.walk(magnitude, out walkSpeed);
                 }
             }
             weapon.playMuzzle();
