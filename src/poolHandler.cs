@@ -17,15 +17,15 @@ public static class PoolHandler
 		if (full) {
 			foreach (ChildPool childPool in pool)
 			{
-				foreach (Poolable i in childPool.pool) {
+				foreach (Poolable poolable in childPool.pool) {
 					//既に破壊されている可能性がある
-					if (i != null) {
-						GameObject i_pl = i.gameObject;
+					if (poolable != null) {
+						GameObject instance = poolable.gameObject;
 						//NGUIToolsもTools.cs一つあれば代用できるが、アセットが切り替わると使えなくなる可能性が出るのでアセット切り替え対応策強化
-						NGUITools.SetActive(i_pl, true);
-						Tools.SetActive(i_pl.transform, true);
-						Tools.DestroyThis(i_pl.transform);
-						Object.Destroy(i_pl);
+						NGUITools.SetActive(instance, true);
+						Tools.SetActive(instance.transform, true);
+						Tools.DestroyThis(instance.transform);
+						Object.Destroy(instance);
 					}
 				}
 			}
@@ -66,9 +66,9 @@ public static class PoolHandler
 			{
 				GameObject instance = (GameObject)Object.Instantiate(gameObject);
 				instance.name = gameObject.name + "_" + i.ToString();
-				Poolable obj = instance.GetComponent<Poolable>();
-				obj.init(instance, poolParent.transform);
-				childPool.pool.Add(obj);
+				Poolable poolable = instance.GetComponent<Poolable>();
+				poolable.init(instance, poolParent.transform);
+				childPool.pool.Add(poolable);
 			}
 			pool.Add(childPool);
 		}
