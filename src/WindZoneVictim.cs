@@ -40,9 +40,9 @@ public class WindZoneVictim : MonoBehaviour
     private double diffeq1(double t, double[] x)
     {
         // Damped spring: acceleration = (-k*(x - fixedEnd - length) - damping*v) / mass.
-        double tmp = -springStiffness * (x[0] - springFixedEnd - springLength) - springDamping * x[1];
+        double force = -springStiffness * (x[0] - springFixedEnd - springLength) - springDamping * x[1];
 
-        return tmp / springMass;
+        return force / springMass;
     }
 
     //This function evaluates the diffeq number i at some t
