@@ -305,7 +305,7 @@ public class WindZoneVictim : MonoBehaviour
                 if(gameObject.renderer.material!=materialAlphaTree)
                 {
                     gameObject.renderer.material = materialAlphaTree;
-                    materialAlphaTree = gameObject.renderer.material as Material;
+                    materialAlphaTree = gameObject.renderer.material;
                     mat = materialAlphaTree;
                 }
                 // near distance will be clear (alphaColor will be 1.0)
