@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// The boss fights (issue 12), each from the menu to the boss's death.
+/// The boss fights, each from the menu to the boss's death.
 public class BossTests
 {
 	static void StartLevel(string part, string completedKey)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// Enemies, vehicles and the moving parts of the missions (issue 11), each started from the menu.
+/// Enemies, vehicles and the moving parts of the missions, each started from the menu.
 public class EnemyTests
 {
 	/// Opens that part from level select with the part before it completed (its key in the save) and starts it.
