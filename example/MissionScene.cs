@@ -10,7 +10,7 @@ public static class MissionScene
 	/// The UI is laid out for this height; UI Root scales it to 2 world units, as NGUI does.
 	const int UIHeight = 720;
 
-	/// What differs between missions. Later jobs (tutorial, arena, vehicles, bosses) add their parts here.
+	/// What differs between missions. The tutorial, arena, vehicle and boss builders add their parts here.
 	public class Mission
 	{
 		/// The scene's save key (WorldProperty.SceneName): MainMenu unlocks the next part by "<key>_Completed".
@@ -299,7 +299,7 @@ public static class MissionScene
 		SceneBuilder.Add<ParticleSystemRenderer>(effect);
 	}
 
-	/// Sectors of 75 units of z each (SectorManager), empty for now.
+	/// Sectors of 75 units of z each (SectorManager), built empty.
 	static void BuildSectors(int count)
 	{
 		for (int i = 0; i < count; i++)
