@@ -245,24 +245,24 @@ public class Boss03 : Spawnable
 	private void spawnMinion()
 	{
 		Boss03.MinionSide minionSide;
-		int num = 0;
-		int num2 = 0;
-		foreach (Boss03.MinionType current in this.minions)
+		int leftCount = 0;
+		int rightCount = 0;
+		foreach (Boss03.MinionType entry in this.minions)
 		{
-			if (current.minionSide == Boss03.MinionSide.Left)
+			if (entry.minionSide == Boss03.MinionSide.Left)
 			{
-				num++;
+				leftCount++;
 			}
-			if (current.minionSide == Boss03.MinionSide.Right)
+			if (entry.minionSide == Boss03.MinionSide.Right)
 			{
-				num2++;
+				rightCount++;
 			}
 		}
-		if (num == 2)
+		if (leftCount == 2)
 		{
 			minionSide = Boss03.MinionSide.Right;
 		}
-		else if (num2 == 2)
+		else if (rightCount == 2)
 		{
 			minionSide = Boss03.MinionSide.Left;
 		}
@@ -276,8 +276,8 @@ public class Boss03 : Spawnable
 		}
 		Boss03.MinionType minionType = new Boss03.MinionType();
 		minionType.minionSide = minionSide;
-		Poolable @object = PoolHandler.GetObject(this.minionPrefab);
-		minionType.minion = @object.gameObject;
+		Poolable pooled = PoolHandler.GetObject(this.minionPrefab);
+		minionType.minion = pooled.gameObject;
 		if (minionType.minionSide == Boss03.MinionSide.Left)
 		{
 			// Fixed world spawn points and headings for each side.
@@ -299,55 +299,55 @@ public class Boss03 : Spawnable
 	/// </summary>
 	private void handleMinions()
 	{
-		int num = 0;
-		int num2 = 0;
+		int leftCount = 0;
+		int rightCount = 0;
 		Boss03.MinionType minionInformation = null;
-		foreach (Boss03.MinionType current in this.minions)
+		foreach (Boss03.MinionType entry in this.minions)
 		{
-			Vector3 vector = current.minion.transform.position;
-			if (current.minionSide == Boss03.MinionSide.Left)
+			Vector3 position = entry.minion.transform.position;
+			if (entry.minionSide == Boss03.MinionSide.Left)
 			{
-				if (num == 0)
+				if (leftCount == 0)
 				{
-					if (vector.x < 164f)
+					if (position.x < 164f)
 					{
-						vector.x += this.minionSpeed;
-						vector.z += this.minionSpeed / 5f;
+						position.x += this.minionSpeed;
+						position.z += this.minionSpeed / 5f;
 					}
 				}
-				else if (vector.x < 149f)
+				else if (position.x < 149f)
 				{
-					vector.x += this.minionSpeed;
-					vector.z += this.minionSpeed / 5f;
+					position.x += this.minionSpeed;
+					position.z += this.minionSpeed / 5f;
 				}
-				num++;
+				leftCount++;
 			}
-			if (current.minionSide == Boss03.MinionSide.Right)
+			if (entry.minionSide == Boss03.MinionSide.Right)
 			{
-				if (num2 == 0)
+				if (rightCount == 0)
 				{
-					if (vector.x > 179f)
+					if (position.x > 179f)
 					{
-						vector.x -= this.minionSpeed;
-						vector.z -= this.minionSpeed / 5f;
+						position.x -= this.minionSpeed;
+						position.z -= this.minionSpeed / 5f;
 					}
 				}
-				else if (vector.x > 194f)
+				else if (position.x > 194f)
 				{
-					vector.x -= this.minionSpeed;
-					vector.z -= this.minionSpeed / 5f;
+					position.x -= this.minionSpeed;
+					position.z -= this.minionSpeed / 5f;
 				}
-				num2++;
+				rightCount++;
 			}
-			Vehicle component = current.minion.GetComponent<Vehicle>();
-			if (component.hp > 0f)
+			Vehicle vehicle = entry.minion.GetComponent<Vehicle>();
+			if (vehicle.hp > 0f)
 			{
-				current.minion.transform.position = vector;
-				component.simpleFrame();
+				entry.minion.transform.position = position;
+				vehicle.simpleFrame();
 			}
 			else
 			{
-				minionInformation = current;
+				minionInformation = entry;
 			}
 		}
 		// Only the last dead minion found is removed in a call; other dead ones go in later
