@@ -92,15 +92,15 @@ public class Boss03 : Spawnable
 		this.turret3maxHp = this.turret3.gameObject.GetComponent<Building>().hp;
 		// Local positions are captured before init and activate so each gun is activated where it
 		// was placed in the prefab.
-		Vector3 localPosition = this.turret1.gameObject.transform.localPosition;
-		Vector3 localPosition2 = this.turret2.gameObject.transform.localPosition;
-		Vector3 localPosition3 = this.turret3.gameObject.transform.localPosition;
+		Vector3 turret1LocalPosition = this.turret1.gameObject.transform.localPosition;
+		Vector3 turret2LocalPosition = this.turret2.gameObject.transform.localPosition;
+		Vector3 turret3LocalPosition = this.turret3.gameObject.transform.localPosition;
 		this.turret1.init(this.turret1.gameObject, base.gameObject, 0, Teams.TeamB, null);
-		this.turret1.activate(localPosition);
+		this.turret1.activate(turret1LocalPosition);
 		this.turret2.init(this.turret2.gameObject, base.gameObject, 0, Teams.TeamB, null);
-		this.turret2.activate(localPosition2);
+		this.turret2.activate(turret2LocalPosition);
 		this.turret3.init(this.turret3.gameObject, base.gameObject, 0, Teams.TeamB, null);
-		this.turret3.activate(localPosition3);
+		this.turret3.activate(turret3LocalPosition);
 		this.turret1AI = HumanAI.GetAI(HumanAI.humanAIDifficult.HARD, this.turret1.gameObject, this.turret1.gameObject, Teams.TeamAList);
 		this.turret2AI = HumanAI.GetAI(HumanAI.humanAIDifficult.HARD, this.turret2.gameObject, this.turret2.gameObject, Teams.TeamAList);
 		this.turret3AI = HumanAI.GetAI(HumanAI.humanAIDifficult.HARD, this.turret3.gameObject, this.turret3.gameObject, Teams.TeamAList);
