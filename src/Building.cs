@@ -63,32 +63,30 @@ public class Building : Destroyable
 			if (this.ai.readyForShoot)
 			{
 				Vector3 shootDirection = this.ai.GetShootDirection();
-				float num = 0f - shootDirection.x;
-				float z = 0f + shootDirection.z;
 				// 57.29578 converts radians to degrees; subtracting 90 turns the zero direction.
-				float num2 = Mathf.Atan2(z, num) * 57.29578f - 90f;
-				float num3;
+				float aimAngle = Mathf.Atan2(shootDirection.z, -shootDirection.x) * 57.29578f - 90f;
+				float smoothedAngle;
 				// The two range checks correct for the jump between the angle ranges so the blend
 				// does not sweep the long way round.
-				if (this.prev_shoot_angle < -180f && num2 > 0f)
+				if (this.prev_shoot_angle < -180f && aimAngle > 0f)
 				{
-					num3 = (this.prev_shoot_angle + 360f) * 0.8f + num2 * 0.2f;
+					smoothedAngle = (this.prev_shoot_angle + 360f) * 0.8f + aimAngle * 0.2f;
 				}
-				else if (this.prev_shoot_angle > 0f && num2 < -180f)
+				else if (this.prev_shoot_angle > 0f && aimAngle < -180f)
 				{
-					num3 = this.prev_shoot_angle * 0.8f + (num2 + 360f) * 0.2f;
+					smoothedAngle = this.prev_shoot_angle * 0.8f + (aimAngle + 360f) * 0.2f;
 				}
 				else
 				{
-					num3 = this.prev_shoot_angle * 0.8f + num2 * 0.2f;
+					smoothedAngle = this.prev_shoot_angle * 0.8f + aimAngle * 0.2f;
 				}
 				// Angles above 90 are moved down by 360 so the value stays in one range.
-				if (num3 > 90f)
+				if (smoothedAngle > 90f)
 				{
-					num3 -= 360f;
+					smoothedAngle -= 360f;
 				}
-				this.weapon.rotate(num3);
-				this.prev_shoot_angle = num3;
+				this.weapon.rotate(smoothedAngle);
+				this.prev_shoot_angle = smoothedAngle;
 				this.weapon.shot(shootDirection);
 			}
 			// Called every frame the AI runs, even when it did not shoot.
