@@ -37,13 +37,13 @@ public class Building : Destroyable
 		}
 		if (this.weaponGameObject != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.weaponGameObject) as GameObject;
-			this.weapon = gameObject.GetComponent<Weapon>();
-			this.weapon.init(gameObject, base.gameObject, 0, Teams.TeamB, null);
+			GameObject weaponInstance = UnityEngine.Object.Instantiate(this.weaponGameObject) as GameObject;
+			this.weapon = weaponInstance.GetComponent<Weapon>();
+			this.weapon.init(weaponInstance, base.gameObject, 0, Teams.TeamB, null);
 			this.weapon.activate(this.weaponPosition);
 			if (this.aiDifficult != HumanAI.humanAIDifficult.NONE)
 			{
-				this.ai = HumanAI.GetAI(this.aiDifficult, base.gameObject, gameObject, Teams.TeamAList);
+				this.ai = HumanAI.GetAI(this.aiDifficult, base.gameObject, weaponInstance, Teams.TeamAList);
 			}
 			// hp is only scaled for buildings that carry a weapon.
 			this.hp *= World.GetHPMultiplier();
