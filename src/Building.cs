@@ -63,8 +63,8 @@ public class Building : Destroyable
 			if (this.ai.readyForShoot)
 			{
 				Vector3 shootDirection = this.ai.GetShootDirection();
-				// 57.29578 converts radians to degrees; subtracting 90 turns the zero direction.
-				float aimAngle = Mathf.Atan2(shootDirection.z, -shootDirection.x) * 57.29578f - 90f;
+				// Mathf.Rad2Deg converts radians to degrees; subtracting 90 turns the zero direction.
+				float aimAngle = Mathf.Atan2(shootDirection.z, -shootDirection.x) * Mathf.Rad2Deg - 90f;
 				float smoothedAngle;
 				// The two range checks correct for the jump between the angle ranges so the blend
 				// does not sweep the long way round.
