@@ -109,8 +109,8 @@ public class Spawnable : Poolable {
 			
 			Vector3 nextPosition = path.GetNextWayPoint(this.gameObject.transform.position, new Vector3(0f, 0f,0f));
 			Vector3 aiReadyDirection = nextPosition-this.gameObject.transform.position;
-			float deltaX = -aiReadyDirection.x;
-			float deltaY = aiReadyDirection.z;
+			float deltaX = 0f - aiReadyDirection.x;
+			float deltaY = 0f + aiReadyDirection.z;
 			
 			float rotateAngle = Mathf.Atan2(deltaY, deltaX) * Mathf.Rad2Deg - 90;
 			this.gameObject.transform.localEulerAngles = new Vector3(0f, rotateAngle, 0f);
