@@ -248,8 +248,8 @@ public class Boss02 : Spawnable {
 	}
 
 	private float directionToAngle(Vector3 direction){
-		float x = -direction.x;
-		float y = direction.z;
+		float x = 0f - direction.x;
+		float y = 0f + direction.z;
 		
 		// Atan2 of (-x, z) minus 90 gives the yaw that rotate() applies; for a direction along +z
 		// that is 0.
