@@ -214,7 +214,7 @@ public static class ObjectiveHandler
             // with 2 of 5 shows "Destroy 2/5".
             message = message.Replace("$", activeObjectives[i].value.ToString());
             message = message.Replace("%", activeObjectives[i].counter.ToString());
-            (activeObjectives[i].labelGameObject.GetComponent<UILabel>() as UILabel).text = message;
+            activeObjectives[i].labelGameObject.GetComponent<UILabel>().text = message;
         }
     }
 
@@ -293,7 +293,7 @@ public static class ObjectiveHandler
         {
             hideMessage();
         }
-        (objectiveMessage.GetComponent<UILabel>() as UILabel).text = message;
+        objectiveMessage.GetComponent<UILabel>().text = message;
 
 
         showMessageTimer = timer;
@@ -442,9 +442,9 @@ public static class ObjectiveHandler
         {    
             // Alpha is only stepped while inside 0..1 and is not clamped, so one step can
             // overshoot.
-            if ((alpha > 0) && (item.labelGameObject.GetComponent<UILabel>() as UILabel).alpha < 1 || ((alpha < 0) && (item.labelGameObject.GetComponent<UILabel>() as UILabel).alpha > 0))
+            if ((alpha > 0) && item.labelGameObject.GetComponent<UILabel>().alpha < 1 || ((alpha < 0) && item.labelGameObject.GetComponent<UILabel>().alpha > 0))
             {
-                (item.labelGameObject.GetComponent<UILabel>() as UILabel).alpha += alpha;
+                item.labelGameObject.GetComponent<UILabel>().alpha += alpha;
             }
         }
     }
