@@ -179,8 +179,7 @@ public static class ObjectiveHandler
 
                 spawn.count = int.Parse(xml.GetAttribute("count"));
 
-                string name = xml.ReadString();
-                spawn.prefabName = name;
+                spawn.prefabName = xml.ReadString();
                 parseObjective.spawns.Add(spawn);
 
                 // Each spawn adds its count to the goal, e.g. counter 2 plus spawns of 3 and 4
