@@ -44,7 +44,7 @@ public class ObjectiveMessageHandler : MonoBehaviour {
 
         if (changed)
         {
-            float yPos = (0 - msgIndex * 21);
+            float yPos = (-msgIndex * 21);
             if (transform.localPosition.y < yPos)
             {
                 // Later moves slide at most 2 units per frame toward the slot.
