@@ -1501,7 +1501,7 @@ public static class InGameGuiHandler
 			
 	static private void particleInGui(GameObject parent)
 	{
-		GameObject go = parent as GameObject;
+		GameObject go = parent;
 		
 		go.SetActive(true);
 		// A very high sorting layer and order draw the particles above the NGUI widgets.
