@@ -1026,14 +1026,14 @@ public static class InGameGuiHandler
 		Debug.Log("SceneExit.");
 		SoundControl.beforeReset();
 		GameObject.Find("World").gameObject.GetComponent<World>().reset(true);
-		GameObject r = GameObject.Find("UI Root").gameObject;
+		GameObject uiRoot = GameObject.Find("UI Root").gameObject;
 		GameObject loadingCamObj = new GameObject("LoadingCameraObject");
 		loadingCamObj.AddComponent<Camera>();
 		loadingCamObj.camera.CopyFrom(GameObject.Find("UI Root").transform.Find("Camera").GetComponent<Camera>());
-		NGUITools.SetActive(r, true);
-		Tools.SetActive(r.transform, true);
-		Tools.DestroyThis(r.transform);
-		UnityEngine.Object.Destroy(r);
+		NGUITools.SetActive(uiRoot, true);
+		Tools.SetActive(uiRoot.transform, true);
+		Tools.DestroyThis(uiRoot.transform);
+		UnityEngine.Object.Destroy(uiRoot);
 		UnityEngine.Object.Destroy(fakeScreen);
 		UnityEngine.Texture gameScreenSave = (Texture) ResourceHandler.Load("Textures/loading/gui_loading_01", "tga");
 		fakeScreen = Tools.DrawTexture(loadingCamObj.camera, gameScreenSave);
@@ -1665,30 +1665,30 @@ public static class InGameGuiHandler
 			}			
 			else if(action.item == "Icon1" || action.item == "Icon2" || action.item == "Icon3")
 			{
-				GameObject prim = null;
+				GameObject icon = null;
 				if (action.item == "Icon1")				
-					prim = icons[action.playerIdx];
+					icon = icons[action.playerIdx];
 				
 				if (action.item == "Icon2")				
-					prim = icons[action.playerIdx+1];					
+					icon = icons[action.playerIdx+1];					
 				
 				if (action.item == "Icon3")				
-					prim = icons[action.playerIdx+2];
+					icon = icons[action.playerIdx+2];
 
 				// The current weapon's icon sits under the bottom anchor and slides vertically.
 				// The others sit under the top anchor and slide sideways. The offsets match the
 				// 0.9 set up in init: 0.01 * 3 per step over 30 steps is 0.9.
-				if (prim.transform.parent == rightBottomAnchor.transform)
+				if (icon.transform.parent == rightBottomAnchor.transform)
 				{
-					prim.transform.position= new Vector3(prim.transform.position.x,
-					                                         prim.transform.position.y+0.01F*speed,
-					                                         prim.transform.position.z);
+					icon.transform.position= new Vector3(icon.transform.position.x,
+					                                         icon.transform.position.y+0.01F*speed,
+					                                         icon.transform.position.z);
 				}
 				else
 				{
-					prim.transform.position= new Vector3(prim.transform.position.x- 0.01F*speed,
-					                                prim.transform.position.y,
-					                                prim.transform.position.z);
+					icon.transform.position= new Vector3(icon.transform.position.x- 0.01F*speed,
+					                                icon.transform.position.y,
+					                                icon.transform.position.z);
 				}
 			}			
 			else if(action.item == "MenuBG")
@@ -1827,10 +1827,10 @@ public static class InGameGuiHandler
 			else if(action.item == "TimeProgress")
 			{	
 
-				GameObject go = GameObject.Find("UI Root").gameObject;
+				GameObject uiRoot = GameObject.Find("UI Root").gameObject;
 				// Moves the UI camera by the camera shake divided by 20, so the medal explosions
 				// also shake the score screen.
-				go.transform.Find("Camera").transform.position = new Vector3(CameraHandler.shakeVector.x/20.0f,CameraHandler.shakeVector.y/20.0f,0.0f);
+				uiRoot.transform.Find("Camera").transform.position = new Vector3(CameraHandler.shakeVector.x/20.0f,CameraHandler.shakeVector.y/20.0f,0.0f);
 				
 				UISprite timeBar = timeProgress.GetComponent<UISprite>();
 				// Over its 90 steps the bar grows by ratio/90 each step and ends at the score's
