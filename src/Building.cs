@@ -63,8 +63,10 @@ public class Building : Destroyable
 			if (this.ai.readyForShoot)
 			{
 				Vector3 shootDirection = this.ai.GetShootDirection();
+				float x = 0f - shootDirection.x;
+				float z = 0f + shootDirection.z;
 				// Mathf.Rad2Deg converts radians to degrees; subtracting 90 turns the zero direction.
-				float aimAngle = Mathf.Atan2(shootDirection.z, -shootDirection.x) * Mathf.Rad2Deg - 90f;
+				float aimAngle = Mathf.Atan2(z, x) * Mathf.Rad2Deg - 90f;
 				float smoothedAngle;
 				// The two range checks correct for the jump between the angle ranges so the blend
 				// does not sweep the long way round.
