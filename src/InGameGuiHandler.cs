@@ -1499,21 +1499,19 @@ public static class InGameGuiHandler
 
 	private static List<Action> actionList = new List<Action>();	
 			
-	static private void particleInGui(GameObject parent)
+	static private void particleInGui(GameObject particle)
 	{
-		GameObject go = parent;
-		
-		go.SetActive(true);
+		particle.SetActive(true);
 		// A very high sorting layer and order draw the particles above the NGUI widgets.
-		go.renderer.sortingLayerID = 4000;
-		go.renderer.sortingOrder = 4000;
-		go.particleSystem.Play();
+		particle.renderer.sortingLayerID = 4000;
+		particle.renderer.sortingOrder = 4000;
+		particle.particleSystem.Play();
 
-		for ( int i = 0; i < go.transform.childCount; i++)
+		for ( int i = 0; i < particle.transform.childCount; i++)
 		{	
-			go.transform.GetChild(i).renderer.sortingLayerID = 4000;
-			go.transform.GetChild(i).renderer.sortingOrder = 4000;
-			go.transform.GetChild(i).particleSystem.Play();
+			particle.transform.GetChild(i).renderer.sortingLayerID = 4000;
+			particle.transform.GetChild(i).renderer.sortingOrder = 4000;
+			particle.transform.GetChild(i).particleSystem.Play();
 		}
 	}
 
