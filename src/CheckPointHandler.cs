@@ -205,7 +205,6 @@ public class CheckPointHandler : MonoBehaviour {
     private IEnumerator DelayedEnabler(float delay, Player prevPlayer, Player nextPlayer, CheckPoint checkPoint)
     {
         float deltaTime = 0;
-        delay *= 1;
         // Each step advances by its own 0.02 s wait and blends the position from the exit point
         // toward spawnPosition. For example, a delay of 1 gives 50 steps, the last at 98% of the
         // way.

@@ -47,7 +47,6 @@ public abstract class Destroyable : MonoBehaviour {
     }
     // init objective
     if (objectiveName.Length > 0) {
-      objectiveName = objectiveName;
       if (indicator == null) {
         indicator = ObjectiveHandler.getIndicator(gameObject, objectiveIndicatorSize);
       }

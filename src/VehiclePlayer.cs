@@ -120,7 +120,7 @@ public class VehiclePlayer : Player
 		// Outside the active state the wheels are locked but the base update still runs.
 		if(InGameGuiHandler.getGameState() != InGameGuiHandler.GameState.inGame)
 		{
-			fl.brakeTorque = Mathf.Infinity;;
+			fl.brakeTorque = Mathf.Infinity;
 			fr.brakeTorque = Mathf.Infinity;
 			
 			return base.UpdateFrame();

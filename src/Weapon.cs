@@ -339,7 +339,7 @@ public class Weapon : BaseWeapon
 
 	public int getNoShot()
 	{
-		return noShot;;
+		return noShot;
 	}
 
 	public int getNoHit()
