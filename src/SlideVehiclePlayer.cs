@@ -15,7 +15,7 @@ public class SlideVehiclePlayer : VehiclePlayer
         this.mFr = this.gameObject.transform.Find("wheel_fr").gameObject;
         this.mFl = this.gameObject.transform.Find("wheel_fl").gameObject;
         base.loadAvatar(this.name);
-        // loadAvatar sets speed to 0.3 first and this line then raises it to 0.4.
+        // VehiclePlayer's loadAvatar sets speed to 40 first and this line then sets it to 0.4.
         this.speed = 0.4f;
     }
 
