@@ -189,15 +189,15 @@ public static class InGameGuiHandler
 		
 		if (currPlayerIconIdx == null)
 		{
-			PlayerIconIdx temp = new PlayerIconIdx();
-			temp.player = inputPlayer;
+			PlayerIconIdx newIconIdx = new PlayerIconIdx();
+			newIconIdx.player = inputPlayer;
 			// Each player owns a contiguous run of icons starting at idx, with one entry per
 			// weapon. labels and playerWeapons grow in step with icons, so idx + weapon index
 			// addresses all three.
-			temp.idx = icons.Count;
-			temp.count = tempWeapons.Length;
-			playerIconIdxs.Add(temp);
-			currPlayerIconIdx = temp;		
+			newIconIdx.idx = icons.Count;
+			newIconIdx.count = tempWeapons.Length;
+			playerIconIdxs.Add(newIconIdx);
+			currPlayerIconIdx = newIconIdx;		
 		}		
 
 		if(inputPlayer.getControllers().Contains("Icon1"))
